@@ -1,0 +1,24 @@
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace dotnetcommon
+{
+   public static class strproc
+    {
+       [MethodImpl(MethodImplOptions.NoInlining)]
+       public static string Md5AddSecret(string strChange)
+       {
+           byte[] bytes = Encoding.UTF8.GetBytes(strChange);
+           MD5 corr = new MD5CryptoServiceProvider();
+           byte[] result = corr.ComputeHash(bytes);
+           StringBuilder sb = new StringBuilder();
+           for (int i = 0; i < result.Length; i++)
+           {
+               sb.Append(result[i].ToString("x2"));
+           }
+           return sb.ToString();
+       }
+    }
+}
