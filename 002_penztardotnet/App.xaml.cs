@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace penztardotnet
+{
+    public partial class App : Application
+    {
+    }
+}
