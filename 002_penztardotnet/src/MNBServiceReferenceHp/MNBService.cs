@@ -1,4 +1,4 @@
-namespace penztardotnet.MNBServiceReferenceHp {
+namespace Penztar.www.mnb.hu.webservices {
 
     [System.Runtime.Serialization.DataContractAttribute(Name="GetCurrencyUnitsRequestBody", Namespace="http://www.mnb.hu/webservices/")]
     [System.SerializableAttribute()]

@@ -173,19 +173,11 @@ namespace Penztar.www.mnb.hu.webservices {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class MNBArfolyamServiceSoapClient : System.ServiceModel.ClientBase<Penztar.www.mnb.hu.webservices.MNBArfolyamServiceSoap>, Penztar.www.mnb.hu.webservices.MNBArfolyamServiceSoap {
         
-        public MNBArfolyamServiceSoapClient() {
-        }
+        // Service address: the "MnbCim" appSettings key of App.config (no endpoint configuration in .NET).
+        public static string Cim = System.Configuration.ConfigurationManager.AppSettings["MnbCim"];
         
-        public MNBArfolyamServiceSoapClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
-        }
-        
-        public MNBArfolyamServiceSoapClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
-        }
-        
-        public MNBArfolyamServiceSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+        public MNBArfolyamServiceSoapClient() : 
+                base(new System.ServiceModel.BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue, ReaderQuotas = System.Xml.XmlDictionaryReaderQuotas.Max }, new System.ServiceModel.EndpointAddress(Cim)) {
         }
         
         public MNBArfolyamServiceSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
