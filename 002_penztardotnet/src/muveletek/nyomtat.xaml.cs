@@ -182,9 +182,9 @@ namespace penztardotnet.muveletek
             penztarfejdisplay_gridhez blokk = this.dgItemsfej.SelectedItem as penztarfejdisplay_gridhez;
             if (blokk == null)
                 return;
-            if (string.IsNullOrEmpty((sender as TextBox).Text))
+            if (string.IsNullOrEmpty((sender as System.Windows.Controls.TextBox).Text))
             {
-                (sender as TextBox).Text = blokk.bszamstr;
+                (sender as System.Windows.Controls.TextBox).Text = blokk.bszamstr;
             }
         }
     }

@@ -132,7 +132,7 @@ namespace penztardotnet.torzsek
 
             else
             {
-                string keres = (sender as TextBox).Text.ToUpper();
+                string keres = (sender as System.Windows.Controls.TextBox).Text.ToUpper();
                 // Name mode does not filter. It jumps to the first row whose name starts with the
                 // typed text, compared without regard to case. A name shorter than the text does
                 // not match, and an empty text matches the first row.
