@@ -10,3 +10,4 @@ using System.Reflection;
 [assembly: AssemblyTrademark("")]
 [assembly: AssemblyCulture("")]
 [assembly: AssemblyVersion("1.23.7.21")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("penztardotnet.Tests")]
