@@ -11,8 +11,6 @@ using penztardotnet;
 using System.Data.SqlClient;
 using System.Data;
 using System.Windows.Forms;
-using procdata;
-using penztardotnet.elszklassmnt;
 
 namespace penztardotnet
 {

@@ -265,7 +265,7 @@ namespace penztardotnet
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public BitmapSource GetMainIcon(short szint, string ext = "")
+        public static BitmapSource GetMainIcon(short szint, string ext = "")
         {
             BitmapSource bms = null;
             // Level 100 takes the shell icon for the file extension; a blank extension or a

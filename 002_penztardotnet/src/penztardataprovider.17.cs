@@ -13,8 +13,6 @@ using Microsoft.SqlServer.Management.Smo;
 using Microsoft.SqlServer.Management.Common;
 using System.Xml.Xsl;
 using System.Windows.Controls;
-using Spire.Xls;
-using Spire.Xls.Charts.Elements;
 
 
 namespace penztardotnet
@@ -23,13 +21,8 @@ namespace penztardotnet
     /// Builds and runs the ledger queries behind the account balance lists, using the Entity
     /// Framework context held in wkdc.
     /// </summary>
-    public class penztardataprovider
+    public partial class penztardataprovider
     {
-        /// <summary>
-        /// Shared context used when a caller passes no context of its own.
-        /// </summary>
-        public kontir_elsoEntities wkdc;
-
         //Főkönyvi számlaegyenlegek
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<fokonyvitorzsertek> GettAllFokonyvitorzsertek(kontir_elsoEntities wkdcx, Listaparams par)

@@ -11,7 +11,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Data.Entity;
 using System.Runtime.CompilerServices;
-using Spire.License;
 using Spire.Xls;
 using Spire.Xls.Core.Spreadsheet;
 using System.Data.Entity.Infrastructure;

@@ -3,7 +3,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using GeneralLib;
 
 namespace penztardotnet {
     public partial class penztardataprovider {

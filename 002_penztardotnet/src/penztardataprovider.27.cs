@@ -18,7 +18,7 @@ namespace penztardotnet
             // err is cleared first, so text passed in by the caller never survives into the
             // result.
             err = string.Empty;
-            using (kontir_elsoEntities kontir_elsoentities = new kontir_elsoEntities(penztardataprovider.ConnString))
+            using (kontir_elsoEntities kontir_elsoentities = new kontir_elsoEntities(ConnString))
             {
                 int sorokSzama;
                 // The demo limit applies only to new entries (kulcs 0). Thanks to

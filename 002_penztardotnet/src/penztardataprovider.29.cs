@@ -1,6 +1,4 @@
-using debnagykoenyv;
 using dotnetcommon;
-using Spire.Xls;
 using System;
 using System.Collections.Generic;
 using System.Data;

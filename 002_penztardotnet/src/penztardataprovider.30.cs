@@ -1,4 +1,3 @@
-using kozos.providers.db;
 using System;
 using System.Collections.Generic;
 using System.Linq;

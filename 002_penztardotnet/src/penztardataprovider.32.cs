@@ -1,4 +1,5 @@
-using penztardotnet.BelreVan;
+using dotnetcommon.BelreVan;
+using BelreVan = dotnetcommon.BelreVan;
 using System;
 using System.Collections.Generic;
 using System.IO;

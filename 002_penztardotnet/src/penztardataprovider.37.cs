@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Windows;
-using softone;
 using winform = System.Windows.Forms;
 using System.Windows.Interop;
 using System.Data.Entity;
-using libpsql;
 using System.Linq.Expressions;
 using System.Runtime.Serialization.Json;
 
@@ -15,8 +13,6 @@ namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        public kontir_elsoEntities wkdc;
-        string ConnString;
 
 
         public bool Penztartetelrtorol( kontir_elsoEntities _wkd, penztarteteldisplay adat)

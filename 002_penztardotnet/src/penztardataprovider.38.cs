@@ -202,7 +202,7 @@ namespace penztardotnet
                                 tiptinf = 3;
                             else
                                 tiptinf = 2;
-                            PDFReport.r[ppfej].rekordszoveg[0] = item.pbizszam;
+                            PDFReport.r[ppfej].rekordszoveg[0] = item.pbizszam.ToString();
                             PDFReport.r[ppfej].rekordszoveg[1] = item.bdatum.ToShortDateString();
                             PDFReport.r[ppfej].rekordszoveg[2] = item.partnernev;
                             PDFReport.r[ppfej].rekordszoveg[3] = strok.strzarojel(item.biztipus.ToString(), 2);

@@ -24,7 +24,7 @@ namespace penztardotnet
             try
             {
                 string sqlCommand = string.Empty;
-                SqlConnection connection = new SqlConnection(prgvar.ConnectionString);
+                var connection = new Microsoft.Data.SqlClient.SqlConnection(prgvar.ConnectionString);
                 Server server = new Server(new ServerConnection(connection));
                 // The two true arguments create the set if it is not loaded yet and fall back to
                 // parent cultures.

@@ -9,9 +9,6 @@ using System.Data.SqlTypes;
 using System.Data.OleDb;
 using System.Xml.Serialization;
 
-using AdodbAccess;
-using strpro;
-using regikiir;
 using System.Windows.Xps.Packaging;
 using System.Printing;
 using System.Collections;

@@ -1,4 +1,3 @@
-using AccDbView;
 using System;
 using System.Collections.Generic;
 using System.Linq;

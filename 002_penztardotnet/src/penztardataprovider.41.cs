@@ -2,24 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
 using System.ServiceModel;
 using System.Windows;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using AxAcroPDFLib;
-using cbar;
-using CompanyInformationservices; 
 using dotnetcommon; 
 using Microsoft.SqlServer.Management.Smo;
 using Microsoft.SqlServer.Management.Common;
 using penztardotnet;
-using Spire.Xls;
-using Spire.Xls.Core.Spreadsheet.Charts;
-using static dotnetcommon.wpfcommon;
-using SecureBlackbox;
-using SecureBlackbox.XML;
-using SecureBlackbox.XMLSecurity;
  
 namespace penztardotnet
 {

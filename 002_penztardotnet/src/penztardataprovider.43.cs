@@ -12,10 +12,6 @@ using Microsoft.SqlServer.Management.Smo;
 using Microsoft.SqlServer.Management.Common;
 using Microsoft.Win32;
 using penztardotnet.ProgressDialog;
-using penztardotnet.Interfaces;
-using SystemInformation;
-using Excel;
-using Spire.Xls;
 using System.Xml.XPath;
 using System.Data.Entity.Validation;
 

@@ -8,7 +8,6 @@ namespace penztardotnet
     using System.Windows.Forms.Integration;
     using System.Windows.Media.TextFormatting;
     using System.Windows.Threading;
-    using windowsnyomtatas;
     using penztardotnet.ProgressDialog;
     using System.Windows.Controls;
     public partial class penztardataprovider

@@ -3,7 +3,6 @@ using System.Linq;
 using System.ServiceModel;
 using System.Data.SqlClient;
 using System.Windows;
-using penztardotnet.penztarDataSetTableAdapters;
 
 namespace penztardotnet
 {

@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Win32;
-using residents2005.App_Code;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using penztardotnet;
-using PenztarApplikacio.windowok.szotarak;
 using penztardotnet.ProgressDialog;
 using System.Windows.Threading;
-using AcroPDFLib;
-using penztardotnet.windowok.listakdialog;
-using penztardotnet.windowok.penztardialog;
-using xmldontojeldialog;
 using System.Data.Entity.Infrastructure;
 
 namespace penztardotnet

@@ -68,7 +68,3 @@ namespace Spire.Xls.Core.Spreadsheet
     }
 }
 
-// Namespaces only imported by the program's files.
-namespace Spire.License { class _ { } }
-namespace Spire.Xls.Charts.Elements { class _ { } }
-namespace Spire.Xls.Core.Spreadsheet.Charts { class _ { } }

@@ -141,6 +141,9 @@ namespace penztardotnet
         public decimal dbr { get; set; }
         public decimal br { get; set; }
         public string hore { get; set; }
+        public string hivszam { get; set; }
+        public DateTime? datum { get; set; }
+        public decimal? ertek { get; set; }
     }
 
     public class bizonylatx

@@ -20,7 +20,7 @@ namespace TextBox
         public short iid;
 
         protected override IEnumerable<(string szoveg, object elem)> Kinalat(string minta) =>
-            dbclient.GetAllHivbizonylatS40hez(partnerid, minta + "%", strproc.Vevovagyszallito_e(fsz, "vevo", iid, ""), true)
+            dbclient.GetAllHivbizonylatS40hez(partnerid, minta + "%", penztardotnet.strproc.Vevovagyszallito_e(fsz, "vevo", iid, ""), true)
                 .Select(h => ($"{h.hivszam}  {h.datum:yyyy.MM.dd}  {h.ertek:N2}", (object)h));
 
         protected override void Kivalaszt(object elem)

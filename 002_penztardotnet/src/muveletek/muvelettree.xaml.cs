@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Runtime.Serialization.Json;
-using Spire.Xls;
 using System.Data.SqlClient;
 
 namespace penztardotnet.muveletek
