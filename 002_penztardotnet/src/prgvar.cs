@@ -48,11 +48,11 @@ namespace penztardotnet
         public static string ColorKiad = "#FFF9E3E3";
         public static string _msg_fuggveny_megerosites_cim = "Megerősítés";
 
-        /// <summary>A folder of the program under the user's documents, created when asked for;
+        /// <summary>A folder of the program under the user's local application data, created when asked for;
         /// it ends in a separator, so a file name can be appended.</summary>
         private static string Mappa(string nev)
         {
-            string m = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "penztardotnet", nev);
+            string m = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "penztardotnet", nev);
             Directory.CreateDirectory(m);
             return m + Path.DirectorySeparatorChar;
         }

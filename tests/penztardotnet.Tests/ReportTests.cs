@@ -19,7 +19,6 @@ namespace penztardotnet.Tests
         [Fact]
         public void Allnyomtat_writes_every_voucher_in_its_copies_into_one_pdf()
         {
-            prgvar.PdfDir = Path.GetTempPath();
             var huf = new penztarfejdisplay
             {
                 pbizszam = 1, bszam = 1, bszamstr = "KP-0001", devrovnev = "Ft", kiorbe = 0, kiadpeldany = 2, bevetpeldany = 1,

@@ -15,7 +15,14 @@ namespace penztardotnet.Tests
     // SQLite's native library (shipped for x64 only) can load.
     public class SqliteConfig : DbConfiguration, IDbConnectionFactory
     {
-        public static readonly bool Van = RuntimeInformation.ProcessArchitecture == Architecture.X64;
+        public static readonly bool Van = Betolt();
+
+        // The native library ships for x64 only; elsewhere opening a connection fails.
+        static bool Betolt()
+        {
+            try { using var c = new SQLiteConnection("Data Source=:memory:"); c.Open(); return true; }
+            catch (Exception) { return false; }
+        }
 
         public SqliteConfig()
         {
@@ -37,7 +44,7 @@ namespace penztardotnet.Tests
         public DbFactAttribute()
         {
             if (!SqliteConfig.Van)
-                Skip = "SQLite's native library (System.Data.SQLite.Core) ships for x64 only; this process is " + RuntimeInformation.ProcessArchitecture;
+                Skip = "SQLite's native library (System.Data.SQLite.Core, shipped for x64 only) does not load in this " + RuntimeInformation.ProcessArchitecture + " process";
         }
     }
 
