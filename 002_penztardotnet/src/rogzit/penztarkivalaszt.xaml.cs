@@ -21,7 +21,7 @@ namespace penztardotnet.rogzit
         private void penztarkivalaszt_Loaded(object sender, RoutedEventArgs e)
         {
             comboBoxpenztarak.ItemsSource = penztarak;
-            comboBoxpenztarak.DisplayMemberPath = "telephelyKod";
+            comboBoxpenztarak.DisplayMemberPath = "penztarnev";
             // With no default desk (id zero or less) nothing is preselected, so Save does nothing
             // until the user picks one.
             if (prgvar.defpenztar.hppenztarid > 0)
