@@ -338,13 +338,9 @@ namespace dotnetcommon
             Sorki(1);
         }
 
-        /// <summary>Draws record akt of ossz from template 1 (under cim at the first) and gives the percent done.</summary>
-        public void processmegjelenit(int akt, int ossz, string cim, out int szazalek)
-        {
-            if (akt == 1 && !string.IsNullOrEmpty(cim)) Szovegsor(cim, r[1].fontsize, 1, 0);
-            Sorki(1);
+        /// <summary>The percent done after record akt of ossz (the list draws its rows itself).</summary>
+        public void processmegjelenit(int akt, int ossz, string cim, out int szazalek) =>
             szazalek = ossz == 0 ? 100 : akt * 100 / ossz;
-        }
 
         /// <summary>True when szoveg is an amount written with tizedes decimals, as currency amounts are.</summary>
         public bool devizanemcella(string szoveg, int tizedes)

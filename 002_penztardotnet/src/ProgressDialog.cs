@@ -28,12 +28,22 @@ namespace penztardotnet.ProgressDialog
     public static class ProgressDialog
     {
         static Action<string> cimiro, sorir;
+        static bool Wpf => Array.Exists(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetName().Name == "PresentationFramework");
 
         /// <summary>
         /// Shows the window until work ends or is cancelled; an exception of the work is thrown
-        /// again here, to the caller.
+        /// again here, to the caller. Where WPF is not at hand (the data layer used outside the
+        /// program, as by the tests) the work runs at once on the caller's thread.
         /// </summary>
-        public static ProgressDialogResult Execute(Window owner, string title, Action<BackgroundWorker, DoWorkEventArgs> work, ProgressDialogSettings settings = null)
+        public static ProgressDialogResult Execute(object owner, string title, Action<BackgroundWorker, DoWorkEventArgs> work, ProgressDialogSettings settings = null)
+        {
+            if (Wpf) return Ablakban(owner, title, work, settings);
+            var e = new DoWorkEventArgs(null);
+            work(new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true }, e);
+            return new ProgressDialogResult { Cancelled = e.Cancel };
+        }
+
+        static ProgressDialogResult Ablakban(object owner, string title, Action<BackgroundWorker, DoWorkEventArgs> work, ProgressDialogSettings settings)
         {
             settings = settings ?? new ProgressDialogSettings(true, true, false);
             var bw = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
@@ -46,7 +56,7 @@ namespace penztardotnet.ProgressDialog
             var ablak = new Window
             {
                 Title = title, Content = panel, Width = 420, SizeToContent = SizeToContent.Height, ResizeMode = ResizeMode.NoResize,
-                Owner = owner, WindowStartupLocation = owner == null ? WindowStartupLocation.CenterScreen : WindowStartupLocation.CenterOwner
+                Owner = owner as Window, WindowStartupLocation = owner == null ? WindowStartupLocation.CenterScreen : WindowStartupLocation.CenterOwner
             };
             var eredmeny = new ProgressDialogResult();
             Exception hiba = null;

@@ -155,7 +155,7 @@ namespace penztardotnet
                                  partnerid = sor.penztarfej.partnerid,
                                  kiorbe = sor.penztarfej.kiorbe,
                                  biztipus = sor.penztarfej.biztipus ?? 0,
-                                 brutto = (sor.penztarfej.devrovnev == "BASE") ? sor.penztarfej.osszeg : (sor.penztarfej.osszegdeviza ?? 0),
+                                 brutto = (sor.penztarfej.devrovnev == "HUF") ? sor.penztarfej.osszeg : (sor.penztarfej.osszegdeviza ?? 0),
                                  partnernev = (sor.partner.nev2 != null) ? (sor.partner.nev1 + sor.partner.nev2) : sor.partner.nev1,
                                  bszamstr = sor.penztarfej.bszamstr,
                                  pbizszam = sor.penztarfej.pbizszam,
@@ -167,7 +167,7 @@ namespace penztardotnet
                 var observable = new ObservableCollection<Teteleslistaadat>(items);
                 int jx = observable.Count();
 
-                ProgressDialog.ProgressDialogResult result = ProgressDialog.ProgressDialog.Execute(System.Windows.Application.Current.MainWindow, "Pénztárbizonylatok listája", ((l_bworker, l_e) =>
+                ProgressDialog.ProgressDialogResult result = ProgressDialog.ProgressDialog.Execute(null, "Pénztárbizonylatok listája", ((l_bworker, l_e) =>
                 {
                     int tiptinf;
                     var ppfej = 1;
@@ -202,20 +202,19 @@ namespace penztardotnet
                                 tiptinf = 3;
                             else
                                 tiptinf = 2;
-                            PDFReport.r[ppfej].rekordszoveg[0] = item.pbizszam.ToString();
+                            PDFReport.r[ppfej].rekordszoveg[0] = item.bszamstr;
                             PDFReport.r[ppfej].rekordszoveg[1] = item.bdatum.ToShortDateString();
                             PDFReport.r[ppfej].rekordszoveg[2] = item.partnernev;
                             PDFReport.r[ppfej].rekordszoveg[3] = strok.strzarojel(item.biztipus.ToString(), 2);
                             PDFReport.r[ppfej].rekordszoveg[4] = strok.strzarojel(string.Format(strok.SzamformatumFor(tiptinf), item.brutto), strok.findszamcoltav(item.brutto));
-                            if ((Listaparams.devrovnev != "BASE") && Listaparams.bevetel)
-                            {
-                                PDFReport.r[2].rekordszoveg[6] = item.bszamstr;
-                            }
                             if (!PDFReport.devizanemcella(PDFReport.r[ppfej].rekordszoveg[4].Trim(), 2))
                                 PDFReport.r[ppfej].rekordszoveg[4] = strok.strzarojel(PDFReport.r[ppfej].rekordszoveg[4], strok.findszamcoltav(item.brutto));
+                            PDFReport.TablazatSorRajzol(ppfej, b1);
+                            b1 = false;
                         }
                         else
                         {
+                            oszi = 1;
                             csv.Cellamodi(oszi++, observable[i].pbizszam, csvCellState.texString);
                             csv.Cellamodi(oszi++, observable[i].bdatum.ToShortDateString(), csvCellState.texString);
                             csv.Cellamodi(oszi++, observable[i].partnernev, csvCellState.texString);
@@ -224,12 +223,10 @@ namespace penztardotnet
                             // The amount has two decimals and no group separator, and it is marked
                             // as a number rather than text.
                             csv.Cellamodi(oszi++, string.Format("{0:########0.00}", item.brutto), csvCellState.texDouble);
+                            csv.Write();
                         }
                         int j;
                         PDFReport.processmegjelenit(i + 1, jx, cim, out j);
-                        // Only the PDF path pumps Windows Forms messages after each row.
-                        if (Listaparams.output == 0)
-                            Application.DoEvents();
 
                     }
                 }), new ProgressDialog.ProgressDialogSettings(true, true, false));

@@ -71,7 +71,7 @@ namespace penztardotnet
     public class idoszakwidthparams
     {
         public short idoszak_azonosito;
-        public string idoszak_nev;
+        public string idoszak_nev { get; set; }
         public DateTime idoszak_kezdete;
         public DateTime? idoszak_vege;
         public string hpparam;

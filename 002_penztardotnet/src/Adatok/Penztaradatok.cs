@@ -104,8 +104,6 @@ namespace penztardotnet
         public DateTime? ervkezd { get; set; }
         public DateTime? ervveg { get; set; }
         public int srsz { get; set; }
-        // The Címlet column of the cash count grid: the denomination's name, or its value when it has none.
-        public string cimlet => string.IsNullOrEmpty(cnev) ? certek.ToString("0.##") : cnev;
     }
 
     public class PBEgyenleg

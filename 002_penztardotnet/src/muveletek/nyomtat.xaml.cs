@@ -27,7 +27,7 @@ namespace penztardotnet.muveletek
         void nyomtat_Loaded(object sender, RoutedEventArgs e)
         {
             comboBoxidoszak.ItemsSource = prgvar.idoszakok;
-            comboBoxidoszak.DisplayMemberPath = "megnevezes";
+            comboBoxidoszak.DisplayMemberPath = ConstList.idoszakmegjelenites;
             // With an empty period list no period is selected, and the grid load below returns
             // early.
             if ((comboBoxidoszak.ItemsSource as List<idoszakwidthparams>).Count > 0)

@@ -4,9 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-using getoption.datatablehelper;
-using adatszolgathatosag;
-using malicscommon;
 namespace penztardotnet.muveletek
 {
     /// <summary>
@@ -34,7 +31,7 @@ namespace penztardotnet.muveletek
         private void nyomtat_Loaded(object sender, RoutedEventArgs e)
         {
             this.comboBoxidoszak.ItemsSource = prgvar.idoszakok;
-            this.comboBoxidoszak.DisplayMemberPath = "idoszak_megnevezes";
+            this.comboBoxidoszak.DisplayMemberPath = ConstList.idoszakmegjelenites;
             // With no periods the period box stays unselected, and the grid load then returns
             // without loading anything.
             if ((comboBoxidoszak.ItemsSource as List<idoszakwidthparams>).Count > 0)

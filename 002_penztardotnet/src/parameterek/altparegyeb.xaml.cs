@@ -36,7 +36,7 @@ namespace penztardotnet.parameterek
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             comboBoxidoszak.ItemsSource = prgvar.idoszakok;
-            comboBoxidoszak.DisplayMemberPath = "idoszakdisplay";
+            comboBoxidoszak.DisplayMemberPath = ConstList.idoszakmegjelenites;
             if ((comboBoxidoszak.ItemsSource as List<idoszakwidthparams>).Count > 0)
             {
                 if (prgvar.Aktidoszak_id == 0)

@@ -31,7 +31,7 @@ namespace penztardotnet.parameterek
         {
             afak = dbclient.GetAllAfakulcs();
             comboBoxidoszak.ItemsSource = prgvar.idoszakok;
-            comboBoxidoszak.DisplayMemberPath = "idoszakdisplay";
+            comboBoxidoszak.DisplayMemberPath = ConstList.idoszakmegjelenites;
             if ((comboBoxidoszak.ItemsSource as List<idoszakwidthparams>).Count > 0)
             {
                 if (prgvar.Aktidoszak_id == 0)
