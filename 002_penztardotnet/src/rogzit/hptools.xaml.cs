@@ -91,7 +91,7 @@ namespace penztardotnet.rogzit
 
             //idoszakok toltese a comboboxba
             comboBoxidoszak.ItemsSource = prgvar.idoszakok;
-            comboBoxidoszak.DisplayMemberPath = "idoszakcims";
+            comboBoxidoszak.DisplayMemberPath = "idoszak_nev";
             if ((comboBoxidoszak.ItemsSource as List<idoszakwidthparams>).Count > 0)
                 if (prgvar.Aktidoszak_id == 0)
                 {
@@ -113,7 +113,7 @@ namespace penztardotnet.rogzit
 
             //penztarak toltese a comboboxba
             comboBoxpenztarak.ItemsSource = dbclient.GetAllHppenztarAktiv();
-            comboBoxpenztarak.DisplayMemberPath = "penztarmegnevezes";
+            comboBoxpenztarak.DisplayMemberPath = "penztarnev";
             // With no default cash desk (id 0) nothing is selected here, so dgItemsfej_load
             // returns early and the grids stay empty until the user picks a desk.
             if (prgvar.defpenztar.hppenztarid > 0)
@@ -223,22 +223,22 @@ namespace penztardotnet.rogzit
             iid = ido.idoszak_azonosito;
             Torzsekfeltolt();
             //ofa gyujto
-            afagyujtokell = strproc.FindBooleanParam(ido.hpparam, "AFAGYUJTO", false);
+            afagyujtokell = strproc.FindBooleanParam(ido.hpparam, "HP_AFAGYUJTO_KELL", false);
             penztars30.afagyujtokell = afagyujtokell;
             //sorszam
-            sorszamkell = strproc.FindBooleanParam(ido.hpparam, "AUTOSORSZAMMEGJELENIK", false);
+            sorszamkell = strproc.FindBooleanParam(ido.hpparam, "HP_PENZTAR_SORSZAM_KELL", false);
             //felbontas
-            felbontaskell = strproc.FindBooleanParam(ido.hpparam, "KVFELBONTAS", false) ||
-                strproc.FindBooleanParam(ido.hpparam, "KHFELBONTAS", false) ||
-                strproc.FindBooleanParam(ido.hpparam, "MFELBONTAS", false);
-            // Net splitting is the default (FELBONTASTIPUS missing or 0). Any other value splits
+            felbontaskell = strproc.FindBooleanParam(ido.hpparam, "kt_kvkell", false) ||
+                strproc.FindBooleanParam(ido.hpparam, "kt_khkell", false) ||
+                strproc.FindBooleanParam(ido.hpparam, "kt_mkell", false);
+            // Net splitting is the default (kt_alapra missing or 0). Any other value splits
             // the gross amount.
-            felbontasnetto = (strproc.FindIntegerParam(ido.hpparam, "FELBONTASTIPUS", 0) == 0);
+            felbontasnetto = (strproc.FindIntegerParam(ido.hpparam, "kt_alapra", 0) == 0);
             // Foreign amounts converted to HUF are rounded to 0 decimals when
-            // PENZTAROSSZEGKEREKITENDO is set, otherwise to 2 decimals.
-            devkerekit = strproc.FindBooleanParam(ido.hpparam, "PENZTAROSSZEGKEREKITENDO", false) ? (ushort)0 : (ushort)2;
+            // HP_PENZTAR_DEVKEREKIT is set, otherwise to 2 decimals.
+            devkerekit = strproc.FindBooleanParam(ido.hpparam, "HP_PENZTAR_DEVKEREKIT", false) ? (ushort)0 : (ushort)2;
             //penztarbank
-            defbankid = strproc.FindIntegerParam(ido.hpparam, "PENZTARBANKDEFINIALT", 1);
+            defbankid = strproc.FindIntegerParam(ido.hpparam, "HP_DEFAULT_BANKID", 1);
             // The bank used for rate lookups is never below 1, even if the parameter holds 0 or a
             // negative number.
             defbankid = Math.Max(defbankid, 1);
@@ -339,14 +339,14 @@ namespace penztardotnet.rogzit
             dsp.pr = fejadat.pr;
             dsp.storno = fejadat.storno;
             //rendszer parameterek alapjan
-            dsp.nowprint = strproc.FindBooleanParam(ido.hpparam, "NAPPROPPALNYOMTATAS", false);
-            dsp.sorszammegjelenik = strproc.FindBooleanParam(ido.hpparam, "AUTOSORSZAMMEGJELENIK", false);
-            dsp.biznewpage = strproc.FindBooleanParam(ido.hpparam, "BIZONYLATUJLAPRA", false);
-            dsp.peldnewpage = strproc.FindBooleanParam(ido.hpparam, "MINDIGUJPELDANY", false);
+            dsp.nowprint = strproc.FindBooleanParam(ido.hpparam, "hp_nowprint", false);
+            dsp.sorszammegjelenik = strproc.FindBooleanParam(ido.hpparam, "HP_PENZTAR_SORSZAM_MEGJELENIK", false);
+            dsp.biznewpage = strproc.FindBooleanParam(ido.hpparam, "hp_biznewpage", false);
+            dsp.peldnewpage = strproc.FindBooleanParam(ido.hpparam, "hp_peldnewpage", false);
             // Default copy counts are 1 for both expense and income when the parameters are
             // missing.
-            dsp.kiadpeldany = (short)strproc.FindIntegerParam(ido.hpparam, "KIADASDEFPELDANY", 1);
-            dsp.bevetpeldany = (short)strproc.FindIntegerParam(ido.hpparam, "BEVETELDEFPELDANY", 1);
+            dsp.kiadpeldany = (short)strproc.FindIntegerParam(ido.hpparam, "hp_peldki", 1);
+            dsp.bevetpeldany = (short)strproc.FindIntegerParam(ido.hpparam, "hp_peldbe", 1);
             dsp.telephelycim = aktp.telephelycim;
             dsp.cegnev = prgvar.Listarakerulocegnev;
             dsp.adoszam = prgvar.Listarakeruloadoszam;
@@ -820,9 +820,9 @@ namespace penztardotnet.rogzit
             felbontas fb = new felbontas();
             fb.Owner = this;
             fb.tools = true;
-            fb.kvkell = strproc.FindBooleanParam(ido.hpparam, "KVFELBONTAS", false);
-            fb.khkell = strproc.FindBooleanParam(ido.hpparam, "KHFELBONTAS", false);
-            fb.mkell = strproc.FindBooleanParam(ido.hpparam, "MFELBONTAS", false);
+            fb.kvkell = strproc.FindBooleanParam(ido.hpparam, "kt_kvkell", false);
+            fb.khkell = strproc.FindBooleanParam(ido.hpparam, "kt_khkell", false);
+            fb.mkell = strproc.FindBooleanParam(ido.hpparam, "kt_mkell", false);
             fb.kulcs = kadat.kulcs;
             fb.rogzit = rogzit;
             // The kinds handled are 1 (cash account checked with H15) and 2 (bank account checked
@@ -837,7 +837,7 @@ namespace penztardotnet.rogzit
                         if (!felbontasnetto) fb.maxertek = Convert.ToDouble(kadat.devertek);
                         fb.arfolyam = Convert.ToDouble(kadat.arfolyam);
                         fb.kellszamolni = true;
-                        fb.devrovnev = strproc.FindStringParam(ido.hpparam, "PENZTARDEVNEM ERK=" + kadat.s27, string.Empty);
+                        fb.devrovnev = strproc.FindStringParam(ido.hpparam, "HP_BANKSZLA_" + kadat.s27, string.Empty);
                     }
                     else
                     {
@@ -858,7 +858,7 @@ namespace penztardotnet.rogzit
                             fb.arfolyam = Convert.ToDouble(kadat.arfolyam); ;
                             fb.kellszamolni = true;
                         }
-                        fb.devrovnev = strproc.FindStringParam(ido.hpparam, "PENZTARDEVNEM ERK=" + kadat.s27, string.Empty);
+                        fb.devrovnev = strproc.FindStringParam(ido.hpparam, "HP_BANKSZLA_" + kadat.s27, string.Empty);
                     }
                     else
                     {
@@ -922,7 +922,7 @@ namespace penztardotnet.rogzit
                     osszeg2txt.Visibility = prgvar.BooleanToVisibility(bevetel);
                     osszeg2.Visibility = prgvar.BooleanToVisibility(bevetel);
                     osszeg1txt.Text = "Főkönyvi összeg: ";
-                    osszeg1txt.Text += prgvar.defpenztar.devrovnev + " (dev. érték): ";
+                    osszeg1txt.Text += (comboBoxpenztarak.SelectedItem as hppenztar).devrovnev + " (dev. érték): ";
                     osszeg2txt.Text = "Főkönyvi összeg: ";
                     penztars70.Mask = "9.0.0";
                 }
@@ -1036,7 +1036,7 @@ namespace penztardotnet.rogzit
                 penztararfolyam.IsEnabled = Devpenztar_e && bevetel;
                 if (penztararfolyam.IsEnabled)
                 {
-                    penztararfolyam.Devrovnev = prgvar.defpenztar.devrovnev;
+                    penztararfolyam.Devrovnev = adat.devrovnev;
                     penztararfolyam.Bank = adat.bankid.GetValueOrDefault() != 0 ? adat.bankid.GetValueOrDefault() : defbankid;
                     penztararfolyam.ArfolyamTipus = adat.devarf;
                     penztararfolyam.Devdat = badat.edatum;

@@ -102,8 +102,8 @@ namespace penztardotnet.rogzit
             afagyujtokell = strproc.FindBooleanParam(Hpparam, "HP_AFAGYUJTO_KELL", false);
             sorszamkell = strproc.FindBooleanParam(Hpparam, "HP_PENZTAR_SORSZAM_KELL", false);
             // Splitting is allowed when any of the three split parameters is set.
-            felbontaskell = !(!strproc.FindBooleanParam(Hpparam, "HP_FELBONTAS_KELL", false) && !strproc.FindBooleanParam(Hpparam, "HP_KIVET_FELBONTAS_KELL", false)) || strproc.FindBooleanParam(Hpparam, "HP_VISSZAVET_FELBONTAS_KELL", false);
-            felbontasnetto = strproc.FindIntegerParam(Hpparam, "HP_FELBONTAS_NETTO", 0) == 0;
+            felbontaskell = !(!strproc.FindBooleanParam(Hpparam, "kt_mkell", false) && !strproc.FindBooleanParam(Hpparam, "kt_khkell", false)) || strproc.FindBooleanParam(Hpparam, "kt_kvkell", false);
+            felbontasnetto = strproc.FindIntegerParam(Hpparam, "kt_alapra", 0) == 0;
             // HP_PENZTAR_DEVKEREKIT rounds the forint value of foreign-currency postings to whole
             // units (0 decimals). Without it they keep 2 decimals.
             devkerekit = strproc.FindBooleanParam(Hpparam, "HP_PENZTAR_DEVKEREKIT", false) ? Convert.ToUInt16(0) : Convert.ToUInt16(2);
@@ -163,7 +163,7 @@ namespace penztardotnet.rogzit
             Egyenlegkiir();
             // Read after the first Egyenlegkiir. Until this line, posting dates use the item date,
             // since the field is still 0.
-            hp_konyvelesidatum = strproc.FindIntegerParam(Hpparam, "HP_KONYVELESI_DATUM", 0);
+            hp_konyvelesidatum = strproc.FindIntegerParam(Hpparam, "hp_konyvelesidatum", 0);
         }
 
         private void Window_Closed(object sender, EventArgs e)
@@ -394,12 +394,12 @@ namespace penztardotnet.rogzit
             fej.tetelek = (List<penztarteteldisplay>)dgItemsbiz.ItemsSource;
             // Print, page-break and copy-count options are copied into the header on every call,
             // so saving and preview use the current parameters.
-            fej.nowprint = strproc.FindBooleanParam(Hpparam, "HP_PENZTAR_NYOMTATAS_ROGZITES_UTAN_AUTOMATIKUS", false);
+            fej.nowprint = strproc.FindBooleanParam(Hpparam, "hp_nowprint", false);
             fej.sorszammegjelenik = strproc.FindBooleanParam(Hpparam, "HP_PENZTAR_SORSZAM_MEGJELENIK", false);
-            fej.biznewpage = strproc.FindBooleanParam(Hpparam, "HP_PENZTAR_BIZNEWPAGE", false);
-            fej.peldnewpage = strproc.FindBooleanParam(Hpparam, "HP_PENZTAR_PELDNEWPAGE", false);
-            fej.kiadpeldany = (Int16)strproc.FindIntegerParam(Hpparam, "HP_BIZONYLAT_PRINT_KIADPELDANY", 1);
-            fej.bevetpeldany = (Int16)strproc.FindIntegerParam(Hpparam, "HP_BIZONYLAT_PRINT_BEVETPELDANY", 1);
+            fej.biznewpage = strproc.FindBooleanParam(Hpparam, "hp_biznewpage", false);
+            fej.peldnewpage = strproc.FindBooleanParam(Hpparam, "hp_peldnewpage", false);
+            fej.kiadpeldany = (Int16)strproc.FindIntegerParam(Hpparam, "hp_peldki", 1);
+            fej.bevetpeldany = (Int16)strproc.FindIntegerParam(Hpparam, "hp_peldbe", 1);
             fej.telephelycim = prgvar.defpenztar.telephelycim;
             fej.cegnev = prgvar.Listarakerulocegnev;
             fej.adoszam = prgvar.Listarakeruloadoszam;
@@ -561,7 +561,7 @@ namespace penztardotnet.rogzit
             // The hivjell "D" is set only when a reference is present.
             adat.hivjell = !string.IsNullOrEmpty(adat.s40) ? "D" : null;
             adat.sorszam = badat.sorszam;
-            // The posting date is the item date by default. HP_KONYVELESI_DATUM nonzero switches
+            // The posting date is the item date by default. hp_konyvelesidatum nonzero switches
             // it to the voucher date.
             adat.s05 = hp_konyvelesidatum == 0 ? edatum.datum.SelectedDate : bizonylat_datuma.datum.SelectedDate;
             adat.s45 = penztars45.Text;
@@ -1086,7 +1086,7 @@ namespace penztardotnet.rogzit
         {
             State = tetelstate;
             // The new item's date follows the same rule as the posting date: the item date, or the
-            // voucher date when HP_KONYVELESI_DATUM is set.
+            // voucher date when hp_konyvelesidatum is set.
             penztarteteldisplay bizdsp = new penztarteteldisplay
             {
                 edatum = hp_konyvelesidatum == 0 ? Convert.ToDateTime(edatum.datum.SelectedDate) : Convert.ToDateTime(bizonylat_datuma.datum.SelectedDate)
@@ -1331,9 +1331,9 @@ namespace penztardotnet.rogzit
             {
                 Owner = this,
                 tools = false,
-                kvkell = strproc.FindBooleanParam(Hpparam, "HP_VISSZAVET_FELBONTAS_KELL", false),
-                khkell = strproc.FindBooleanParam(Hpparam, "HP_KIVET_FELBONTAS_KELL", false),
-                mkell = strproc.FindBooleanParam(Hpparam, "HP_FELBONTAS_KELL", false),
+                kvkell = strproc.FindBooleanParam(Hpparam, "kt_kvkell", false),
+                khkell = strproc.FindBooleanParam(Hpparam, "kt_khkell", false),
+                mkell = strproc.FindBooleanParam(Hpparam, "kt_mkell", false),
                 kulcs = kadat.kulcs,
                 rogzit = rogzit
             };
