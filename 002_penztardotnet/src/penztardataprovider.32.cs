@@ -128,15 +128,15 @@ namespace penztardotnet
 
             if (tools == true)
             {
-                // tip 0 counts only rows with m01, tip 1 only rows with both kh_kod and kv_kod.
-                // Any other tip counts all rows of the key. No rows gives 0.
+                // tip 0 counts only rows with m01, tip 1 only rows with kh_kod, tip 2 only rows
+                // with kv_kod. Any other tip counts all rows of the key. No rows gives 0.
                 var q = from c in wkdclocal.felbontas_kont
                         where c.kulcs == kulcs &&
                         (tip == 0 ? c.m01 != 0 : true)
                         &&
                         (tip == 1 ? c.kh_kod != 0 : true)
                         &&
-                        (tip == 1 ? c.kv_kod != 0 : true)
+                        (tip == 2 ? c.kv_kod != 0 : true)
                          && c.f_id != f_id
                         select c;
                 foreach (var r in q)
@@ -153,7 +153,7 @@ namespace penztardotnet
                         &&
                         (tip == 1 ? c.kh_kod != 0 : true)
                         &&
-                        (tip == 1 ? c.kv_kod != 0 : true)
+                        (tip == 2 ? c.kv_kod != 0 : true)
                         && c.f_id != f_id
                         select c;
                 foreach (var r in q)

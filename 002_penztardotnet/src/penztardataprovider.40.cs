@@ -19,7 +19,7 @@ namespace penztardotnet
                 // Rows with a null hivjell count only when konyvtip is not 5.
                 return wkdcx.kontirsav
                     .SelectMany(c => wkdcx.kapcsf, (c, k) => new { kontirsav = c, kapcsf = k })
-                    .Where(bx => bx.kapcsf.partnerid == partnerid && bx.kapcsf.s35 == bsz && bx.kontirsav.s35 == bx.kapcsf.s35_1 && bx.kontirsav.valos == 1 && (bx.kontirsav.hivjell == null && bx.kontirsav.konyvtip != 5 || !(new[] { "NK", "NYG", "HE" }).Contains(bx.kontirsav.hivjell)))
+                    .Where(bx => bx.kapcsf.partnerid == partnerid && bx.kapcsf.s35 == bsz && bx.kontirsav.s35 == bx.kapcsf.s35_1 && bx.kontirsav.valos == 1 && (bx.kontirsav.hivjell == null && bx.kontirsav.konyvtip != 5 || !new List<string> { "NK", "NYG", "HE" }.Contains(bx.kontirsav.hivjell)))
                     .GroupBy(bx => new
                     {
                         s35 = bx.kontirsav.s35,
