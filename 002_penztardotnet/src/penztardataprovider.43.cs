@@ -50,6 +50,7 @@ namespace penztardotnet
 
 					PDFReport.Inicializal(true, par.kepernyore);
 					pdflistafejlecekkitolt(wkdcx, ref PDFReport, par, altparam);
+					NapiJelentesOszlopokbeallit(par, PDFReport);
 				}
 			}
 			bool elso = true;
@@ -316,6 +317,7 @@ namespace penztardotnet
 					csv.Save();
 				}
 			});
+			if (par.output == 0) NapiJelentesMent(par, PDFReport);
 		}
 
 		/// <summary>
@@ -337,6 +339,7 @@ namespace penztardotnet
 				// any progress is shown.
 				string altparam = GetLogika(par.logikaid);
 				pdflistafejlecekkitolt(_wkdc, ref PDFReport, par, altparam);
+				NapiJelentesTetelOszlopok(PDFReport);
 			}
 			else
 			{
@@ -446,6 +449,7 @@ namespace penztardotnet
 					}
 				}
 			});
+			if (par.output == 0) NapiJelentesMent(par, PDFReport); else csv.Save();
 		}
 	}
 }

@@ -89,7 +89,7 @@ namespace penztardotnet.muveletek
         }
 
         /// <summary>
-        /// Loads the headers for the selected desk and period. The posted flag is 1 only when
+        /// Loads the headers for the selected desk and period. The receipt flag is 1 only when
         /// radioButton1 is checked. It is 0 when radioButton2 is checked or neither is, because a
         /// null IsChecked converts to false.
         /// </summary>

@@ -90,7 +90,7 @@ namespace penztardotnet.muveletek
 
         /// <summary>
         /// Needs both a cash desk and a period selected; otherwise it leaves the grid untouched.
-        /// The flag is 1 for "Nyomtatott" and 0 for "Nem nyomtatott".
+        /// The flag is 1 for "Bevétel" (receipts) and 0 for "Kiadás" (payments).
         /// </summary>
         private void dgItemsfej_load()
         {
@@ -167,8 +167,7 @@ namespace penztardotnet.muveletek
                 {
                     MessageBox.Show("A nyomtatáshoz nem található adat!");
                 }
-                // Reloads after printing, because printing can change which vouchers match the
-                // flag.
+                // Reloads after printing.
                 dgItemsfej_load();
             }
         }
