@@ -9,6 +9,9 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Xunit;
 
+// The database tests share prgvar's static connection strings and user, so no two run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace penztardotnet.Tests
 {
     // EF6 on SQLite for the database tests; set for the whole test assembly when it loads, where
