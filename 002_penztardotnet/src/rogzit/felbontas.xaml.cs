@@ -34,9 +34,10 @@ namespace penztardotnet.rogzit
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             kadat = tools ? dbclient.Egykontirsavkiolvas(dbclient.wkdc, kulcs) : dbclient.Egykontirsavrkiolvas(dbclient.wkdc, kulcs);
-            cbm01.ItemsSource = dbclient.GetAllFelbonttip(0);
-            cbkh.ItemsSource = dbclient.GetAllFelbonttip(1);
-            cbkv.ItemsSource = dbclient.GetAllFelbonttip(2);
+            // The grid names each split's categories from the same lists.
+            colm01.ItemsSource = cbm01.ItemsSource = dbclient.GetAllFelbonttip(0);
+            colkh.ItemsSource = cbkh.ItemsSource = dbclient.GetAllFelbonttip(1);
+            colkv.ItemsSource = cbkv.ItemsSource = dbclient.GetAllFelbonttip(2);
             cbm01.IsEnabled = mkell;
             cbkh.IsEnabled = khkell;
             cbkv.IsEnabled = kvkell;
