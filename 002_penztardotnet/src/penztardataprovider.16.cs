@@ -84,8 +84,7 @@ namespace penztardotnet
                 else
                     Like += "(f01 LIKE '" + szam.Replace("'", "''") + "%' ) )";
             }
-            Like = Like + " COLLATE Hungarian_CI_AI";
-            if (Like == "WHERE f00 = 'index' AND (  COLLATE Hungarian_CI_AI") Like = "";
+            if (Like == "WHERE f00 = 'index' AND ( ") Like = "";
             return Like;
         }
 
@@ -133,7 +132,8 @@ namespace penztardotnet
             {
                 List<devizaszamlaszamdisplay> lista = new List<devizaszamlaszamdisplay>();
 
-                string likestr = Fokonyviszamok2like(szamlak);
+                // The statement has its WHERE already, so the account filter joins it with AND.
+                string likestr = Fokonyviszamok2like(szamlak).Replace("WHERE f00", " AND f00");
                 //A meglévő főkönyvi számokat beleteszi a listába
 
                 var fkszamlak = this.wkdc.Database.SqlQuery<szamlatukor>("select * from szamlatukor WHERE idoszak_azonosito = @p0 AND ( (f01 LIKE '4%') OR (f01 LIKE '5%') OR (f01 LIKE '6%') OR (f01 LIKE '1%') OR (f01 LIKE '2%') )" + likestr, iid);
@@ -150,7 +150,7 @@ namespace penztardotnet
                     dt.dt.devrovnev = "";
                     dt.devrovnev = "";
                     uj.devizak.Insert(0, dt);
-                    uj.selecteddeviza = strproc.FindStringParam(hpparam, "dev_" + elem.f01, "");
+                    uj.selecteddeviza = strproc.FindStringParam(hpparam, "szamlaszam" + elem.f01, "");
                     lista.Add(uj);
                 }
                 return lista;

@@ -114,6 +114,16 @@ namespace penztardotnet.parameterek
         }
 
         /// <summary>
+        /// Opens the currency popup with the foreign customer and supplier accounts of the period,
+        /// each with its currency as the parameters hold it.
+        /// </summary>
+        private void btn_deviza_Click(object sender, RoutedEventArgs e)
+        {
+            devizadatagrid.ItemsSource = dbclient.GetAlldevizaszamlaszamdisplay(idoszak_azonosito, kt_kulf_vevo_fkszamok.Text + "," + kt_kulf_szall_fkszamok.Text, hpparam);
+            popupDeviza.IsOpen = true;
+        }
+
+        /// <summary>
         /// Both popup buttons use this handler. Either one closes the popup, but only OK writes the
         /// chosen currencies into hpparam.
         /// </summary>
