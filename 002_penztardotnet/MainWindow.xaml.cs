@@ -1,3 +1,4 @@
+using penztardotnet.parameterek;
 using penztardotnet.rogzit;
 using System.Windows;
 
@@ -12,6 +13,14 @@ namespace penztardotnet
         {
             InitializeComponent();
         }
+
+        void Nyit(Window w)
+        {
+            w.Owner = this;
+            w.Show();
+        }
+
+        private void parametertree_Click(object sender, RoutedEventArgs e) => Nyit(new parametertree());
 
         private void penztarkivalaszt_Click(object sender, RoutedEventArgs e)
         {
