@@ -69,7 +69,16 @@ namespace penztardotnet
             {
                 IEnumerable<object> sorok = stored ? _wkdc.felbontas_kont.Where(x => x.kulcs == kulcs).OrderBy(x => x.f_id).ToList()
                     : (IEnumerable<object>)_wkdc.felbontasr.Where(x => x.kulcs == kulcs).OrderBy(x => x.f_id).ToList();
-                return sorok.Select(Masolat<felbontasdisplay>).ToList();
+                List<felbonttipkhp> tipusok = _wkdc.felbonttipkhp.ToList();
+                List<felbontasdisplay> lista = sorok.Select(Masolat<felbontasdisplay>).ToList();
+                // The categories' names go with the splits (TWin32Felad exports them).
+                foreach (felbontasdisplay f in lista)
+                {
+                    f.mname = tipusok.Find(t => t.felbonttipid == f.m01)?.fbontnev;
+                    f.khname = tipusok.Find(t => t.felbonttipid == f.kh_kod)?.fbontnev;
+                    f.kvname = tipusok.Find(t => t.felbonttipid == f.kv_kod)?.fbontnev;
+                }
+                return lista;
             }
         }
 

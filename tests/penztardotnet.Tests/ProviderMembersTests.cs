@@ -81,9 +81,10 @@ namespace penztardotnet.Tests
             using var db = Uj();
             db.felbontasr.AddRange(new[] { new felbontasr { kulcs = 2, m01 = 1, f_ertek = 10 }, new felbontasr { kulcs = 3, f_ertek = 20 } });
             db.felbontas_kont.Add(new felbontas_kont { kulcs = 2, bizonylatid = 9, kh_kod = 4, f_ertek = 30 });
+            db.felbonttipkhp.Add(new felbonttipkhp { fbonttip = 0, fbontnev = "M1" });
             db.SaveChanges();
             var p = new penztardataprovider();
-            Assert.Equal((1, 10m), p.GetAllFelbontas(2, false).Select(f => (f.m01, f.f_ertek)).Single());
+            Assert.Equal((1, "M1", 10m), p.GetAllFelbontas(2, false).Select(f => (f.m01, f.mname, f.f_ertek)).Single());
             Assert.Equal((9, 4, 30m), p.GetAllFelbontas(2, true).Select(f => (f.bizonylatid, f.kh_kod, f.f_ertek)).Single());
             Assert.Empty(p.GetAllFelbontas(3, true));
         }
