@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using penztardotnet;
-using PenztarDLL.Model;
-using PenztarDLL;
 
 namespace penztardotnet
 {

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using penztardotnet;
-using PenztarDLL.Model;
-using PenztarDLL;
 
 namespace penztardotnet
 {

@@ -200,6 +200,43 @@ namespace penztardotnet
         }
 
         /// <summary>
+        /// Egy deviza egy bankjának árfolyamai, a legújabb elöl.
+        /// </summary>
+        public List<arfolyam> GetAllArfolyam(string devrovnev, int bankid)
+        {
+            using (kontir_elsoEntities local = new kontir_elsoEntities(ConnString))
+                return local.arfolyam.Where(h => h.devrovnev == devrovnev && h.bankid == bankid).OrderByDescending(h => h.devdat).ToList();
+        }
+
+        /// <summary>
+        /// Az árfolyamokat devrovnev, bankid és devdat szerint beírja, a meglévőknél a három árfolyamot
+        /// frissíti. Egyetlen mentés, hiba esetén false.
+        /// </summary>
+        public bool ArfolyamMuv(params arfolyam[] adatok)
+        {
+            using (kontir_elsoEntities local = new kontir_elsoEntities(ConnString))
+            {
+                try
+                {
+                    foreach (arfolyam adat in adatok)
+                    {
+                        arfolyam o = local.arfolyam.Find(adat.devrovnev, adat.bankid, adat.devdat);
+                        if (o == null) { local.arfolyam.Add(adat); continue; }
+                        o.devertv = adat.devertv;
+                        o.devertk = adat.devertk;
+                        o.deverte = adat.deverte;
+                    }
+                    local.SaveChanges();
+                    return true;
+                }
+                catch
+                {
+                    return false;
+                }
+            }
+        }
+
+        /// <summary>
         /// Egy adott devizatip - wdevrovnev - teljes adatsorát adja vissza devizatip típusú objektumként
         /// wdevrovnev nem üres, a kiolvasás az adatbázisból soros
         /// </summary>

@@ -82,7 +82,7 @@ namespace penztardotnet.parameterek
             hpparam_save = hpparam;
             tukor = dbclient.GetAllSzamlatukor(idoszak_azonosito, true);
             kt_fifo_bank.ItemsSource = dbclient.GetAllBanktip(); //előszőr feltöltöm az értékekkel a kitöltés elõtt, különben nem lesz egy elemem sem null esetén
-            kt_fifo_bank.DisplayMemberPath = "Bezonosit";
+            kt_fifo_bank.DisplayMemberPath = "displ";
             ertekad();
             // The bank combo can be changed only when the period has this program code. Its value
             // is still loaded and saved either way.

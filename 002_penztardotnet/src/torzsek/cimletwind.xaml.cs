@@ -1,4 +1,3 @@
-using penztar.DataSetPenztarTableAdapters;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -95,7 +94,7 @@ namespace penztardotnet.torzsek
             if (aktd == null) return;
 
             cimletpopup popup = new cimletpopup();
-            popup.txtTitle.Text = "Új árfolyam " + aktd.devrovnev;
+            popup.txtTitle.Text = "Új címlet " + aktd.devrovnev;
             newoermodi = 0;
             popup.devrovnev = aktd.devrovnev;
             popup.Owner = Application.Current.MainWindow;
@@ -109,7 +108,7 @@ namespace penztardotnet.torzsek
             cimlet dsp = dgItems.SelectedItem as cimlet; if (dsp == null) return;
 
             cimletpopup popup = new cimletpopup();
-            popup.txtTitle.Text = "Árfolyam módosítás " + aktd.devrovnev;
+            popup.txtTitle.Text = "Címlet módosítás " + aktd.devrovnev;
             // 1 marks a modify, 0 an insert and 2 a delete. CimletMuv receives this code after the
             // dialog closes.
             newoermodi = 1;

@@ -1,4 +1,3 @@
-using penztar.DataSetPenztarTableAdapters;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -230,7 +229,7 @@ namespace penztardotnet.torzsek
         }
         /// <summary>
         /// A negative result is an error. Zero after a delete means the row is still in use and was
-        /// kept. Otherwise the result becomes the id to reselect after the reload.
+        /// kept. After a save the result is the id to reselect; after a delete the first row is.
         /// </summary>
         private void dbclient_projektekMuvCompleted(int Result)
         {
@@ -241,13 +240,13 @@ namespace penztardotnet.torzsek
                     MessageBox.Show("Ez a namű 1 vagy több tételen szerepel, ezért nem S itörölhető!");
                     return;
                 }
-                felbonttipkhpid = Result;
+                felbonttipkhpid = newoermodi == 2 ? 0 : Result;
                 this.fokonyvitorzs_Loaded(null, null);
 
             }
             else
             {
-                MessageBox.Show("Hiba a cimlet muveletnél!");
+                MessageBox.Show("Hiba a felbontási típus műveletnél!");
             }
         }
         private void btn_del_Click(object sender, RoutedEventArgs e)
