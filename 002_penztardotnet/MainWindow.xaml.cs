@@ -20,5 +20,10 @@ namespace penztardotnet
             w.Owner = this;
             w.ShowDialog();
         }
+
+        private void torzsek_Click(object sender, RoutedEventArgs e)
+        {
+            new torzsek.treetorzsek { Owner = this }.Show();
+        }
     }
 }
