@@ -1,3 +1,4 @@
+using penztardotnet.parameterek;
 using penztardotnet.rogzit;
 using System.Windows;
 
@@ -13,17 +14,22 @@ namespace penztardotnet
             InitializeComponent();
         }
 
+        void Nyit(Window w)
+        {
+            w.Owner = this;
+            w.Show();
+        }
+
+        private void parametertree_Click(object sender, RoutedEventArgs e) => Nyit(new parametertree());
+
+        private void torzsek_Click(object sender, RoutedEventArgs e) => Nyit(new torzsek.treetorzsek());
+
         private void penztarkivalaszt_Click(object sender, RoutedEventArgs e)
         {
             penztarkivalaszt w = new penztarkivalaszt();
             w.penztarak = new penztardataprovider().GetAllHppenztarAktiv();
             w.Owner = this;
             w.ShowDialog();
-        }
-
-        private void torzsek_Click(object sender, RoutedEventArgs e)
-        {
-            new torzsek.treetorzsek { Owner = this }.Show();
         }
     }
 }
