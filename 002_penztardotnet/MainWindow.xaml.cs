@@ -22,6 +22,8 @@ namespace penztardotnet
 
         private void parametertree_Click(object sender, RoutedEventArgs e) => Nyit(new parametertree());
 
+        private void torzsek_Click(object sender, RoutedEventArgs e) => Nyit(new torzsek.treetorzsek());
+
         private void penztarkivalaszt_Click(object sender, RoutedEventArgs e)
         {
             penztarkivalaszt w = new penztarkivalaszt();
