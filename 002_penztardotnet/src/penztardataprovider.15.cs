@@ -167,11 +167,11 @@ namespace penztardotnet
         {
             afatip adat;
 
-            // Among rates of this type started on or before mikor, the largest afa comes first.
+            // Among rates of this type started on or before mikor, the latest start is in force.
             adat = wkdcx.afatip
                .Where(x => x.afatipusid == afatipusid
-               && x.ervkezd <= Convert.ToDateTime(mikor))
-               .OrderByDescending(y => (decimal?)y.afa ?? 0).FirstOrDefault();
+               && x.ervkezd <= mikor)
+               .OrderByDescending(y => y.ervkezd).FirstOrDefault();
             return Convert.ToDouble(adat.afa);
         }
 

@@ -215,10 +215,10 @@ namespace penztardotnet
         public bool SzamlatukorTorolheto(szamlatukor adat)
         {
             string sqlCommand = string.Empty;
-            sqlCommand += "	select cnt = (		";
-            sqlCommand += "	select isnull(count(*),0) from szamlatukor where f00 = 'index' ";
+            sqlCommand += "	select darab = (select sum(cnt) from (		";
+            sqlCommand += "	select isnull(count(*),0) cnt from szamlatukor where f00 = 'index' ";
             sqlCommand += "	and  idoszak_azonosito = @p0 and f01 LIKE @p1 ";
-            sqlCommand += "	and  exists (select * from szla2 where  szlatip_azonosito like 'szlaivbej' and iktatoszam_azonosito = @p0+'-'+szamlatukor.f01 ) ";
+            sqlCommand += "	and  exists (select * from szla2 where  szlatip_azonosito like 'szlaivbej' and iktatoszam_azonosito = cast(@p0 as varchar(10))+'-'+szamlatukor.f01 ) ";
             sqlCommand += "	union all ";
             sqlCommand += "	select  isnull(count(lib),0) from szamlatukor inner join szamlatukor2 on szamlatukor.f01 = szamlatukor2.alapfok inner join listaf on szamlatukor2.fokonyvisz = listaf.listf01  ";
             sqlCommand += "	where szamlatukor.f00 = 'index' and szamlatukor.idoszak_azonosito = @p0 and listaf.lib <> '' and szamlatukor.f01 =@p1 ";
@@ -227,7 +227,7 @@ namespace penztardotnet
             sqlCommand += "	where szamlatukor.f00 = 'index' and szamlatukor.idoszak_azonosito = @p0  and szamlatukor.f01 = @p1 ";
             sqlCommand += "	union all ";
             sqlCommand += " select  isnull(count(*) ,0) from szamlatukor inner join szamlatukor2 on szamlatukor.f01 = szamlatukor2.alapfok inner join megbszaml on szamlatukor2.fokonyvisz = megbszaml.fokonyviszam  ";
-            sqlCommand += "	where szamlatukor.f00 = 'index' and szamlatukor.idoszak_azonosito = @p0 and szamlatukor.f01 = @p1) ";
+            sqlCommand += "	where szamlatukor.f00 = 'index' and szamlatukor.idoszak_azonosito = @p0 and szamlatukor.f01 = @p1) t) ";
             using (kontir_elsoEntities _wkdc = new kontir_elsoEntities(ConnString))
             {
                 return _wkdc.Database.SqlQuery<mennyi>(sqlCommand, new SqlParameter("p0", adat.idoszak_azonosito), new SqlParameter("p1", adat.f01)).FirstOrDefault().darab == 0;

@@ -333,6 +333,10 @@ namespace penztardotnet
                                             PDFReport.r[1].obj_align[5] = AlignType.JobbraCelba;
                                             break;
                                     }
+                                    // The row is drawn from the template as soon as it is filled,
+                                    // before the next row overwrites its cells.
+                                    PDFReport.TablazatSorRajzol(ii, b1);
+                                    b1 = false;
                                 }
                                 j++;
                                 if (ii >= 2) setBarTitle("Listáz " + j + "/" + jxx);
