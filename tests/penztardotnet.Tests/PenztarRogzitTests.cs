@@ -89,7 +89,8 @@ namespace penztardotnet.Tests
             Tetel(p, true, 500);
             var (fej, jo, err) = Fej(p, true);
             // PenztaradatokCheck tells the home currency by a hidden string (stand-in ""), so it
-            // takes HUF for foreign and wants a rate on each item; it refuses, and the window stops.
+            // takes HUF for foreign and wants a rate on each item. It refuses, so the window stops here;
+            // below is the save it would go on to.
             Assert.False(jo);
             Assert.Contains("0-nál nagyobb árfolyamot", err);
 
