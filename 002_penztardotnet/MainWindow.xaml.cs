@@ -20,6 +20,8 @@ namespace penztardotnet
             w.Show();
         }
 
+        private void penztarrogzit_Click(object sender, RoutedEventArgs e) => Nyit(new penztarrogzit());
+        private void hptools_Click(object sender, RoutedEventArgs e) => Nyit(new hptools());
         private void parametertree_Click(object sender, RoutedEventArgs e) => Nyit(new parametertree());
 
         private void torzsek_Click(object sender, RoutedEventArgs e) => Nyit(new torzsek.treetorzsek());
