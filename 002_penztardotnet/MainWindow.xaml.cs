@@ -22,6 +22,8 @@ namespace penztardotnet
 
         private void penztarrogzit_Click(object sender, RoutedEventArgs e) => Nyit(new penztarrogzit());
         private void hptools_Click(object sender, RoutedEventArgs e) => Nyit(new hptools());
+        private void listaktree_Click(object sender, RoutedEventArgs e) => Nyit(new listak.listaktree());
+        private void muvelettree_Click(object sender, RoutedEventArgs e) => Nyit(new muveletek.muvelettree());
         private void parametertree_Click(object sender, RoutedEventArgs e) => Nyit(new parametertree());
 
         private void torzsek_Click(object sender, RoutedEventArgs e) => Nyit(new torzsek.treetorzsek());
