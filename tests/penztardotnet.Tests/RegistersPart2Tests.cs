@@ -67,6 +67,9 @@ namespace penztardotnet.Tests
             var d = Assert.Single(p.GetAllPartnerDisplay(0, 0, szall));
             Assert.Equal(("Kiss Éva", "2600 Vác"), (d.nev, d.cim));
             Assert.Single(p.GetAllPartnerDisplay(0, 0, vevo));
+            // pcsop_tool refuses a group that does not exist; pcsoptip_torol keeps a group with partners.
+            Assert.False(p.PartnerCsoportModi(id, 999, 1, 1));
+            Assert.Equal(0, p.PartnerCsoportMuv(new pcsoptip { pcstipid = vevo }, 2));
 
             // partner_torol answers 0 and keeps a partner on a voucher.
             using (var db = new kontir_elsoEntities())
@@ -85,6 +88,7 @@ namespace penztardotnet.Tests
             Assert.Equal(1, p.PartnerMuv(null, torol, 2));
             Assert.Empty(p.GetAllPartnerDisplay(0, 0, 0));
             Assert.Empty(p.GetAllPartnerDisplay(0, 0, szall));
+            Assert.Equal(1, p.PartnerCsoportMuv(new pcsoptip { pcstipid = vevo }, 2));
         }
 
         [DbFact]
