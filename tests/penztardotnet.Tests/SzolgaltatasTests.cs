@@ -48,16 +48,16 @@ namespace penztardotnet.Tests
             nwr.Tipus = 0;
             Assert.Equal(1, fvSrv.DownloadNews(nwr).Status);
 
-            // What penztardataprovider.FileDownLoadService and FrissitInfoService send.
-            var dr = new DownloadRequest { RegkodMd5 = strproc.Md5AddSecret("Szigor" + "R-1"), PrgKod = 12, DateD2 = null, Tipus = 2, Ev = 2024, Licenszkod = 3 };
-            RemoteFileInfo ref1 = fvSrv.DownloadFile(dr);
-            var ms = new MemoryStream();
-            ref1.FileByteStream.CopyTo(ms);
-            Assert.Equal((0, Path.GetFileName(fajl), true), (ref1.Status, ref1.FileName, ms.ToArray().SequenceEqual(tartalom)));
-            FrissitInfoResponse fr = fvSrv.FrissitInfo(dr);
-            Assert.Equal((0, "Új verzió", File.GetLastWriteTime(fajl)), (fr.Status, fr.FrissitesSzoveg, fr.UtolsoFrissitDat));
+            // The provider's file download and update information (penztardataprovider.32.cs).
+            var p = new penztardataprovider();
+            string cel = Directory.CreateTempSubdirectory().FullName + Path.DirectorySeparatorChar, tpath = cel, leiras = null;
+            Assert.Equal(0, p.FileDownLoadService(2, 2024, ref tpath, null));
+            Assert.Equal(tartalom, File.ReadAllBytes(tpath));
+            Assert.Equal(File.GetLastWriteTime(fajl), p.FrissitInfoService(2, 2024, ref leiras));
+            Assert.Equal("Új verzió", leiras);
             File.Delete(fajl);
-            Assert.Equal(1, fvSrv.DownloadFile(dr).Status);
+            tpath = cel;
+            Assert.Equal(1, p.FileDownLoadService(2, 2024, ref tpath, null));
         }
 
         [Fact]
