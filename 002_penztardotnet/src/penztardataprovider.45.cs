@@ -247,10 +247,10 @@ namespace penztardotnet
                     Penztaradatokkiolvas(ref adat);
                     // The print settings under penztarrogzit's keys.
                     adat.sorszammegjelenik = strproc.FindBooleanParam(hpparam, "HP_PENZTAR_SORSZAM_MEGJELENIK", false);
-                    adat.biznewpage = strproc.FindBooleanParam(hpparam, "HP_PENZTAR_BIZNEWPAGE", false);
-                    adat.peldnewpage = strproc.FindBooleanParam(hpparam, "HP_PENZTAR_PELDNEWPAGE", false);
-                    adat.kiadpeldany = (short)strproc.FindIntegerParam(hpparam, "HP_BIZONYLAT_PRINT_KIADPELDANY", 1);
-                    adat.bevetpeldany = (short)strproc.FindIntegerParam(hpparam, "HP_BIZONYLAT_PRINT_BEVETPELDANY", 1);
+                    adat.biznewpage = strproc.FindBooleanParam(hpparam, "hp_biznewpage", false);
+                    adat.peldnewpage = strproc.FindBooleanParam(hpparam, "hp_peldnewpage", false);
+                    adat.kiadpeldany = (short)strproc.FindIntegerParam(hpparam, "hp_peldki", 1);
+                    adat.bevetpeldany = (short)strproc.FindIntegerParam(hpparam, "hp_peldbe", 1);
                     adat.telephelycim = telephelycim;
                     adat.cegnev = prgvar.Listarakerulocegnev;
                     adat.adoszam = prgvar.Listarakeruloadoszam;

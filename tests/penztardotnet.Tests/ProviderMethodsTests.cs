@@ -115,7 +115,7 @@ namespace penztardotnet.Tests
             foreach (int i in new[] { 1, 2, 3 })
                 Fej(db, 1, i, 100 * i);
             Fej(db, 0, 2, 50);
-            prgvar.idoszakok = new List<idoszakwidthparams> { new idoszakwidthparams { idoszak_azonosito = 1, hpparam = "<p><HP_BIZONYLAT_PRINT_BEVETPELDANY>2</HP_BIZONYLAT_PRINT_BEVETPELDANY></p>" } };
+            prgvar.idoszakok = new List<idoszakwidthparams> { new idoszakwidthparams { idoszak_azonosito = 1, hpparam = "<p><hp_peldbe>2</hp_peldbe></p>" } };
             var dp = new penztardataprovider();
 
             var lista = dp.GetAllPenztarBizonylatNyomtatashoz("KX1/2024", "KX2/2024", 1);

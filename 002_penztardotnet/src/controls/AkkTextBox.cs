@@ -36,7 +36,7 @@ namespace TextBox
             base.Kivalaszt(a);
             s25.Text = a.akkpbell ?? "";
             s30.Text = a.akkpbafa ?? "";
-            if (gyujtokod != null) gyujtokod.Text = afagyujtok.Any(x => x.gyujto_kod == a.gyujto_kod) ? a.gyujto_kod : "";
+            if (gyujtokod != null) gyujtokod.Text = (afagyujtok ?? gyujtokod.tukor).Any(x => x.gyujto_kod == a.gyujto_kod) ? a.gyujto_kod : "";
             megjegyzes.Text = a.akkpbmegj ?? "";
             focuscontrol.Focus();
         }
