@@ -10,8 +10,8 @@ namespace penztardotnet
     {
         /// <summary>
         /// Reads the database connection from the settings file (penztardotnet.dll.config,
-        /// connection string "kontir_elso"), signs the user in, loads the periods and shows the
-        /// main window.
+        /// connection string "kontir_elso"), signs the user in and shows the main window, which
+        /// loads the periods.
         /// </summary>
         protected override void OnStartup(StartupEventArgs e)
         {
@@ -23,7 +23,6 @@ namespace penztardotnet
                 Shutdown();
                 return;
             }
-            new penztardataprovider().GetAllIdoszakWidthParams();
             MainWindow = new MainWindow();
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             MainWindow.Show();

@@ -1,6 +1,7 @@
 using penztardotnet.parameterek;
 using penztardotnet.rogzit;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace penztardotnet
 {
@@ -9,9 +10,35 @@ namespace penztardotnet
     /// </summary>
     public partial class MainWindow : Window
     {
+        // Set while the period combo is refilled, whose selection is not the user's pick.
+        bool idoszaktolt;
+
         public MainWindow()
         {
             InitializeComponent();
+            Loaded += (s, e) => Idoszakok();
+        }
+
+        /// <summary>
+        /// Reloads the periods and refills the period combo (IdoszakToDrpdown keeps Aktidoszak_id
+        /// or takes the first period).
+        /// </summary>
+        public void Idoszakok()
+        {
+            idoszaktolt = true;
+            new penztardataprovider().IdoszakToDrpdown(ref comboBoxidoszak);
+            idoszaktolt = false;
+        }
+
+        /// <summary>
+        /// The user's pick becomes the current period and is stored in the user's profile, so the
+        /// next sign-in opens in it.
+        /// </summary>
+        private void comboBoxidoszak_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (idoszaktolt || !(comboBoxidoszak.SelectedItem is idoszakwidthparams ip)) return;
+            prgvar.Aktidoszak_id = ip.idoszak_azonosito;
+            new penztardataprovider().UserParamWrite();
         }
 
         void Nyit(Window w)

@@ -438,7 +438,7 @@ namespace penztardotnet
                     // runs it whenever fartav is above 0.
                     if (partnercount < fartav)
                     {
-                        wdc.Database.ExecuteSqlCommand("sp_addvevozipaging @ipvevozip", fartav);
+                        wdc.Database.ExecuteSqlCommand("sp_addvevozipaging @ipvevozip", new System.Data.SqlClient.SqlParameter("ipvevozip", fartav));
                     }
                 }
                 // Nothing is saved or committed unless every row's insert returned a nonzero id.

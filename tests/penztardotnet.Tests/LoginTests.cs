@@ -18,6 +18,53 @@ namespace penztardotnet.Tests
             return u.kruserid;
         }
 
+        // A fresh database with the rows the context's initializer writes into a new one.
+        sealed class UjAdatbazis : kontir_elsoInitializer
+        {
+            public static void Letrehoz()
+            {
+                SqliteDb.Uj();
+                using var db = new kontir_elsoEntities();
+                new UjAdatbazis().Seed(db);
+            }
+        }
+
+        [DbFact]
+        public void A_new_database_lets_admin_sign_in_with_a_blank_password_and_offers_its_period_and_desk()
+        {
+            UjAdatbazis.Letrehoz();
+            var p = new penztardataprovider();
+            Assert.True(p.UserAdatKiolvasUj("admin", ""));
+            Assert.NotEqual(0, prgvar.Aktuseradat.kruserid);
+            Assert.True(ujogok.JogaVan(20));
+            p.GetAllIdoszakWidthParams();
+            Assert.Equal(new DateTime(DateTime.Today.Year, 1, 1), Assert.Single(prgvar.idoszakok).idoszak_kezdete);
+            Assert.Equal("HUF", Assert.Single(p.GetAllHppenztarAktiv()).devrovnev);
+            Assert.Equal("HUF", prgvar.defpenztar.devrovnev);
+        }
+
+        // MainWindow's period combo: the pick is stored in the profile, and the next sign-in opens in it.
+        [DbFact]
+        public void The_period_picked_is_the_current_one_at_the_next_sign_in()
+        {
+            UjAdatbazis.Letrehoz();
+            using (var db = new kontir_elsoEntities())
+            {
+                db.idoszak.Add(new idoszak { idoszak_nev = "Jövő év", idoszak_kezdete = new DateTime(DateTime.Today.Year + 1, 1, 1) });
+                db.SaveChanges();
+            }
+            var p = new penztardataprovider();
+            Assert.True(p.UserAdatKiolvasUj("admin", ""));
+            Assert.Equal(0, prgvar.Aktidoszak_id);
+            p.GetAllIdoszakWidthParams();
+            prgvar.Aktidoszak_id = 2;
+            p.UserParamWrite();
+
+            prgvar.Aktidoszak_id = 0;
+            Assert.True(new penztardataprovider().UserAdatKiolvasUj("admin", ""));
+            Assert.Equal("Jövő év", prgvar.Aktidoszak.idoszak_nev);
+        }
+
         [DbFact]
         public void UserAdatKiolvasUj_admits_only_the_right_password_of_a_valid_user()
         {

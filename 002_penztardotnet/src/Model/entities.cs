@@ -401,6 +401,16 @@ namespace penztardotnet
         public DateTime? ervveg { get; set; }
     }
 
+    // listaf, megbszaml, resz, rft_5, szamlatukor2 and szla2: read only by the given SQL of the
+    // register deletes' in-use counts, with the columns it names.
+    public class listaf
+    {
+        [Key, DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public int listafid { get; set; }
+        public string listf01 { get; set; }
+        public string lib { get; set; }
+    }
+
     public class listaparam
     {
         [Key, Column(Order = 0)]
@@ -408,6 +418,13 @@ namespace penztardotnet
         [Key, Column(Order = 1)]
         public int kruserid { get; set; }
         public string param { get; set; }
+    }
+
+    public class megbszaml
+    {
+        [Key, DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public int megbszamlid { get; set; }
+        public string fokonyviszam { get; set; }
     }
 
     public class nyitohp
@@ -565,6 +582,31 @@ namespace penztardotnet
         public short tipus { get; set; }
     }
 
+    public class resz
+    {
+        [Key, DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public int reszid { get; set; }
+        public string fokonyviszam { get; set; }
+    }
+
+    public class rft_5
+    {
+        [Key, DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public int rft_5id { get; set; }
+        public int felbont1ft { get; set; }
+        public short felbontertek1ft { get; set; }
+        public int felbont2ft { get; set; }
+        public short felbontertek2ft { get; set; }
+        public int felbont3ft { get; set; }
+        public short felbontertek3ft { get; set; }
+        public int felbont4ft { get; set; }
+        public short felbontertek4ft { get; set; }
+        public int felbont5ft { get; set; }
+        public short felbontertek5ft { get; set; }
+        public int felbont6ft { get; set; }
+        public short felbontertek6ft { get; set; }
+    }
+
     public class szamlatukor
     {
         [Key, Column(Order = 0)]
@@ -577,6 +619,22 @@ namespace penztardotnet
         public string idegen { get; set; }
         public short egyenleg { get; set; }
         public short hasznalt { get; set; }
+    }
+
+    public class szamlatukor2
+    {
+        [Key, DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public int szamlatukor2id { get; set; }
+        public string alapfok { get; set; }
+        public string fokonyvisz { get; set; }
+    }
+
+    public class szla2
+    {
+        [Key, DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public int szla2id { get; set; }
+        public string szlatip_azonosito { get; set; }
+        public string iktatoszam_azonosito { get; set; }
     }
 
     public class telephely

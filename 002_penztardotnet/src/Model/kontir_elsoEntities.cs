@@ -8,6 +8,8 @@ namespace penztardotnet
 {
     public class kontir_elsoEntities : DbContext
     {
+        static kontir_elsoEntities() => Database.SetInitializer(new kontir_elsoInitializer());
+
         public kontir_elsoEntities() : this(prgvar.EFConnectionString) { }
         public kontir_elsoEntities(string nameOrConnectionString) : base(nameOrConnectionString) { }
 
@@ -46,7 +48,9 @@ namespace penztardotnet
         public DbSet<kruser> kruser { get; set; }
         public DbSet<krusergroup> krusergroup { get; set; }
         public DbSet<kruserjog> kruserjog { get; set; }
+        public DbSet<listaf> listaf { get; set; }
         public DbSet<listaparam> listaparam { get; set; }
+        public DbSet<megbszaml> megbszaml { get; set; }
         public DbSet<nyitohp> nyitohp { get; set; }
         public DbSet<partner> partner { get; set; }
         public DbSet<partnerkulsoid> partnerkulsoid { get; set; }
@@ -56,7 +60,11 @@ namespace penztardotnet
         public DbSet<penztartetel> penztartetel { get; set; }
         public DbSet<penztartetelr> penztartetelr { get; set; }
         public DbSet<pkontakt> pkontakt { get; set; }
+        public DbSet<resz> resz { get; set; }
+        public DbSet<rft_5> rft_5 { get; set; }
         public DbSet<szamlatukor> szamlatukor { get; set; }
+        public DbSet<szamlatukor2> szamlatukor2 { get; set; }
+        public DbSet<szla2> szla2 { get; set; }
         public DbSet<telephely> telephely { get; set; }
 
         // The database's procedures, done through the sets: the output parameter gets 1 when the
@@ -123,6 +131,26 @@ namespace penztardotnet
             bool kesz = pcsoptip.Any(t => t.pcstipid == pcstipid) && !pcsop.Any(x => x.pcstipid == pcstipid);
             if (kesz) pcsoptip.RemoveRange(pcsoptip.Where(t => t.pcstipid == pcstipid));
             return Kesz(err, kesz);
+        }
+    }
+
+    /// <summary>
+    /// Creates a missing database with its tables and the plainest rows that signing in and the
+    /// windows need: user group 1 (which has every right), the user admin with no password, a
+    /// period for the current calendar year with an empty parameter document and a cash desk in
+    /// use, in HUF.
+    /// </summary>
+    public class kontir_elsoInitializer : CreateDatabaseIfNotExists<kontir_elsoEntities>
+    {
+        protected override void Seed(kontir_elsoEntities db)
+        {
+            int ev = DateTime.Today.Year;
+            var g = db.krusergroup.Add(new krusergroup { ugnev = "Rendszergazda" });
+            db.SaveChanges();
+            db.kruser.Add(new kruser { accnev = "admin", krusernev = "admin", krusergroupid = g.krusergroupid });
+            db.idoszak.Add(new idoszak { idoszak_nev = ev.ToString(), idoszak_kezdete = new DateTime(ev, 1, 1), idoszak_vege = new DateTime(ev, 12, 31), hpparam = "<hpparameterek/>" });
+            db.hppenztar.Add(new hppenztar { penztarnev = "Pénztár", betujel = "A", devrovnev = "HUF", hasznalt_penztar = 1 });
+            db.SaveChanges();
         }
     }
 }

@@ -24,8 +24,8 @@ namespace penztardotnet.parameterek
         void Window_Closed(object sender, EventArgs e)
         {
             // The screens save into the database; the windows read the periods' parameters from
-            // prgvar.idoszakok, so it is reloaded.
-            new penztardataprovider().GetAllIdoszakWidthParams();
+            // prgvar.idoszakok, so it is reloaded, with the main window's period combo.
+            (Application.Current.MainWindow as MainWindow).Idoszakok();
             Application.Current.MainWindow.Focus();
         }
 

@@ -96,8 +96,11 @@ namespace penztardotnet.torzsek
 
         private void btn_devdel_Click(object sender, RoutedEventArgs e)
         {
-            if (Deviza == null || MessageBox.Show("Biztosan törli? Az árfolyamai is törlődnek.", "Törlés", MessageBoxButton.OKCancel) != MessageBoxResult.OK) return;
-            if (dbclient.DevizatipMuv(Deviza, 2)) Devizak(null);
+            if (Deviza == null) return;
+            // Saving a posting flags its currency as used (Hasznalttatesz).
+            if (Deviza.hasznalt == 1) MessageBox.Show("A deviza használatban van, nem törölhető!");
+            else if (MessageBox.Show("Biztosan törli? Az árfolyamai is törlődnek.", "Törlés", MessageBoxButton.OKCancel) != MessageBoxResult.OK) return;
+            else if (dbclient.DevizatipMuv(Deviza, 2)) Devizak(null);
             else MessageBox.Show("Hiba a deviza műveletnél!");
         }
 
@@ -126,8 +129,11 @@ namespace penztardotnet.torzsek
 
         private void btn_bankdel_Click(object sender, RoutedEventArgs e)
         {
-            if (Bank == null || MessageBox.Show("Biztosan törli? Az árfolyamai is törlődnek.", "Törlés", MessageBoxButton.OKCancel) != MessageBoxResult.OK) return;
-            if (dbclient.BanktipMuv(Bank, 2) == 0) Bankok(0);
+            if (Bank == null) return;
+            // Saving a posting flags its bank as used (Hasznalttatesz).
+            if (Bank.hasznalt == 1) MessageBox.Show("A bank használatban van, nem törölhető!");
+            else if (MessageBox.Show("Biztosan törli? Az árfolyamai is törlődnek.", "Törlés", MessageBoxButton.OKCancel) != MessageBoxResult.OK) return;
+            else if (dbclient.BanktipMuv(Bank, 2) == 0) Bankok(0);
             else MessageBox.Show("Hiba a bank műveletnél!");
         }
 
