@@ -185,9 +185,9 @@ namespace penztardotnet
             PDFB.r[1].balmargo = 0;
             PDFB.r[1].adat[0] = "";
             string nev = string.Empty;
-            // The title text depends on both currency (Ft or foreign) and direction (kiorbe 0 or
+            // The title text depends on both currency (HUF or foreign) and direction (kiorbe 0 or
             // not).
-            if (ba.devrovnev == "Ft")
+            if (ba.devrovnev == "HUF")
             {
                 if (ba.kiorbe == 0)
                     nev = Module1.ExpLang(853920);
@@ -340,7 +340,7 @@ namespace penztardotnet
             PDFB.r[2].cfontsstyle[1] = 0;
             // Forint amounts use the whole-number format. Foreign amounts use the general format
             // and are prefixed with the currency name in the in-words text.
-            if (ba.devrovnev == "Ft")
+            if (ba.devrovnev == "HUF")
             {
                 PDFB.r[2].adat[0] = string.Format(prgvar.numformategesz, ba.osszeg);
                 PDFB.r[2].adat[1] = "Betűvel: " + strproc.betusszam(Convert.ToDouble(ba.osszeg)) + " forint "
@@ -475,7 +475,7 @@ namespace penztardotnet
                     else
                         PDFB.r[6].adat[2] = r.megnevezes;
                     PDFB.r[6].adat[3] = r.mgj;
-                    if (ba.devrovnev == "Ft")
+                    if (ba.devrovnev == "HUF")
                     {
                         PDFB.r[6].adat[4] = string.Format(prgvar.numformategesz, r.brutto_osszesen_ft);
                         PDFB.r[6].adat[5] = "Ft";
@@ -498,7 +498,7 @@ namespace penztardotnet
                     else
                         PDFB.r[6].adat[3] = r.megnevezes;
                     PDFB.r[6].adat[4] = r.mgj;
-                    if (ba.devrovnev == "Ft")
+                    if (ba.devrovnev == "HUF")
                     {
                         PDFB.r[6].adat[5] = string.Format(prgvar.numformategesz, r.brutto_osszesen_ft);
                         PDFB.r[6].adat[6] = "Ft";
@@ -545,7 +545,7 @@ namespace penztardotnet
                 PDFB.r[6].adat[3] = "Összesen";
                 PDFB.r[6].cfontsstyle[3] = 2;
                 PDFB.r[6].cfontsstyle[4] = 2;
-                if (ba.devrovnev == "Ft")
+                if (ba.devrovnev == "HUF")
                     PDFB.r[6].adat[4] = string.Format(prgvar.numformategesz, osszeg);
                 else
                     PDFB.r[6].adat[4] = string.Format(prgvar.numformat, osszeg);
@@ -559,7 +559,7 @@ namespace penztardotnet
                 PDFB.r[6].adat[4] = "Összesen";
                 PDFB.r[6].cfontsstyle[4] = 2;
                 PDFB.r[6].cfontsstyle[5] = 2;
-                if (ba.devrovnev == "Ft")
+                if (ba.devrovnev == "HUF")
                     PDFB.r[6].adat[5] = string.Format(prgvar.numformategesz, osszeg);
                 else
                     PDFB.r[6].adat[5] = string.Format(prgvar.numformat, osszeg);

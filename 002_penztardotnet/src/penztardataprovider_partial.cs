@@ -265,13 +265,14 @@ namespace penztardotnet
         public List<szamlatukor> AFAszamlaszamok(int iid)
         {
             string kerdarab = String.Empty;
-            kerdarab += "select * from szamlatuk where iid = @p0";
+            kerdarab += "select * from szamlatukor where idoszak_azonosito = @p0";
             idoszakwidthparams idoszak = prgvar.idoszakok.Find(x => x.idoszakid == iid);
-            string fokszam = strproc.FindStringParam(idoszak.hpparam, "GAFAELA", "") + "|" +
-                strproc.FindStringParam(idoszak.hpparam, "HAFAELA", "") + "|" +
-                strproc.FindStringParam(idoszak.hpparam, "IAFAEVI", "") + "|" +
+            string fokszam = strproc.FindStringParam(idoszak.hpparam, "GAFAELA", "") + "," +
+                strproc.FindStringParam(idoszak.hpparam, "HAFAELA", "") + "," +
+                strproc.FindStringParam(idoszak.hpparam, "IAFAEVI", "") + "," +
                 strproc.FindStringParam(idoszak.hpparam, "JAFAEVI", "");
-            kerdarab += Fokonyviszamok2like(fokszam);
+            // The statement has its WHERE already, so the account filter joins it with AND.
+            kerdarab += Fokonyviszamok2like(fokszam).Replace("WHERE f00", " AND f00");
             kerdarab += " order by f01";
             var szamlatukorreports = wkdc.Database.SqlQuery<szamlatukor>(kerdarab, iid);
             return szamlatukorreports.ToList<szamlatukor>();
@@ -286,9 +287,9 @@ namespace penztardotnet
             // A null context falls back to the shared wkdc.
             kontir_elsoEntities wkdcx = _wkdc ?? wkdc;
             szamlatukor bb = EgySzamlatukoradatKiolvas(wkdcx, iid, f01);
-            // True only when the account exists and its f00 flag is "N". A missing account gives
-            // false.
-            return bb != null && bb.f00 == "N";
+            // True only when the account exists and its f00 flag is "index", the non-aggregate
+            // accounts that the posting box offers. A missing account gives false.
+            return bb != null && bb.f00 == "index";
         }
 
 

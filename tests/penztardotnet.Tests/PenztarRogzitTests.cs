@@ -18,8 +18,9 @@ namespace penztardotnet.Tests
             {
                 string ho = $"EUBELEPES_{Ma.Year}_{Ma.Month}";
                 db.idoszak.Add(new idoszak { idoszak_nev = "Év", idoszak_kezdete = new DateTime(Ma.Year, 1, 1), hpparam = $"<p><APENZTARFOKSZAM>381</APENZTARFOKSZAM><{ho}>true</{ho}></p>" });
-                db.szamlatukor.Add(new szamlatukor { idoszak_azonosito = 1, f01 = "3811", f00 = "N" });
-                db.szamlatukor.Add(new szamlatukor { idoszak_azonosito = 1, f01 = "911", f00 = "N" });
+                // "index": the non-aggregate accounts, which the posting box offers.
+                db.szamlatukor.Add(new szamlatukor { idoszak_azonosito = 1, f01 = "3811", f00 = "index" });
+                db.szamlatukor.Add(new szamlatukor { idoszak_azonosito = 1, f01 = "911", f00 = "index" });
                 db.devizatip.Add(new devizatip { devrovnev = "HUF" });
                 db.devizatip.Add(new devizatip { devrovnev = "EUR" });
                 db.arfolyam.Add(new arfolyam { devrovnev = "EUR", bankid = 1, devdat = Ma.AddDays(-1), devertk = 400 });
@@ -80,6 +81,23 @@ namespace penztardotnet.Tests
         }
 
         static int Okok(string err) => err.Split(Environment.NewLine).Length - 1;
+
+        // Torzsekfeltolt: the VAT account box lists the period's accounts under its four VAT settings.
+        [DbFact]
+        public void AFAszamlaszamok_lists_the_periods_accounts_under_its_VAT_prefixes()
+        {
+            var p = Indit("HUF");
+            using (var db = new kontir_elsoEntities())
+            {
+                db.idoszak.Find((short)1).hpparam = "<p><GAFAELA>466</GAFAELA><HAFAELA></HAFAELA><IAFAEVI>4671,4672</IAFAEVI><JAFAEVI>467</JAFAEVI></p>";
+                db.idoszak.Add(new idoszak { idoszak_nev = "Másik", hpparam = "" });
+                foreach (var (iid, f01) in new[] { (1, "4661"), (1, "4671"), (1, "4679"), (1, "468"), (2, "4662") })
+                    db.szamlatukor.Add(new szamlatukor { idoszak_azonosito = iid, f01 = f01, f00 = "index" });
+                db.SaveChanges();
+            }
+            new penztardataprovider().GetAllIdoszakWidthParams();
+            Assert.Equal(new[] { "4661", "4671", "4679" }, p.AFAszamlaszamok(1).Select(x => x.f01));
+        }
 
         [DbFact]
         public void A_HUF_receipt_of_two_posted_items_becomes_a_numbered_voucher()

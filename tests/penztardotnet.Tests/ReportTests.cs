@@ -21,7 +21,7 @@ namespace penztardotnet.Tests
         {
             var huf = new penztarfejdisplay
             {
-                pbizszam = 1, bszam = 1, bszamstr = "KP-0001", devrovnev = "Ft", kiorbe = 0, kiadpeldany = 2, bevetpeldany = 1,
+                pbizszam = 1, bszam = 1, bszamstr = "KP-0001", devrovnev = "HUF", kiorbe = 0, kiadpeldany = 2, bevetpeldany = 1,
                 pnev = "Kiss Anna", osszeg = 15000, bdatum = new DateTime(2024, 3, 1),
                 tetelek = new List<penztarteteldisplay> { Tetel("E1", "Irodaszer", 10000), Tetel("E2", "Postaköltség", 5000) }
             };
@@ -40,6 +40,9 @@ namespace penztardotnet.Tests
             Assert.Equal(2, Regex.Matches(szoveg, "Sorszám: KP-0001").Count);
             Assert.Single(Regex.Matches(szoveg, "Sorszám: VP-0002"));
             Assert.Contains("2. példány", szoveg);
+            // The forint voucher states its amount in figures and in words.
+            Assert.Contains(string.Format(prgvar.numformategesz, 15000m) + "Ft", szoveg);
+            Assert.Contains("Betűvel: tizenötezer forint", szoveg);
             foreach (var s in new[] { "Átvevő: Kiss Anna", "Irodaszer", "Postaköltség", string.Format(prgvar.numformategesz, 15000m),
                                       "Leadó: Nagy Kft", "Előleg", "Díj", string.Format(prgvar.numformat, 100.5m) })
                 Assert.Contains(s, szoveg);

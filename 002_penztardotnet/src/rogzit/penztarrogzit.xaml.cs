@@ -1441,8 +1441,13 @@ namespace penztardotnet.rogzit
                         if (fej.nowprint)
                         {
                             // The saved voucher is read back by its new id, so the PDF shows
-                            // stored data, not the form.
-                            penztarfejdisplay rogzfej = new penztarfejdisplay();
+                            // stored data, not the form; the print settings are the window's.
+                            penztarfejdisplay rogzfej = new penztarfejdisplay
+                            {
+                                sorszammegjelenik = fej.sorszammegjelenik, biznewpage = fej.biznewpage, peldnewpage = fej.peldnewpage,
+                                kiadpeldany = fej.kiadpeldany, bevetpeldany = fej.bevetpeldany,
+                                telephelycim = fej.telephelycim, cegnev = fej.cegnev, adoszam = fej.adoszam
+                            };
                             rogzfej.penztarfejid = fej.penztarfejid;
                             dbclient.Penztaradatokkiolvas(ref rogzfej);
                             hpbiz2pdf pdffile = new hpbiz2pdf();
@@ -1582,7 +1587,7 @@ namespace penztardotnet.rogzit
                     soregyzlg65m.bszTitle.Text = curtetel.ebszam;
                     soregyzlg65m.partnerid = curtetel.partnerid.GetValueOrDefault();
                     soregyzlg65m.bsz = curtetel.ebszam;
-                    soregyzlg65m.s35_1.tukor = dbclient.GetAllBizonylatOsszerendeleshez65m(curtetel.partnerid.GetValueOrDefault(), curtetel.ebszam);
+                    soregyzlg65m.Dokumentumok(() => dbclient.GetAllBizonylatOsszerendeleshez65m(curtetel.partnerid.GetValueOrDefault(), curtetel.ebszam));
 #pragma warning restore 612, 618
                     // The completion date defaults to the item date when the posting has none.
                     soregyzlg65m.eteljesites_datuma.SelectedDate = (kur.fdat == null) ? curtetel.edatum : kur.fdat;

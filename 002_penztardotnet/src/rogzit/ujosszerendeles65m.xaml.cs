@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Windows;
 
 namespace penztardotnet.rogzit
@@ -19,6 +21,23 @@ namespace penztardotnet.rogzit
         {
             InitializeComponent();
             Loaded += (s, e) => Frissit();
+        }
+
+        /// <summary>
+        /// The documents s35_1 offers; their query reads other databases, so where it fails the
+        /// dialog offers none and shows the error's message.
+        /// </summary>
+        public void Dokumentumok(Func<List<HivDisplay>> lekerdez)
+        {
+            try
+            {
+                s35_1.tukor = lekerdez();
+            }
+            catch (Exception ex)
+            {
+                s35_1.tukor = new List<HivDisplay>();
+                Loaded += (s, e) => MessageBox.Show(this, ex.GetBaseException().Message);
+            }
         }
 
         private void Frissit() => dgItems.ItemsSource = dbclient.GetAllBizonylatOsszerendeleshezOsszerendelt(partnerid, bsz);
