@@ -240,6 +240,9 @@ namespace penztardotnet
             string sqlCommand = string.Empty;
             sqlCommand += "	 select *  ";
             sqlCommand += "	 from  (select row_number() over (partition by idegen order by ";
+            sqlCommand += "f01) sor, * from szamlatukor ";
+            sqlCommand += "	 where f01 >= @p0 and f01 <= @p1 and idoszak_azonosito = @p2) t ";
+            sqlCommand += "	 order by f01 ";
             return sqlCommand;
         }
 

@@ -155,7 +155,7 @@ namespace penztardotnet
         {
             string szoveg = string.Empty;
             szoveg = "SELECT ";
-            szoveg += "* from felbonttipkhp where felbontas_kont.SzallSzam=@tipus " +
+            szoveg += "* from felbonttipkhp where fbonttip=@p0 " +
                 "order by fbonttip asc,fbontnev asc";
             return szoveg;
         }

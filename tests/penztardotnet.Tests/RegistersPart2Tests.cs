@@ -4,7 +4,8 @@ namespace penztardotnet.Tests
 {
     // The registers fokonyvitorzs, partnerek, wind_afatipusok and akk through the provider calls
     // they make. Not run here: SzamlatukorTorolheto (T-SQL on tables outside the model), and the
-    // lists Szamlatukorlista and Akkpblista, which run under the WPF progress window.
+    // lists Szamlatukorlista and Akkpblista, which run under the WPF progress window; the statements
+    // of the account and breakdown-type lists run with the values those lists pass.
     public class RegistersPart2Tests
     {
         static penztardataprovider Uj()
@@ -38,6 +39,24 @@ namespace penztardotnet.Tests
             var a = Assert.Single(p.GetAllSzamlatukorDisplay(3));
             Assert.Equal(("3811", "Házipénztár", "zárt", (short)1), (a.f01, a.f02, a.egyenlegdispl, a.hasznalt));
             Assert.Empty(p.GetAllSzamlatukorDisplay(4));
+        }
+
+        [DbFact]
+        public void The_account_and_breakdown_type_lists_read_the_periods_range_and_the_given_type()
+        {
+            var p = Uj();
+            using var db = new kontir_elsoEntities();
+            foreach (var (idoszak, f01) in new[] { (3, "384"), (3, "3811"), (3, "311"), (3, "5"), (4, "382") })
+                db.szamlatukor.Add(new szamlatukor { idoszak_azonosito = idoszak, f01 = f01, f02 = "Sz" + f01, idegen = "" });
+            db.felbonttipkhp.Add(new felbonttipkhp { fbonttip = 2, fbontnev = "B" });
+            db.felbonttipkhp.Add(new felbonttipkhp { fbonttip = 1, fbontnev = "A" });
+            db.SaveChanges();
+            var par = new Listaparams { fokonyviszamtol = "38", fokonyviszamig = "39", idoszak_azonosito = 3, tipus = 2 };
+
+            var szamlak = db.Database.SqlQuery<szamlatukor>(p.SzamlatukorListasqlosszeallit(par), par.fokonyviszamtol, par.fokonyviszamig, par.idoszak_azonosito);
+            Assert.Equal(new[] { "3811", "384" }, szamlak.Select(t => t.f01));
+            var tipusok = db.Database.SqlQuery<felbonttipkhp>(p.felbonttipkhplistasqlosszeallit(par), par.tipus);
+            Assert.Equal("B", Assert.Single(tipusok).fbontnev);
         }
 
         [DbFact]

@@ -100,7 +100,7 @@ namespace penztardotnet.torzsek
                 idoszak_nev = prgvar.Aktidoszak.idoszak_nev,
                 fokonyviszamtol = save.First().f01,
                 fokonyviszamig = save.Last().f01,
-                egyenlegis = true
+                egyenlegis = false
             };
             if (dbclient.Szamlatukorlista(ref par)) prgvar.ListaView(par.pdffilename, par.output);
             else MessageBox.Show("Hiba a lista hívásnál!");
