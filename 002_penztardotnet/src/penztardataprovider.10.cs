@@ -25,13 +25,15 @@ namespace penztardotnet
             pcsoptip elso = new pcsoptip { pcsnev = "-- Nincs csoport --", pcstipid = 0 };
             adat.cs.Insert(0, elso);
 
-            // pid 0 means a new partner, with artipid, fizmodtip and csodjelzo preset to 0.
+            // pid 0 means a new partner, with artipid, fizmodtip and csodjelzo preset to 0, recorded
+            // by the signed-in user as PartnerImport records it.
             if (pid == 0)
             {
                 adat.p = new partner();
                 adat.p.artipid = (short)0;
                 adat.p.fizmodtip = (short)0;
                 adat.p.csodjelzo = (short)0;
+                adat.p.kruserid = prgvar.Aktuseradat.kruserid;
             }
             else
             {

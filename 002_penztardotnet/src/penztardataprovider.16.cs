@@ -74,7 +74,8 @@ namespace penztardotnet
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string Fokonyviszamok2like(string szamlak)
         {
-            string Like = "WHERE f00 = 'index' AND ( "; ;
+            // Its callers' statements have their WHERE already, so the account filter joins it with AND.
+            string Like = " AND f00 = 'index' AND ( "; ;
             string[] aszamlak = szamlak.Split(',');
             var szamlaklist = aszamlak.Distinct().Where(x => x != "");
             foreach (var szam in szamlaklist)
@@ -84,7 +85,7 @@ namespace penztardotnet
                 else
                     Like += "(f01 LIKE '" + szam.Replace("'", "''") + "%' ) )";
             }
-            if (Like == "WHERE f00 = 'index' AND ( ") Like = "";
+            if (Like == " AND f00 = 'index' AND ( ") Like = "";
             return Like;
         }
 
@@ -132,8 +133,7 @@ namespace penztardotnet
             {
                 List<devizaszamlaszamdisplay> lista = new List<devizaszamlaszamdisplay>();
 
-                // The statement has its WHERE already, so the account filter joins it with AND.
-                string likestr = Fokonyviszamok2like(szamlak).Replace("WHERE f00", " AND f00");
+                string likestr = Fokonyviszamok2like(szamlak);
                 //A meglévő főkönyvi számokat beleteszi a listába
 
                 var fkszamlak = this.wkdc.Database.SqlQuery<szamlatukor>("select * from szamlatukor WHERE idoszak_azonosito = @p0 AND ( (f01 LIKE '4%') OR (f01 LIKE '5%') OR (f01 LIKE '6%') OR (f01 LIKE '1%') OR (f01 LIKE '2%') )" + likestr, iid);

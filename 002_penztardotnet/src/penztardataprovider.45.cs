@@ -96,9 +96,7 @@ namespace penztardotnet
                         return true;
                     }
                     // Opening amount of the period plus the desk's live vouchers before the first day.
-                    p.nyitoegyenleg = (_wkdc.nyitohp.Where(n => n.hppenztarid == p.hppenztarid && n.idoszak_azonosito == p.idoszak_azonosito).Sum(n => n.nyito_ertek) ?? 0)
-                        + (_wkdc.penztarfej.Where(f => f.hppenztarid == p.hppenztarid && f.idoszak_azonosito == p.idoszak_azonosito && f.storno == 0 && f.bdatum < p.datumtol)
-                            .Sum(f => (decimal?)((f.kiorbe == 1 ? 1 : -1) * (f.devrovnev == "HUF" ? f.osszeg : f.osszegdeviza ?? 0))) ?? 0);
+                    p.nyitoegyenleg = penztaregyenleg(_wkdc, p.hppenztarid, p.idoszak_azonosito, p.datumtol, p.datumig, null, p.devrovnev, 0).E;
                     p.egy = p.nyitoegyenleg;
                     p.datumszallitoanaltol = fejek[0].f.bdatum;
                     NapiJelentesListaminta(_wkdc, p, new ObservableCollection<Napilistaadat>(fejek.Select(x => new Napilistaadat
@@ -343,8 +341,7 @@ namespace penztardotnet
         /// <summary>A new copy of an entity with the named amounts negated.</summary>
         static T Ellentetel<T>(T forras, params string[] osszegek) where T : new()
         {
-            T cel = new T();
-            strproc.CloneObject(forras, cel);
+            T cel = Masolat<T>(forras);
             foreach (string nev in osszegek)
             {
                 System.Reflection.PropertyInfo p = typeof(T).GetProperty(nev);

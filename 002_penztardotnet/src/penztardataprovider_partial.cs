@@ -271,8 +271,7 @@ namespace penztardotnet
                 strproc.FindStringParam(idoszak.hpparam, "HAFAELA", "") + "," +
                 strproc.FindStringParam(idoszak.hpparam, "IAFAEVI", "") + "," +
                 strproc.FindStringParam(idoszak.hpparam, "JAFAEVI", "");
-            // The statement has its WHERE already, so the account filter joins it with AND.
-            kerdarab += Fokonyviszamok2like(fokszam).Replace("WHERE f00", " AND f00");
+            kerdarab += Fokonyviszamok2like(fokszam);
             kerdarab += " order by f01";
             var szamlatukorreports = wkdc.Database.SqlQuery<szamlatukor>(kerdarab, iid);
             return szamlatukorreports.ToList<szamlatukor>();

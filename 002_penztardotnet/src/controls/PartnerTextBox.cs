@@ -68,7 +68,6 @@ namespace TextBox
                 PartnerModiAdat adat = dbclient.GetPartnerModiAdat(0);
                 adat.p.nev1 = nev;
                 adat.p.megjelenik = 1;
-                adat.p.kruserid = prgvar.Aktuseradat.kruserid;
                 int id = dbclient.PartnerMuv(null, adat, 0);
                 if (id > 0)
                 {

@@ -62,8 +62,6 @@ namespace penztardotnet.torzsek
         {
             PartnerModiAdat adat = dbclient.GetPartnerModiAdat(pid);
             partner p = adat.p;
-            // A new partner is recorded by the signed-in user, as PartnerImport records it.
-            if (pid == 0) p.kruserid = prgvar.Aktuseradat.kruserid;
             var dl = new torzspopup(pid == 0 ? "Új partner" : "Partner módosítása");
             dl.Szoveg("Név", p, "nev1", true);
             dl.Szoveg("Név (folytatás)", p, "nev2");
