@@ -69,8 +69,9 @@ namespace penztardotnet
             {
                 IEnumerable<object> sorok = stored ? _wkdc.felbontas_kont.Where(x => x.kulcs == kulcs).OrderBy(x => x.f_id).ToList()
                     : (IEnumerable<object>)_wkdc.felbontasr.Where(x => x.kulcs == kulcs).OrderBy(x => x.f_id).ToList();
-                List<felbonttipkhp> tipusok = _wkdc.felbonttipkhp.ToList();
                 List<felbontasdisplay> lista = sorok.Select(Masolat<felbontasdisplay>).ToList();
+                List<int> idk = lista.SelectMany(f => new[] { f.m01, f.kh_kod, f.kv_kod }).Where(x => x != null).Select(x => x.Value).Distinct().ToList();
+                List<felbonttipkhp> tipusok = _wkdc.felbonttipkhp.Where(t => idk.Contains(t.felbonttipid)).ToList();
                 // The categories' names go with the splits (TWin32Felad exports them).
                 foreach (felbontasdisplay f in lista)
                 {

@@ -238,17 +238,22 @@ namespace penztardotnet
                     return lista;
                 string telephelycim = _wkdc.hppenztar.Where(x => x.hppenztarid == elso.hppenztarid).Select(x => x.telephelycim).FirstOrDefault();
                 string hpparam = prgvar.idoszakok.Find(x => x.idoszak_azonosito == idoszak_azonosito)?.hpparam;
+                // The print settings under penztarrogzit's keys.
+                bool sorszammegjelenik = strproc.FindBooleanParam(hpparam, "HP_PENZTAR_SORSZAM_MEGJELENIK", false);
+                bool biznewpage = strproc.FindBooleanParam(hpparam, "hp_biznewpage", false);
+                bool peldnewpage = strproc.FindBooleanParam(hpparam, "hp_peldnewpage", false);
+                short kiadpeldany = (short)strproc.FindIntegerParam(hpparam, "hp_peldki", 1);
+                short bevetpeldany = (short)strproc.FindIntegerParam(hpparam, "hp_peldbe", 1);
                 foreach (int id in _wkdc.penztarfej.Where(x => x.idoszak_azonosito == idoszak_azonosito && x.hppenztarid == elso.hppenztarid && x.kiorbe == elso.kiorbe
                              && x.pbizszam >= elso.pbizszam && x.pbizszam <= utolso.pbizszam).OrderBy(x => x.pbizszam).Select(x => x.penztarfejid).ToList())
                 {
                     penztarfejdisplay adat = new penztarfejdisplay { penztarfejid = id };
                     Penztaradatokkiolvas(ref adat);
-                    // The print settings under penztarrogzit's keys.
-                    adat.sorszammegjelenik = strproc.FindBooleanParam(hpparam, "HP_PENZTAR_SORSZAM_MEGJELENIK", false);
-                    adat.biznewpage = strproc.FindBooleanParam(hpparam, "hp_biznewpage", false);
-                    adat.peldnewpage = strproc.FindBooleanParam(hpparam, "hp_peldnewpage", false);
-                    adat.kiadpeldany = (short)strproc.FindIntegerParam(hpparam, "hp_peldki", 1);
-                    adat.bevetpeldany = (short)strproc.FindIntegerParam(hpparam, "hp_peldbe", 1);
+                    adat.sorszammegjelenik = sorszammegjelenik;
+                    adat.biznewpage = biznewpage;
+                    adat.peldnewpage = peldnewpage;
+                    adat.kiadpeldany = kiadpeldany;
+                    adat.bevetpeldany = bevetpeldany;
                     adat.telephelycim = telephelycim;
                     adat.cegnev = prgvar.Listarakerulocegnev;
                     adat.adoszam = prgvar.Listarakeruloadoszam;

@@ -14,7 +14,6 @@ namespace ServiceStubs
         {
             string regkod = (string)k.Element(T + "RegkodMd5");
             bool van = File.Exists(fajl);
-            byte[] adat = van ? File.ReadAllBytes(fajl) : [];
             switch (muvelet)
             {
                 case "DownloadNews":
@@ -27,10 +26,11 @@ namespace ServiceStubs
                     fejek.Add(new XElement(T + "Status", jo ? 0 : 1));
                     return new XElement(T + "ReadedResponse");
                 case "DownloadFile":
+                    byte[] adat = van ? File.ReadAllBytes(fajl) : [];
                     fejek.AddRange([new XElement(T + "FileName", Path.GetFileName(fajl)), new XElement(T + "Length", adat.Length), new XElement(T + "Status", van ? 0 : 1)]);
                     return new XElement(T + "RemoteFileInfo", new XElement(T + "FileByteStream", Convert.ToBase64String(adat)));
                 case "FrissitInfo":
-                    fejek.AddRange([new XElement(T + "Length", adat.Length), new XElement(T + "Status", van ? 0 : 1), new XElement(T + "UtolsoFrissitDat", van ? File.GetLastWriteTime(fajl) : DateTime.MinValue)]);
+                    fejek.AddRange([new XElement(T + "Length", van ? new FileInfo(fajl).Length : 0), new XElement(T + "Status", van ? 0 : 1), new XElement(T + "UtolsoFrissitDat", van ? File.GetLastWriteTime(fajl) : DateTime.MinValue)]);
                     return new XElement(T + "FrissitInfoResponse", new XElement(T + "FrissitesSzoveg", leiras));
             }
             throw new NotSupportedException(muvelet);

@@ -22,8 +22,8 @@ namespace penztardotnet.torzsek
             {
                 // The first group, "-- Nincs csoport --" (id 0), lists every partner.
                 cb_csoport.ItemsSource = dbclient.GetPartnerModiAdat(0).cs;
+                // Its selection change loads the list.
                 cb_csoport.SelectedIndex = 0;
-                Betolt();
             };
         }
 
