@@ -17,7 +17,7 @@ namespace penztardotnet
         {
             base.OnStartup(e);
             DbProviderFactories.RegisterFactory("System.Data.SqlClient", SqlClientFactory.Instance);
-            prgvar.ConnectionString = prgvar.EFConnectionString = ConfigurationManager.ConnectionStrings["kontir_elso"].ConnectionString;
+            prgvar.ConnectionString = ConfigurationManager.ConnectionStrings["kontir_elso"].ConnectionString;
             if (new wind_login().ShowDialog() != true)
             {
                 Shutdown();

@@ -17,8 +17,6 @@ namespace penztardotnet
         {
             modelBuilder.Conventions.Remove<PluralizingTableNameConvention>();
             modelBuilder.Properties<decimal>().Configure(c => c.HasPrecision(19, 4));
-            // Display classes derived from an entity (kontirsavdisplay) are not tables.
-            modelBuilder.Types().Where(t => t.BaseType != typeof(object)).Configure(c => c.Ignore());
         }
 
         public DbSet<afatip> afatip { get; set; }

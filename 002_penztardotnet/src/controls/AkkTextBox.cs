@@ -9,8 +9,8 @@ using penztardotnet;
 namespace TextBox
 {
     /// <summary>
-    /// Automatic posting (akkpb) box. Taking a rule fills the accounts, the VAT collector (when it
-    /// is in afagyujtok) and the note, then moves on to focuscontrol. With NewAkkEnable, Enter on
+    /// Automatic posting (akkpb) box. Taking a rule fills the accounts, the VAT collector (when its
+    /// box offers it) and the note, then moves on to focuscontrol. With NewAkkEnable, Enter on
     /// an unknown code saves the filled fields as a new rule (in the period and direction of the
     /// listed rules) and reloads the list through Getalltukor.
     /// </summary>
@@ -36,7 +36,7 @@ namespace TextBox
             base.Kivalaszt(a);
             s25.Text = a.akkpbell ?? "";
             s30.Text = a.akkpbafa ?? "";
-            if (gyujtokod != null) gyujtokod.Text = (afagyujtok ?? gyujtokod.tukor).Any(x => x.gyujto_kod == a.gyujto_kod) ? a.gyujto_kod : "";
+            if (gyujtokod != null) gyujtokod.Text = gyujtokod.tukor.Any(x => x.gyujto_kod == a.gyujto_kod) ? a.gyujto_kod : "";
             megjegyzes.Text = a.akkpbmegj ?? "";
             focuscontrol.Focus();
         }

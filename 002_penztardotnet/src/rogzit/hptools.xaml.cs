@@ -1148,7 +1148,6 @@ namespace penztardotnet.rogzit
                 ujossz.bszTitle.Text = dsp.ebszam;
                 ujossz.partnerid = dsp.partnerid.GetValueOrDefault();
                 ujossz.bsz = dsp.ebszam;
-                ujossz.Dokumentumok(() => dbclient.GetAllBizonylatOsszerendeleshez65m(dsp.partnerid.GetValueOrDefault(), dsp.ebszam));
                 // The original completion date is used when one is stored, otherwise the item
                 // date.
                 ujossz.eteljesites_datuma.SelectedDate = egyeb == null ? dsp.edatum : egyeb.eredeti_teljesites_datuma;

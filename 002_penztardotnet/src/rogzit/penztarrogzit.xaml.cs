@@ -1587,7 +1587,6 @@ namespace penztardotnet.rogzit
                     soregyzlg65m.bszTitle.Text = curtetel.ebszam;
                     soregyzlg65m.partnerid = curtetel.partnerid.GetValueOrDefault();
                     soregyzlg65m.bsz = curtetel.ebszam;
-                    soregyzlg65m.Dokumentumok(() => dbclient.GetAllBizonylatOsszerendeleshez65m(curtetel.partnerid.GetValueOrDefault(), curtetel.ebszam));
 #pragma warning restore 612, 618
                     // The completion date defaults to the item date when the posting has none.
                     soregyzlg65m.eteljesites_datuma.SelectedDate = (kur.fdat == null) ? curtetel.edatum : kur.fdat;

@@ -20,23 +20,27 @@ namespace penztardotnet.rogzit
         public ujosszerendeles65m()
         {
             InitializeComponent();
-            Loaded += (s, e) => Frissit();
+            Loaded += (s, e) =>
+            {
+                Frissit();
+                Dokumentumok();
+            };
         }
 
         /// <summary>
-        /// The documents s35_1 offers; their query reads other databases, so where it fails the
-        /// dialog offers none and shows the error's message.
+        /// The partner's documents s35_1 offers; their query reads other databases, so where it
+        /// fails the dialog offers none and shows the error's message.
         /// </summary>
-        public void Dokumentumok(Func<List<HivDisplay>> lekerdez)
+        private void Dokumentumok()
         {
             try
             {
-                s35_1.tukor = lekerdez();
+                s35_1.tukor = dbclient.GetAllBizonylatOsszerendeleshez65m(partnerid, bsz);
             }
             catch (Exception ex)
             {
                 s35_1.tukor = new List<HivDisplay>();
-                Loaded += (s, e) => MessageBox.Show(this, ex.GetBaseException().Message);
+                MessageBox.Show(this, ex.GetBaseException().Message);
             }
         }
 
