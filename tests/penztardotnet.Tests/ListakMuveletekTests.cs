@@ -1,4 +1,3 @@
-using UglyToad.PdfPig;
 using Xunit;
 
 namespace penztardotnet.Tests
@@ -47,11 +46,7 @@ namespace penztardotnet.Tests
             }
         }
 
-        static string Pdf(string fajl)
-        {
-            using var d = PdfDocument.Open(fajl);
-            return string.Concat(d.GetPages().Select(l => l.Text));
-        }
+        static string Pdf(string fajl) => string.Concat(ReportTests.Lapok(fajl));
 
         // Listaparams as the two list screens fill them (Controlbol) for the desk and the day.
         static Listaparams Lista(hppenztar pt, int listakod, short output) => new Listaparams

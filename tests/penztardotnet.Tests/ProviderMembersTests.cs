@@ -5,10 +5,10 @@ namespace penztardotnet.Tests
     // The provider members issue 7 adds (penztardataprovider.44.cs), over the SQLite model.
     public class ProviderMembersTests
     {
-        static kontir_elsoEntities Uj(int user = 7)
+        static kontir_elsoEntities Uj()
         {
             SqliteDb.Uj();
-            prgvar.Aktuseradat = new kruser { kruserid = user };
+            prgvar.Aktuseradat = new kruser { kruserid = 7 };
             var db = new kontir_elsoEntities(prgvar.EFConnectionString);
             db.partner.Add(new partner { nev1 = "Kiss ", nev2 = "Anna" });
             db.SaveChanges();

@@ -7,7 +7,7 @@ namespace penztardotnet.Tests
 {
     public class ReportTests
     {
-        static string[] Lapok(string fajl)
+        internal static string[] Lapok(string fajl)
         {
             using var d = PdfDocument.Open(fajl);
             return d.GetPages().Select(p => p.Text).ToArray();
