@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
@@ -193,8 +193,8 @@ namespace penztardotnet
             }
             catch
             {
-                // On failure the added or removed entities stay tracked in wkdc, so the next
-                // SaveChanges on this context tries them again.
+                // The failed changes are dropped from wkdc, so the next SaveChanges does not try them again.
+                foreach (var e in wkdc.ChangeTracker.Entries().Where(x => x.State != EntityState.Unchanged).ToList()) e.State = EntityState.Detached;
                 return false;
             }
         }
@@ -379,6 +379,7 @@ namespace penztardotnet
              }
             catch
             {
+                foreach (var e in wkdc.ChangeTracker.Entries().Where(x => x.State != EntityState.Unchanged).ToList()) e.State = EntityState.Detached;
                 return -1;
             }
         }

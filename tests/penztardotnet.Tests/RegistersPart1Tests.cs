@@ -79,6 +79,8 @@ namespace penztardotnet.Tests
             SqliteDb.Uj();
             var p = new penztardataprovider();
             Assert.True(p.DevizatipMuv(new devizatip { devrovnev = "EUR", devnev = "Euró" }, 0));
+            // A code already there is refused, and the next change does not try it again.
+            Assert.False(p.DevizatipMuv(new devizatip { devrovnev = "EUR", devnev = "Másik" }, 0));
             Assert.True(p.DevizatipMuv(new devizatip { devrovnev = "EUR", devnev = "euró", hasznalt = 1 }, 1));
             Assert.Equal(("euró", (short)1), p.GetAllDevizatip().Select(d => (d.devnev, d.hasznalt)).Single());
             int bank = p.BanktipMuv(new bank { rnev = "OTP", banknev = "OTP Bank" }, 0);
