@@ -507,8 +507,8 @@ namespace penztardotnet
                 }
                 _wkdc.SaveChanges();
                 // pcstipid 0 is the "-- Nincs csoport --" entry from GetPartnerModiAdat, so
-                // choosing it adds no group row.
-                if (adat.pcstipid != 0)
+                // choosing it adds no group row; nor does a delete or a save that failed (id 0).
+                if (adat.pcstipid != 0 && newormodi != 2 && adat.p.partnerid != 0)
                 {
                     pcsop p = new pcsop();
                     p.partnerid = adat.p.partnerid;

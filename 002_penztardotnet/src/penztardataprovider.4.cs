@@ -100,7 +100,7 @@ namespace penztardotnet
             {
                 Listaparams par = parx;
                 bool bbreak = false;
-                kontir_elsoEntities _wkdc = new kontir_elsoEntities(ConnString);
+                using kontir_elsoEntities _wkdc = new kontir_elsoEntities(ConnString);
                 var userId = Convert.ToInt32(prgvar.Aktuseradat.kruserid);
                 bool result = true;
                 string _idrange = GetIdoszakParam((int)parx.idoszak_azonosito);

@@ -107,7 +107,7 @@ namespace penztardotnet
             try
             {
 
-                kontir_elsoEntities wkdc = new kontir_elsoEntities(ConnString);
+                using kontir_elsoEntities wkdc = new kontir_elsoEntities(ConnString);
                 List<kruser> userek = new List<kruser>();
                 if (!string.IsNullOrEmpty(pass))
                 { userek = wkdc.kruser.Where(a => a.accnev == unev && a.jelszo == pass).ToList(); } else

@@ -173,7 +173,7 @@ namespace penztardotnet
             try
             {
                 short? WRet = 0;
-                kontir_elsoEntities _wkdc = new kontir_elsoEntities(ConnString);
+                using kontir_elsoEntities _wkdc = new kontir_elsoEntities(ConnString);
                 if (newormodi == (short)MuvFajta.New)
                 {
                     adat.jelszo = IsNull(adat.jelszo);
@@ -198,12 +198,13 @@ namespace penztardotnet
                 if (newormodi == (short)MuvFajta.Torol)
                 {
                     WRet = 0;
-                    var WStr = "SELECT name FROM sys.Tables";
+                    // Every table with a kruserid column but the user table itself.
+                    var WStr = "SELECT name FROM sys.Tables WHERE name <> 'kruser' AND COL_LENGTH(name, 'kruserid') IS NOT NULL";
                     var WTablak = _wkdc.Database.SqlQuery<string>(WStr);
                     int? WDarab = 0;
                     foreach (var item in WTablak)
                     {
-                        // Sums the matching-row counts over every table listed in sys.Tables. The
+                        // Sums the matching-row counts over those tables. The
                         // user row is removed only when that sum is 0, and the method then returns
                         // 1; otherwise it returns 0 and nothing is deleted.
                         var WStr1 = @"SELECT CAST( COUNT(*) as int) from " + item + @" Where kruserid= " + adat.kruserid.ToString();

@@ -15,7 +15,7 @@ namespace penztardotnet
         
         public List<PartnerDisplay> GetAllPartnerDisplayKontirozashoz(short szur, short ord, int pcsid, List<PartnerDisplay> res = null)
         {
-            kontir_elsoEntities db = new kontir_elsoEntities(ConnString);
+            using kontir_elsoEntities db = new kontir_elsoEntities(ConnString);
             List<PartnerDisplay> retval = null;
             // When the caller passes a list, that same instance is cleared and refilled and
             // returned, so any earlier contents are lost.
@@ -60,11 +60,11 @@ namespace penztardotnet
                         // The pairs are filtered so that only partners with a pcsop row whose
                         // pcstipid equals pcsid are kept. A partner appears once for each such
                         // matching row.
-                        partnerek = (from c in db.partner from p in wkdc.pcsop select new { c, ppcsop = p }).Where(x => x.c.megjelenik == 1 && x.c.partnerid == x.ppcsop.partnerid && x.ppcsop.pcstipid == pcsid).OrderBy(x => x.c.partnerid).Select(x => x.c).ToList();
+                        partnerek = (from c in db.partner from p in db.pcsop select new { c, ppcsop = p }).Where(x => x.c.megjelenik == 1 && x.c.partnerid == x.ppcsop.partnerid && x.ppcsop.pcstipid == pcsid).OrderBy(x => x.c.partnerid).Select(x => x.c).ToList();
                     }
                     else
                     {
-                        partnerek = (from c in db.partner from p in wkdc.pcsop select new { c, ppcsop = p }).Where(x => x.c.megjelenik == 1 && x.c.partnerid == x.ppcsop.partnerid && x.ppcsop.pcstipid == pcsid).OrderBy(x => x.c.nev1).ThenBy(x => x.c.nev2).Select(x => x.c).ToList();
+                        partnerek = (from c in db.partner from p in db.pcsop select new { c, ppcsop = p }).Where(x => x.c.megjelenik == 1 && x.c.partnerid == x.ppcsop.partnerid && x.ppcsop.pcstipid == pcsid).OrderBy(x => x.c.nev1).ThenBy(x => x.c.nev2).Select(x => x.c).ToList();
                     }
 
                 }
@@ -73,11 +73,11 @@ namespace penztardotnet
                     if (ord != 0)
                     {
   
-                        partnerek = (from c in db.partner from p in wkdc.pcsop select new { c, ppcsop = p }).Where(x => x.c.partnerid == x.ppcsop.partnerid && x.ppcsop.pcstipid == pcsid).OrderBy(x => x.c.partnerid).Select(x => x.c).ToList();
+                        partnerek = (from c in db.partner from p in db.pcsop select new { c, ppcsop = p }).Where(x => x.c.partnerid == x.ppcsop.partnerid && x.ppcsop.pcstipid == pcsid).OrderBy(x => x.c.partnerid).Select(x => x.c).ToList();
                     }
                     else
                     {
-                        partnerek = (from c in db.partner from p in wkdc.pcsop select new { c, ppcsop = p }).Where(x => x.c.partnerid == x.ppcsop.partnerid && x.ppcsop.pcstipid == pcsid).OrderBy(x => x.c.nev1).ThenBy(x => x.c.nev2).Select(x => x.c).ToList();
+                        partnerek = (from c in db.partner from p in db.pcsop select new { c, ppcsop = p }).Where(x => x.c.partnerid == x.ppcsop.partnerid && x.ppcsop.pcstipid == pcsid).OrderBy(x => x.c.nev1).ThenBy(x => x.c.nev2).Select(x => x.c).ToList();
                     }
                 }
             }

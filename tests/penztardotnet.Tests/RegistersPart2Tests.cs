@@ -96,7 +96,8 @@ namespace penztardotnet.Tests
                 db.penztarfej.Add(new penztarfej { partnerid = id, bdatum = DateTime.Today, bido = DateTime.Now });
                 db.SaveChanges();
             }
-            var torol = new PartnerModiAdat { p = new partner { partnerid = id } };
+            // A delete with a group chosen adds no group row.
+            var torol = new PartnerModiAdat { p = new partner { partnerid = id }, pcstipid = vevo };
             Assert.Equal(0, p.PartnerMuv(null, torol, 2));
             Assert.Single(p.GetAllPartnerDisplay(0, 0, 0));
             using (var db = new kontir_elsoEntities())
