@@ -19,7 +19,7 @@ namespace dotnetcommon
                     $"datumtol=&datumig=&" +
                     $"valuta={Curr}";
                 HttpWebRequest MyRequest = WebRequest.Create(S) as HttpWebRequest;
-                HttpWebResponse MyResponse = MyRequest.GetResponse() as HttpWebResponse;
+                using HttpWebResponse MyResponse = MyRequest.GetResponse() as HttpWebResponse;
                 XmlDocument MyDoc = new XmlDocument();
                 // A null resolver stops external DTDs and entities in the response from being
                 // fetched.

@@ -67,7 +67,7 @@ namespace dotnetcommon
                 // reports nothing.
                 if (checkBoxRead.IsChecked == true)
                 {
-                    IBelreVan fvSrv = new BelreVanClient();
+                    using BelreVanClient fvSrv = new BelreVanClient();
                     // Reuses the download request, switching Tipus to 1 and attaching the
                     // newsletter id to mark it as read.
                     Nwr.Datum = DateTime.Now;

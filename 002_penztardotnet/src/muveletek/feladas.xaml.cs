@@ -51,6 +51,8 @@ namespace penztardotnet.muveletek
             hppenztar selectedpenztar = comboBoxpenztarak.SelectedItem as hppenztar;
             // Without a selected desk the button does nothing and gives no message.
             if (selectedpenztar == null) return;
+            if (datumtol.SelectedDate == null) { MessageBox.Show("Kezdődátum nem lehet üres!"); return; }
+            if (datumig.SelectedDate == null) { MessageBox.Show("Végdátum nem lehet üres!"); return; }
             SaveFileDialog savefiledialog = new SaveFileDialog();
             savefiledialog.DefaultExt = ".xls";
             savefiledialog.FileName = "export_" + DateTime.Today.ToString(ConstList.fullhungdate) + ".xls";

@@ -50,13 +50,13 @@ namespace penztardotnet.parameterek
         }
 
         /// <summary>
-        /// The first load skips the prompt because hpparam is still empty. After that, pending
+        /// The first load skips the prompt because no period is loaded yet. After that, pending
         /// edits are read back first so they can be offered for saving before the new period
         /// replaces them.
         /// </summary>
         private void comboBoxidoszak_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (!String.IsNullOrEmpty(hpparam))
+            if (idoszak_azonosito != 0)
             {
                 ertekvesz();
                 if (hpparam != hpparam_save)

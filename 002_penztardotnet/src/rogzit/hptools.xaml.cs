@@ -665,9 +665,9 @@ namespace penztardotnet.rogzit
         }
         private void btstnew_Click(object sender, RoutedEventArgs e)
         {
-            // A blank hidden id parses to 0, which matches no item, so the method returns without
-            // entering insert mode.
-            penztarteteldisplay dsp = (dgItemsbiz.ItemsSource as List<penztarteteldisplay>).Find(x => x.hptetelid == Convert.ToInt32(hptetelid.Text));
+            // The hidden id starts at 0, which matches no item, so without a loaded item the
+            // method returns without entering insert mode.
+            penztarteteldisplay dsp = (dgItemsbiz.ItemsSource as List<penztarteteldisplay>)?.Find(x => x.hptetelid == Convert.ToInt32(hptetelid.Text));
             if (dsp == null) return;
             penztarfejdisplay_gridhez fejadat = dgItemsfej.SelectedItem as penztarfejdisplay_gridhez;
             if (fejadat == null) return;
@@ -688,7 +688,7 @@ namespace penztardotnet.rogzit
         }
         private void btsOk_Click(object sender, RoutedEventArgs e)
         {
-            penztarteteldisplay dsp = (dgItemsbiz.ItemsSource as List<penztarteteldisplay>).Find(x => x.hptetelid == Convert.ToInt32(hptetelid.Text));
+            penztarteteldisplay dsp = (dgItemsbiz.ItemsSource as List<penztarteteldisplay>)?.Find(x => x.hptetelid == Convert.ToInt32(hptetelid.Text));
             if (dsp == null) return;
             penztarfejdisplay_gridhez fejadat = (dgItemsfej.ItemsSource as List<penztarfejdisplay_gridhez>).Find(x => x.penztarfejid == aktpenztarfejid);
             if (fejadat == null) return;
@@ -993,7 +993,7 @@ namespace penztardotnet.rogzit
                     strproc.Vevovagyszallito_e(adat.s25, "vevo", iid, string.Empty) : false;
                 penztars40.partnerid = badat.partnerid.GetValueOrDefault();
                 penztars40.fsz = adat.s25;
-                penztars40.IsEnabled = badat.partnerid != 0 && k;
+                penztars40.IsEnabled = badat.partnerid.GetValueOrDefault() != 0 && k;
                 penztars40.devizabiz = Devpenztar_e;
                 penztars40.iid = iid;
                 // A customer account takes a reference number instead of a VAT account.

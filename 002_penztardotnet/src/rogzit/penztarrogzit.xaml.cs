@@ -885,7 +885,7 @@ namespace penztardotnet.rogzit
 #pragma warning disable 612, 618
                 // A reference can be chosen only for a customer or supplier account with a partner
                 // set on the item.
-                penztars40.IsEnabled = badat.partnerid != 0 && penztarvan_e;
+                penztars40.IsEnabled = badat.partnerid.GetValueOrDefault() != 0 && penztarvan_e;
 #pragma warning restore 612, 618
                 penztars40.devizabiz = Devpenztar_e;
                 penztars40.iid = iid;
@@ -1008,7 +1008,7 @@ namespace penztardotnet.rogzit
             {
                 // Escape closes the open lookup popups before cancelling, so no popup stays over
                 // the reset form.
-                if ((State == kontirstate.koNorm) || (State == kontirstate.koBizIns) || (State == kontirstate.koBizModi) || (State == kontirstate.koKontIns) || (State == kontirstate.koKontModi))
+                if ((State == kontirstate.koNorm) || (State == kontirstate.koBizIns) || (State == kontirstate.koBizModi) || (State == kontirstate.koKontIns) || (State == kontirstate.koKontModi) || (State == kontirstate.koBizKontIns))
                 {
                     PopupsClose(gridfej);
                     PopupsClose(gridpenztar);

@@ -63,10 +63,12 @@ namespace penztardotnet.torzsek
             if ((this.dgItems.ItemsSource as List<cimlet>).Count > 0)
             {
                 // A nonzero certek means a save just happened, so the row with that value is
-                // reselected. Zero, which a delete sets, falls back to the first row.
+                // reselected, once. Zero, which a delete or an earlier refresh sets, falls back to
+                // the first row.
                 if (certek != 0)
                 {
                     cimlet rec = (this.dgItems.ItemsSource as List<cimlet>).Find(x => x.devrovnev == aktd.devrovnev && x.certek == certek);
+                    certek = 0;
                     if (rec != null)
                     {
                         this.dgItems.SelectedItem = rec;
