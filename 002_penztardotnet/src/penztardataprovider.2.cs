@@ -354,7 +354,6 @@ namespace penztardotnet
                                 {
                                     var mezonev=mezo.Attribute("nev").Value;
                                     var mezoval=mezo.Value;      
-                                    mezoval = mezoval.MindStringCsere("\'", "\'\'");
                                         
                                     // Column names are bracketed, with any closing bracket doubled
                                     // inside the name.
@@ -397,11 +396,11 @@ namespace penztardotnet
                                 strmezovalues = strmezovalues.Substring(0,strmezovalues.Length-1);
                                 if(mytable!="USU")
                                 {
-                                    strvalues = str_ins + strmezonev +") values  (" + strmezovalues +")";
+                                    strvalues = str_ins + strmezonev +") values  (" + id.ToString() + "," + strmezovalues +")";
                                 }
                                 else
                                 {
-                                    strvalues=  str_ins +  strmezovalues + ", " + id.ToString() + ")";
+                                    strvalues=  str_ins + id.ToString() + ", " + strmezovalues + ")";
                                 }
                                 _wkdc.Database.ExecuteSqlCommand(strvalues, parameters.ToArray());
                             }
@@ -464,7 +463,7 @@ namespace penztardotnet
             // This lists every user table with an idoszak_azonosito column, except INTERF and
             // Report_customparam, and deletes this period's rows from each. No transaction is
             // opened here.
-            string parstring=@"select name from dbo.sysobjects, master..syscolumns
+            string parstring=@"select name from dbo.sysobjects, dbo.syscolumns
                                 where sysobjects.id = syscolumns.id and xtype = 'U' 
                                 and COL_NAME(syscolumns.id, syscolumns.colid)='idoszak_azonosito' and sysobjects.name not in('INTERF','Report_customparam')";
             DbRawSqlQuery<string> ujadat=_wkdc.Database.SqlQuery<string>(parstring);
