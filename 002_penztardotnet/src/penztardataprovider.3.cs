@@ -121,17 +121,15 @@ namespace penztardotnet
                         TableAtrrditle.Value = item;
                         TableRootNode.Attributes.Append(TableAtrrditle);
                         root.AppendChild(TableRootNode);
-                        // Returns one entry per column of the table. Names of text and char
-                        // columns come back wrapped in single quotes, and other names come back
-                        // bare.
-                        var mezok = ctx.Database.SqlQuery<string>("select (case when (charindex('text',[data_type]) > 0 or  charindex('char',[data_type]) > 0) then ''''  + [COLUMN_NAME] + '''' else [COLUMN_NAME] end) as a from [INFORMATION_SCHEMA].[COLUMNS]  WHERE TABLE_NAME=@tablanev", new SqlParameter("@tablanev", item));
+                        // Returns one entry per column of the table: its bare name.
+                        var mezok = ctx.Database.SqlQuery<string>("select [COLUMN_NAME] as a from [INFORMATION_SCHEMA].[COLUMNS]  WHERE TABLE_NAME=@tablanev", new SqlParameter("@tablanev", item));
                         string kapcsos = string.Empty;
                         foreach (var mezo in mezok)
                         {
                             // Every column is converted to nvarchar(2000), so longer values are
-                            // cut to 2000 characters. Columns id and nev give
-                            // "convert(nvarchar(2000),id),convert(nvarchar(2000),'nev'),".
-                            kapcsos = kapcsos + "convert(nvarchar(2000)," + mezo + "),";
+                            // cut to 2000 characters, and keeps its own name as alias. Columns id and
+                            // nev give "convert(nvarchar(2000),id) as id,convert(nvarchar(2000),nev) as nev,".
+                            kapcsos = kapcsos + "convert(nvarchar(2000)," + mezo + ") as " + mezo + ",";
                         }
                         // Strips the trailing comma. An unknown table name yields no columns, so
                         // Substring throws and the export returns false.
@@ -289,9 +287,9 @@ namespace penztardotnet
             q += "hiv.fizmod_id as fizmod ,";
             q += "hiv.szallszam as szallszam ,";
             q += "hiv.hatarid as hatarid";
-            q += " FROM  dbo.hiv INNER JOIN";
-            q += "dbo.hivfej hfej ON dbo.hiv.hivtipus = dbo.hfej.fk_hivatal AND dbo.hiv.utalvanyszam = dbo.hfej.fk_utsz  INNER JOIN";
-            q += "dbo.szlaalanyok sz ON dbo.hiv.partner_id = sz.partner_id LEFT JOIN";
+            q += " FROM  dbo.hiv INNER JOIN ";
+            q += "dbo.hivfej hfej ON dbo.hiv.hivtipus = hfej.fk_hivatal AND dbo.hiv.utalvanyszam = hfej.fk_utsz  INNER JOIN ";
+            q += "dbo.szlaalanyok sz ON dbo.hiv.partner_id = sz.partner_id LEFT JOIN ";
             q += "dbo.partnerek p ON sz.szlap=p.partner_id";
             q += " WHERE";
             q += "  (hiv.partner_id = @p0) AND ";
@@ -327,9 +325,9 @@ namespace penztardotnet
             q += "hiv.fizmod_id as fizmod ,";
             q += "hiv.szallszam as szallszam ,";
             q += "hiv.hatarid as hatarid";
-            q += " FROM  dbo.hiv INNER JOIN";
-            q += "dbo.hivfej hfej ON dbo.hiv.hivtipus = dbo.hfej.fk_hivatal AND dbo.hiv.utalvanyszam = dbo.hfej.fk_utsz INNER JOIN";
-            q += "dbo.szlaalanyok sz ON dbo.hiv.partner_id = sz.partner_id LEFT JOIN";
+            q += " FROM  dbo.hiv INNER JOIN ";
+            q += "dbo.hivfej hfej ON dbo.hiv.hivtipus = hfej.fk_hivatal AND dbo.hiv.utalvanyszam = hfej.fk_utsz INNER JOIN ";
+            q += "dbo.szlaalanyok sz ON dbo.hiv.partner_id = sz.partner_id LEFT JOIN ";
             q += "dbo.partnerek p ON sz.szlap=p.partner_id";
             q += " WHERE";
             q += "  (hiv.partner_id = @p0) AND ";
