@@ -113,7 +113,6 @@ namespace penztardotnet
                 xdoc.AppendChild(root);
                 using (kontir_elsoEntities ctx = new kontir_elsoEntities(prgvar.EFConnectionString))
                 {
-                    var oc = ((IObjectContextAdapter)ctx).ObjectContext;
                     foreach (var item in tablak)
                     {
                         XmlNode TableRootNode = xdoc.CreateElement("Tabla");
@@ -135,9 +134,13 @@ namespace penztardotnet
                         // Substring throws and the export returns false.
                         kapcsos = kapcsos.Substring(0, kapcsos.Length - 1);
                         
-                        ObjectQuery<DbDataRecord> lista = new ObjectQuery<DbDataRecord>("Select " + kapcsos + " from " + item + " where idoszak_id=@idoszak_id", oc);
-                        lista.Parameters.Add(new System.Data.Entity.Core.Objects.ObjectParameter("idoszak_id", id));
-                        foreach (DbDataRecord rekord in lista)
+                        // The statement is T-SQL, so it runs on the store connection; the reader
+                        // closes the connection once it has been read to its end.
+                        DbCommand lista = ctx.Database.Connection.CreateCommand();
+                        lista.CommandText = "Select " + kapcsos + " from " + item + " where idoszak_id=@idoszak_id";
+                        lista.Parameters.Add(new SqlParameter("@idoszak_id", id));
+                        ctx.Database.Connection.Open();
+                        foreach (DbDataRecord rekord in lista.ExecuteReader(System.Data.CommandBehavior.CloseConnection))
                         {
                                 XmlNode recordRootNode = xdoc.CreateElement("Rekord");
                                 TableRootNode.AppendChild(recordRootNode);
