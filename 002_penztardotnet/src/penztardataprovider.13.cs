@@ -279,6 +279,7 @@ namespace penztardotnet
                     {
                         System.IO.MemoryStream strm = new System.IO.MemoryStream();
                         iconres.Save(strm);
+                        strm.Position = 0;
                         IconBitmapDecoder dc = new IconBitmapDecoder(strm, BitmapCreateOptions.None, BitmapCacheOption.Default);
                         bms = dc.Frames[0];
                     }

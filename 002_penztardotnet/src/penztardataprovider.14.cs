@@ -53,8 +53,7 @@ namespace penztardotnet
             var ujlist = (from d in wkdc.dokumentumok
                           from dk in wkdc.dockat
                           where (d.dokid == dk.dokid) && dk.kategoriaid == adat.id && d.ev != 0
-                          orderby d.ev
-                          select new { d.ev }).Distinct();
+                          select new { d.ev }).Distinct().OrderBy(x => x.ev);
             // Existing children are kept here, so each call appends its years.
             if (adat.Children == null)
                 adat.Children = new List<dokTreeAdat>();
