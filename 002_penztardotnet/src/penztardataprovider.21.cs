@@ -288,9 +288,16 @@ namespace penztardotnet
                                 pdflistafejlecekkitolt(_wkdc, ref PDFReport, par, idoszak_tol_ig);
                             }
                             int ii = 1;
-                            // PDF cells are filled from result2, in query order.
-                            foreach (var item in result2)
+                            // PDF cells are filled from res3, in the order chosen above.
+                            foreach (var item in res3)
                             {
+                                // A cancel stops the list here and makes the method return false.
+                                if (bw.CancellationPending)
+                                {
+                                    we.Cancel = true;
+                                    bbreak = true;
+                                    return;
+                                }
                                 if (par.output == 0)
                                 {
                                     switch (par.tipus)
@@ -339,7 +346,7 @@ namespace penztardotnet
                                     b1 = false;
                                 }
                                 j++;
-                                if (ii >= 2) setBarTitle("Listáz " + j + "/" + jxx);
+                                setBarTitle("Listáz " + j + "/" + jx);
                             }
                         }
                     }, new ProgressDialogSettings(true, true, false));

@@ -98,6 +98,7 @@ namespace penztardotnet
                                   if (par.output == Printout.PDF)
                                   {
                                       Int16 x_n = 0;
+                                      PDFReport.Cellamodi(j, x_n++, felb.felbonttipid.ToString());
                                       PDFReport.Cellamodi(j, x_n++, felb.fbontnev);
                                       PDFReport.Cellamodi(j, x_n++, felb.fbontleiras);
                                       j++;
@@ -116,6 +117,7 @@ namespace penztardotnet
                                   if (par.output == Printout.CSV)
                                   {
                                       Int16 x_i = 1;
+                                      csv.Cellamodi(x_i++, felb.felbonttipid, csvCellState.texString);
                                       csv.Cellamodi(x_i++, felb.fbontnev, csvCellState.texString);
                                       csv.Cellamodi(x_i++, felb.fbontleiras, csvCellState.texString);
                                       csv.Write();

@@ -105,13 +105,14 @@ namespace penztardotnet
                         }
                         else
                         {
-                            // The loop variable is copied so each queued UI action reads its own
-                            // row and not the final value of i.
+                            // The loop variable is copied so each UI action reads its own row
+                            // and not the final value of i.
                             int index = i;
-                            // Report and CSV writes are queued to the main window's dispatcher
-                            // rather than run on the worker thread.
+                            // Report and CSV writes run on the main window's dispatcher, and the
+                            // worker waits for each row, so every row is written before the
+                            // report is finalised and saved below.
                             Dispatcher uiDispatcher = Application.Current.MainWindow.Dispatcher;
-                            uiDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                            uiDispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
                                 if (par.output == 0)
                                 {
@@ -358,8 +359,7 @@ namespace penztardotnet
             kerdarab += " ) negyediksint ";
             kerdarab += " from fokonyvitorzsertek m ";
             kerdarab += " where m.isid = @p1 ";
-            var op = wkdcy.Database.SqlQuery<fokonyvitorzsertek>(kerdarab,
-                new System.Data.SqlClient.SqlParameter("P1", iid));
+            var op = wkdcy.Database.SqlQuery<fokonyvitorzsertek>(kerdarab, iid, iid);
             return (op.ToList());
 
         }
