@@ -18,7 +18,7 @@ namespace penztardotnet
         /// </summary>
         public List<kontirsavdisplay> GetAllKontirsavbizonylathoz(int bizonylatid, Int16 konyvtip, string jelleg, string pbiz)
         {
-            var wkdc = new kontir_elsoEntities(ConnString);
+            using var wkdc = new kontir_elsoEntities(ConnString);
             List<kontirsavdisplay> osszeskontir = new List<kontirsavdisplay>();
             Int16 sorsz;
 
@@ -109,7 +109,7 @@ namespace penztardotnet
         /// </summary>
         public List<kontirsavdisplay> GetAllKontirsavbizonylathozArchiv(int bizonylatid, Int16 konyvtip, string jelleg)
         {
-            var wkdc = new kontir_elsoEntities(ConnString);
+            using var wkdc = new kontir_elsoEntities(ConnString);
             List<kontirsavdisplay> osszeskontir = new List<kontirsavdisplay>();
 
             var KontirsavQuery = wkdc.kontirsav
@@ -182,7 +182,7 @@ namespace penztardotnet
         /// </summary>
         public List<kontirsavdisplay> GetAllKontirsavpluszkontirsavrbizonylathoz(int bizonylatid)
         {
-            var wkdc = new kontir_elsoEntities(ConnString);
+            using var wkdc = new kontir_elsoEntities(ConnString);
             List<kontirsavdisplay> osszeskontir = new List<kontirsavdisplay>();
 
             // This method applies no konyvtip or jelleg filter, so every line of the voucher is
@@ -265,10 +265,10 @@ namespace penztardotnet
             // In T mode, T sums only rows whose pbiz starts with fsz; in K mode, only rows whose
             // pbiz does not. Either way a row counts +devarf when szamlaszam equals fsz, otherwise
             // -devarf. A matched szamlaszamell row with devarf -500 therefore adds +500.
-            sqlstr = sqlstr + "SUM(case left(pbiz,1) when @fsz then (case '" + icsop + "' when 'T' then case szamlaszam when @fsz then devarf else devarf*-1     end else 0 end) else (case '" + icsop + "' when 'T' then 0 else case szamlaszam when @fsz then devarf else devarf*-1  end end) end ) As T,";
+            sqlstr = sqlstr + "isnull(SUM(case left(pbiz,1) when @fsz then (case '" + icsop + "' when 'T' then case szamlaszam when @fsz then devarf else devarf*-1     end else 0 end) else (case '" + icsop + "' when 'T' then 0 else case szamlaszam when @fsz then devarf else devarf*-1  end end) end ),0) As T,";
             // K is the signed total over all matching rows, regardless of which mode icsop
             // selects.
-            sqlstr = sqlstr + "SUM(case szamlaszam when @fsz then devarf else devarf*-1    end ) As K ";
+            sqlstr = sqlstr + "isnull(SUM(case szamlaszam when @fsz then devarf else devarf*-1    end ),0) As K ";
             sqlstr = sqlstr + Environment.NewLine;
             sqlstr = sqlstr + "from banktetel ";
             sqlstr = sqlstr + Environment.NewLine;
@@ -283,8 +283,8 @@ namespace penztardotnet
             // Each ledger table gets an identical block: banktetel, banktetelf, penztartetel and
             // penztartetelf. A change to the sign or filter logic must be repeated in all four.
             sqlstr = sqlstr + "SELECT  2 as nsz,";
-            sqlstr = sqlstr + "SUM(case left(pbiz,1) when @fsz then (case '" + icsop + "' when 'T' then case szamlaszam when @fsz then devarf else devarf*-1     end else 0 end) else (case '" + icsop + "' when 'T' then 0 else case szamlaszam when @fsz then devarf else devarf*-1  end end) end ) As T,";
-            sqlstr = sqlstr + "SUM(case szamlaszam when @fsz then devarf else devarf*-1    end ) As K ";
+            sqlstr = sqlstr + "isnull(SUM(case left(pbiz,1) when @fsz then (case '" + icsop + "' when 'T' then case szamlaszam when @fsz then devarf else devarf*-1     end else 0 end) else (case '" + icsop + "' when 'T' then 0 else case szamlaszam when @fsz then devarf else devarf*-1  end end) end ),0) As T,";
+            sqlstr = sqlstr + "isnull(SUM(case szamlaszam when @fsz then devarf else devarf*-1    end ),0) As K ";
             sqlstr = sqlstr + Environment.NewLine;
             sqlstr = sqlstr + "from banktetelf ";
             sqlstr = sqlstr + Environment.NewLine;
@@ -293,8 +293,8 @@ namespace penztardotnet
             sqlstr = sqlstr + "Union all";
             sqlstr = sqlstr + Environment.NewLine;
             sqlstr = sqlstr + "SELECT  3 as nsz,";
-            sqlstr = sqlstr + "SUM(case left(pbiz,1) when @fsz then (case '" + icsop + "' when 'T' then case szamlaszam when @fsz then devarf else devarf*-1     end else 0 end) else (case '" + icsop + "' when 'T' then 0 else case szamlaszam when @fsz then devarf else devarf*-1  end end) end ) As T,";
-            sqlstr = sqlstr + "SUM(case szamlaszam when @fsz then devarf else devarf*-1    end ) As K ";
+            sqlstr = sqlstr + "isnull(SUM(case left(pbiz,1) when @fsz then (case '" + icsop + "' when 'T' then case szamlaszam when @fsz then devarf else devarf*-1     end else 0 end) else (case '" + icsop + "' when 'T' then 0 else case szamlaszam when @fsz then devarf else devarf*-1  end end) end ),0) As T,";
+            sqlstr = sqlstr + "isnull(SUM(case szamlaszam when @fsz then devarf else devarf*-1    end ),0) As K ";
             sqlstr = sqlstr + Environment.NewLine;
             sqlstr = sqlstr + "from penztartetel ";
             sqlstr = sqlstr + Environment.NewLine;
@@ -303,8 +303,8 @@ namespace penztardotnet
             sqlstr = sqlstr + "Union all";
             sqlstr = sqlstr + Environment.NewLine;
             sqlstr = sqlstr + "SELECT  4 as nsz,";
-            sqlstr = sqlstr + "SUM(case left(pbiz,1) when @fsz then (case '" + icsop + "' when 'T' then case szamlaszam when @fsz then devarf else devarf*-1     end else 0 end) else (case '" + icsop + "' when 'T' then 0 else case szamlaszam when @fsz then devarf else devarf*-1  end end) end ) As T,";
-            sqlstr = sqlstr + "SUM(case szamlaszam when @fsz then devarf else devarf*-1    end ) As K ";
+            sqlstr = sqlstr + "isnull(SUM(case left(pbiz,1) when @fsz then (case '" + icsop + "' when 'T' then case szamlaszam when @fsz then devarf else devarf*-1     end else 0 end) else (case '" + icsop + "' when 'T' then 0 else case szamlaszam when @fsz then devarf else devarf*-1  end end) end ),0) As T,";
+            sqlstr = sqlstr + "isnull(SUM(case szamlaszam when @fsz then devarf else devarf*-1    end ),0) As K ";
             sqlstr = sqlstr + Environment.NewLine;
             sqlstr = sqlstr + "from penztartetelf ";
             sqlstr = sqlstr + Environment.NewLine;
@@ -315,7 +315,7 @@ namespace penztardotnet
             // The fifth row adds the stored cash stock for the period into K. Its T is fixed at 0.
             sqlstr = sqlstr + "SELECT  5 as nsz,";
             sqlstr = sqlstr + " 0 As T, ";
-            sqlstr = sqlstr + "Sum(penztarkeszlet.kesz) as K ";
+            sqlstr = sqlstr + "isnull(Sum(penztarkeszlet.kesz),0) as K ";
             sqlstr = sqlstr + Environment.NewLine;
             sqlstr = sqlstr + "from penztarkeszlet ";
             sqlstr = sqlstr + Environment.NewLine;
@@ -325,12 +325,12 @@ namespace penztardotnet
 
             // A null fsz is sent as an empty string, because the parameter needs a value.
             var PBEgyenlegQuery = wkdc.Database.SqlQuery<PBEgyenleg>(sqlstr, new SqlParameter("@fsz", fsz ?? string.Empty));
-            // Each row overwrites T and K, so egyi ends up holding only the values of the last row
-            // returned. If no row comes back, egyi keeps whatever it held before.
+            // The five rows are added to T and K, as in PBEgyenlegszamol_rogzitobol, so the caller
+            // starts them at zero or at a carried-forward balance.
             foreach (PBEgyenleg ekontirsav in PBEgyenlegQuery)
             {
-                egyi.T = ekontirsav.T;
-                egyi.K = ekontirsav.K;
+                egyi.T += ekontirsav.T;
+                egyi.K += ekontirsav.K;
             }
         }
 

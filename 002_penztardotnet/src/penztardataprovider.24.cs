@@ -22,18 +22,18 @@ namespace penztardotnet
             devnem = strproc.Penztarvagybank_e(fsz, "45-Devizapénztár-kimutatás", iid, "") ? "DEV" : "HUF";
             sql = "select  sum(t) from pbforgalom where hivszam ='" + devnem + "' and fsz=@fsz and kruserid= " + prgvar.Aktuseradat.kruserid.ToString() + " and banknembizonylat = " + iid.ToString();
             // A null fsz is sent as an empty string, so it matches only rows whose fsz is empty.
-            System.Data.Entity.Infrastructure.DbRawSqlQuery<decimal> r = wkdc.Database.SqlQuery<decimal>(sql, new SqlParameter("@fsz", fsz ?? string.Empty));
+            System.Data.Entity.Infrastructure.DbRawSqlQuery<decimal?> r = wkdc.Database.SqlQuery<decimal?>(sql, new SqlParameter("@fsz", fsz ?? string.Empty));
             // T and K are added to, not assigned. The caller must start them at zero or at a
-            // carried-forward balance.
+            // carried-forward balance. With no matching row the sum is NULL and adds nothing.
             foreach (var itm in r)
             {
-                egyi.T += itm;
+                egyi.T += itm.GetValueOrDefault();
             }
             sql = "select  sum(k) from pbforgalom where hivszam ='" + devnem + "' and fsz=@fsz and kruserid= " + prgvar.Aktuseradat.kruserid.ToString() + " and banknembizonylat = " + iid.ToString();
-            System.Data.Entity.Infrastructure.DbRawSqlQuery<decimal> rk = wkdc.Database.SqlQuery<decimal>(sql, new SqlParameter("@fsz", fsz ?? string.Empty));
+            System.Data.Entity.Infrastructure.DbRawSqlQuery<decimal?> rk = wkdc.Database.SqlQuery<decimal?>(sql, new SqlParameter("@fsz", fsz ?? string.Empty));
             foreach (var itm in rk)
             {
-                egyi.K += itm;
+                egyi.K += itm.GetValueOrDefault();
             }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
