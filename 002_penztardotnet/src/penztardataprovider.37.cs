@@ -185,13 +185,13 @@ namespace penztardotnet
             // Clears every cell up to the current column count so values left over from the last
             // data row do not show up on the carry-forward row.
             for (int i = 0; i < PDFReport.r[1].oszlopokszama; i++) PDFReport.r[1].adat[i] = "";
-            PDFReport.r[1].cfontsstyle[3] = 2;
-            PDFReport.r[1].cfontsstyle[4] = 2;
-            PDFReport.r[1].cfontsstyle[5] = 2;
-            PDFReport.r[1].cfontsstyle[6] = 2;
             // The short report has an extra "Pénztárjel" column at index 2, so every total cell
             // sits one column further right; megjsorszam is that shift, 0 or 1.
             if (par.reszletes) megjsorszam = 0; else megjsorszam = 1;
+            PDFReport.r[1].cfontsstyle[3 + megjsorszam] = 2;
+            PDFReport.r[1].cfontsstyle[4 + megjsorszam] = 2;
+            PDFReport.r[1].cfontsstyle[5 + megjsorszam] = 2;
+            PDFReport.r[1].cfontsstyle[6 + megjsorszam] = 2;
 
             PDFReport.r[1].adat[3 + megjsorszam] = "Á T V I T T ==> ";
 
@@ -206,10 +206,10 @@ namespace penztardotnet
             par.kossz = 0;
               
             PDFReport.TablazatSorRajzol(1, b1);
-            PDFReport.r[1].cfontsstyle[3] = 0;
-            PDFReport.r[1].cfontsstyle[4] = 0;
-            PDFReport.r[1].cfontsstyle[5] = 0;
-            PDFReport.r[1].cfontsstyle[6] = 0;
+            PDFReport.r[1].cfontsstyle[3 + megjsorszam] = 0;
+            PDFReport.r[1].cfontsstyle[4 + megjsorszam] = 0;
+            PDFReport.r[1].cfontsstyle[5 + megjsorszam] = 0;
+            PDFReport.r[1].cfontsstyle[6 + megjsorszam] = 0;
             for (int i = 0; i < PDFReport.r[1].oszlopokszama; i++) PDFReport.r[1].adat[i] = "";
 
             if (par.devrovnev == "Valuta")
@@ -223,9 +223,9 @@ namespace penztardotnet
                 PDFReport.r[2].szelesseg[0] = 90; PDFReport.r[2].igazitas[0] = 2;
                 PDFReport.r[2].szelesseg[1] = 10; PDFReport.r[2].igazitas[1] = 2;
 
-                PDFReport.r[2].adat[0] = "Napi kerekítési összesített összeg:"; PDFReport.r[2].adat[1] = String.Format(prgvar.numformat, par.bevetkerekossz);
+                PDFReport.r[2].adat[0] = "Napi kerekítési összesített összeg (bevétel):"; PDFReport.r[2].adat[1] = String.Format(prgvar.numformat, par.bevetkerekossz);
                 PDFReport.TablazatSorRajzol(2, false);
-                PDFReport.r[2].adat[0] = "Napi kerekítési összesített összeg:"; PDFReport.r[2].adat[1] = String.Format(prgvar.numformat, par.kiadkerekossz);
+                PDFReport.r[2].adat[0] = "Napi kerekítési összesített összeg (kiadás):"; PDFReport.r[2].adat[1] = String.Format(prgvar.numformat, par.kiadkerekossz);
                 PDFReport.TablazatSorRajzol(2, false);
 
                 if (utolso)

@@ -35,9 +35,9 @@ namespace penztardotnet
             {
                 BackgroundWorker bw = (BackgroundWorker)s;
                 int a = 0;
-                // First() throws on an empty collection, so this list needs at least one account.
-                // Substring(0, 1) also needs every f01 to hold at least one character.
-                string b = observable.First().f01.Substring(0, 1);
+                // An empty collection leaves b null and skips the loop. Substring(0, 1) needs every
+                // f01 to hold at least one character.
+                string b = observable.FirstOrDefault()?.f01.Substring(0, 1);
                 foreach(szamlatukor i in observable)
                 {
                     if(par.output == 0)
@@ -89,8 +89,9 @@ namespace penztardotnet
             };
             brWorker.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs we)
             {
-                // The output is finished only when the loop was not stopped by cancellation.
-                if(!bbreak)
+                // The output is finished only when the loop was neither stopped by cancellation
+                // nor ended by an error.
+                if(!bbreak && we.Error == null)
                 {
                     vege(par.output);
                 }
@@ -206,7 +207,7 @@ namespace penztardotnet
             };
             brWorker.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs we)
             {
-                if(!bbreak)
+                if(!bbreak && we.Error == null)
                 {
                     vege(par.output);
                 }
