@@ -114,7 +114,7 @@ namespace penztardotnet
             // BETWEEN includes both ends, so entries dated exactly on @datumtol or @datumig are
             // counted.
             b = b + "          AND CNT.Datum BETWEEN  " + Environment.NewLine;
-            b = b + "           @datumtol  " + Environment.NewLine;
+            b = b + "           @datumtol AND " + Environment.NewLine;
             b = b + "           @datumig  " + Environment.NewLine;
             // UNION ALL keeps duplicate rows. Two equal amounts from different branches are
             // therefore both added to the sum, not collapsed into one.
@@ -176,7 +176,7 @@ namespace penztardotnet
             b = b + " and CNT.Torolt='N'" + Environment.NewLine;
             b = b + "          AND CNT.dg_tipusa <> 'WORK'" + Environment.NewLine;
             b = b + "          AND CNT.Datum BETWEEN " + Environment.NewLine;
-            b = b + "           @datumtol  " + Environment.NewLine;
+            b = b + "           @datumtol AND " + Environment.NewLine;
             b = b + "           @datumig  " + Environment.NewLine;
             b = b + " union all" + Environment.NewLine;
             // Second fixed-label branch, using sorszam 9000 so its rows sort and group apart from
@@ -225,7 +225,7 @@ namespace penztardotnet
             b = b + " and CNT.Torolt='N'" + Environment.NewLine;
             b = b + "          AND CNT.dg_tipusa <> 'WORK'" + Environment.NewLine;
             b = b + "          AND CNT.Datum BETWEEN   " + Environment.NewLine;
-            b = b + "           @datumtol  " + Environment.NewLine;
+            b = b + "           @datumtol AND " + Environment.NewLine;
             b = b + "           @datumig  " + Environment.NewLine;
             // The alias is required because SQL Server rejects an unnamed derived table in FROM.
             b = b + " ) data" + Environment.NewLine;
@@ -234,9 +234,10 @@ namespace penztardotnet
             // alongside the sum.
             b = b + " group by [szamla],rendez3,ragszam,ragszam2,[sorszam],[forras]" + Environment.NewLine;
             b = b + "" + Environment.NewLine;
-            // Database.SqlQuery maps result columns to fokonyvitorzsertek properties by name. Only
-            // the three parameters given here are bound.
-            System.Data.Entity.Infrastructure.DbRawSqlQuery<fokonyvitorzsertek> rawqfe = wkdc.Database.SqlQuery<fokonyvitorzsertek>(b, new SqlParameter("idoszak_azonosito", par.idoszak_azonosito), new SqlParameter("datumtol", par.datumtol), new SqlParameter("datumig", par.datumig));
+            // Database.SqlQuery maps result columns to fokonyvitorzsertek properties by name. The
+            // query runs on cc, the caller's context or wkdc. @aktualisidoszak is the end of the
+            // period par.idoszak_azonosito names (NULL when it has none).
+            System.Data.Entity.Infrastructure.DbRawSqlQuery<fokonyvitorzsertek> rawqfe = cc.Database.SqlQuery<fokonyvitorzsertek>(b, new SqlParameter("idoszak_azonosito", par.idoszak_azonosito), new SqlParameter("datumtol", par.datumtol), new SqlParameter("datumig", par.datumig), new SqlParameter("aktualisidoszak", (object)prgvar.idoszakok.Find(x => x.idoszak_azonosito == par.idoszak_azonosito)?.idoszak_vege ?? DBNull.Value));
             // ToList runs the query immediately, so each call makes one database round trip.
             return rawqfe.ToList();
         }
