@@ -102,7 +102,7 @@ public partial class penztardataprovider
             // A list code of '-1' switches the export-status filter off; any other value must
             // equal EXPORT_STATUS.
             wstr+=" WHERE (@listakod = '-1' OR(F2.EXPORT_STATUS = @listakod)) " + Environment.NewLine;
-            wstr+="AND (@admin_kruserid = '0' OR(KONTEROZO = @kontero_filter " + Environment.NewLine;
+            wstr+="AND (@admin_kruserid = '0' OR(KONTEROZO = @kontero_filter)) " + Environment.NewLine;
             wstr+="ORDER BY mehet, MSZAM, ID " + Environment.NewLine;
         }
         else
@@ -180,7 +180,7 @@ public partial class penztardataprovider
             wstr+="k_fo_eredet, " + Environment.NewLine;
             wstr+="DTIPUSA, " + Environment.NewLine;
             wstr+="devizanem, " + Environment.NewLine;
-            wstr+="devizaarf, " + Environment.NewLine;
+            wstr+="T2.devizaarf, " + Environment.NewLine;
             wstr+="CSBIZONYLAT " + Environment.NewLine;
             wstr+="FROM dbo.FOKONYVITOR AS F2 " + Environment.NewLine;
             // mtipus 1 applies the cost bearer range to FO_KTH1_KOD and 2 to FO_KTH2_KOD. Any
@@ -202,27 +202,27 @@ public partial class penztardataprovider
                 }
             }
             // The khkell and kvkell filters use the same subquery shapes, chosen by khtipus and
-            // kvtipus.
+            // kvtipus, under their own aliases TKH and TKV so that they can join beside T.
             if (par.khkell)
             {
                 if (par.khtipus == 1)
                 {
-                    wstr+="INNER JOIN( SELECT FOKONYVITOR.ID FROM dbo.FOKONYVITOR WHERE(((CONVERT(DATE, FOKONYVITOR.HONATE)) >= @tol)) AND((CONVERT(DATE, FOKONYVITOR.HONATE)) <= @ig) AND Convert(INT, FOKONYVITOR.MSZAM) >= @Mszamtol AND Convert(INT, FOKONYVITOR.MSZAM) <= @Mszamig AND FOKONYVITOR.FO_MKOD_KOD >= @koltseghelytol AND FOKONYVITOR.FO_MKOD_KOD <= @koltseghelyig AND FOKONYVITOR.FO_KTH1_KOD >= @koltsegviselotol AND FOKONYVITOR.FO_KTH1_KOD <= @koltsegviseloig GROUP BY FOKONYVITOR.ID) AS T ON F2.ID = T.ID" + Environment.NewLine;
+                    wstr+="INNER JOIN( SELECT FOKONYVITOR.ID FROM dbo.FOKONYVITOR WHERE(((CONVERT(DATE, FOKONYVITOR.HONATE)) >= @tol)) AND((CONVERT(DATE, FOKONYVITOR.HONATE)) <= @ig) AND Convert(INT, FOKONYVITOR.MSZAM) >= @Mszamtol AND Convert(INT, FOKONYVITOR.MSZAM) <= @Mszamig AND FOKONYVITOR.FO_MKOD_KOD >= @koltseghelytol AND FOKONYVITOR.FO_MKOD_KOD <= @koltseghelyig AND FOKONYVITOR.FO_KTH1_KOD >= @koltsegviselotol AND FOKONYVITOR.FO_KTH1_KOD <= @koltsegviseloig GROUP BY FOKONYVITOR.ID) AS TKH ON F2.ID = TKH.ID" + Environment.NewLine;
                 }
                 if (par.khtipus == 2)
                 {
-                    wstr+="INNER JOIN( SELECT FOKONYVITOR.ID FROM dbo.FOKONYVITOR WHERE(((CONVERT(DATE, FOKONYVITOR.HONATE)) >= @tol)) AND((CONVERT(DATE, FOKONYVITOR.HONATE)) <= @ig) AND Convert(INT, FOKONYVITOR.MSZAM) >= @Mszamtol AND Convert(INT, FOKONYVITOR.MSZAM) <= @Mszamig AND FOKONYVITOR.FO_MKOD_KOD >= @koltseghelytol AND FOKONYVITOR.FO_MKOD_KOD <= @koltseghelyig AND FOKONYVITOR.FO_KTH2_KOD >= @koltsegviselotol AND FOKONYVITOR.FO_KTH2_KOD <= @koltsegviseloig GROUP BY FOKONYVITOR.ID) AS T ON F2.ID = T.ID" + Environment.NewLine;
+                    wstr+="INNER JOIN( SELECT FOKONYVITOR.ID FROM dbo.FOKONYVITOR WHERE(((CONVERT(DATE, FOKONYVITOR.HONATE)) >= @tol)) AND((CONVERT(DATE, FOKONYVITOR.HONATE)) <= @ig) AND Convert(INT, FOKONYVITOR.MSZAM) >= @Mszamtol AND Convert(INT, FOKONYVITOR.MSZAM) <= @Mszamig AND FOKONYVITOR.FO_MKOD_KOD >= @koltseghelytol AND FOKONYVITOR.FO_MKOD_KOD <= @koltseghelyig AND FOKONYVITOR.FO_KTH2_KOD >= @koltsegviselotol AND FOKONYVITOR.FO_KTH2_KOD <= @koltsegviseloig GROUP BY FOKONYVITOR.ID) AS TKH ON F2.ID = TKH.ID" + Environment.NewLine;
                 }
             }
             if (par.kvkell)
             {
                 if (par.kvtipus == 1)
                 {
-                    wstr+="INNER JOIN( SELECT FOKONYVITOR.ID FROM dbo.FOKONYVITOR WHERE(((CONVERT(DATE, FOKONYVITOR.HONATE)) >= @tol)) AND((CONVERT(DATE, FOKONYVITOR.HONATE)) <= @ig) AND Convert(INT, FOKONYVITOR.MSZAM) >= @Mszamtol AND Convert(INT, FOKONYVITOR.MSZAM) <= @Mszamig AND FOKONYVITOR.FO_MKOD_KOD >= @koltseghelytol AND FOKONYVITOR.FO_MKOD_KOD <= @koltseghelyig AND FOKONYVITOR.FO_KTH1_KOD >= @koltsegviselotol AND FOKONYVITOR.FO_KTH1_KOD <= @koltsegviseloig GROUP BY FOKONYVITOR.ID) AS T ON F2.ID = T.ID" + Environment.NewLine;
+                    wstr+="INNER JOIN( SELECT FOKONYVITOR.ID FROM dbo.FOKONYVITOR WHERE(((CONVERT(DATE, FOKONYVITOR.HONATE)) >= @tol)) AND((CONVERT(DATE, FOKONYVITOR.HONATE)) <= @ig) AND Convert(INT, FOKONYVITOR.MSZAM) >= @Mszamtol AND Convert(INT, FOKONYVITOR.MSZAM) <= @Mszamig AND FOKONYVITOR.FO_MKOD_KOD >= @koltseghelytol AND FOKONYVITOR.FO_MKOD_KOD <= @koltseghelyig AND FOKONYVITOR.FO_KTH1_KOD >= @koltsegviselotol AND FOKONYVITOR.FO_KTH1_KOD <= @koltsegviseloig GROUP BY FOKONYVITOR.ID) AS TKV ON F2.ID = TKV.ID" + Environment.NewLine;
                 }
                 if (par.kvtipus == 2)
                 {
-                    wstr+="INNER JOIN( SELECT FOKONYVITOR.ID FROM dbo.FOKONYVITOR WHERE(((CONVERT(DATE, FOKONYVITOR.HONATE)) >= @tol)) AND((CONVERT(DATE, FOKONYVITOR.HONATE)) <= @ig) AND Convert(INT, FOKONYVITOR.MSZAM) >= @Mszamtol AND Convert(INT, FOKONYVITOR.MSZAM) <= @Mszamig AND FOKONYVITOR.FO_MKOD_KOD >= @koltseghelytol AND FOKONYVITOR.FO_MKOD_KOD <= @koltseghelyig AND FOKONYVITOR.FO_KTH2_KOD >= @koltsegviselotol AND FOKONYVITOR.FO_KTH2_KOD <= @koltsegviseloig GROUP BY FOKONYVITOR.ID) AS T ON F2.ID = T.ID" + Environment.NewLine;
+                    wstr+="INNER JOIN( SELECT FOKONYVITOR.ID FROM dbo.FOKONYVITOR WHERE(((CONVERT(DATE, FOKONYVITOR.HONATE)) >= @tol)) AND((CONVERT(DATE, FOKONYVITOR.HONATE)) <= @ig) AND Convert(INT, FOKONYVITOR.MSZAM) >= @Mszamtol AND Convert(INT, FOKONYVITOR.MSZAM) <= @Mszamig AND FOKONYVITOR.FO_MKOD_KOD >= @koltseghelytol AND FOKONYVITOR.FO_MKOD_KOD <= @koltseghelyig AND FOKONYVITOR.FO_KTH2_KOD >= @koltsegviselotol AND FOKONYVITOR.FO_KTH2_KOD <= @koltsegviseloig GROUP BY FOKONYVITOR.ID) AS TKV ON F2.ID = TKV.ID" + Environment.NewLine;
                 }
             }
             // LEFT OUTER JOIN keeps ledger records that have no matching detail lines; their
@@ -278,14 +278,15 @@ public partial class penztardataprovider
             // Grouping by FOKONYV_ID gives at most one T2 row per ledger record, so the join never
             // repeats a record.
             wstr+="GROUP BY FOKONYVRESZLET.FOKONYV_ID) AS T2 ON T2.But_ID = F2.ID " + Environment.NewLine;
-            wstr+="WHERE(@listakod = '-1' OR(F2.EXPORT_STATUS = @listakod)) AND (@admin_kruserid = '0' OR(KONTEROZO = @kontero_filter " + Environment.NewLine;
-            // F2.ID is qualified because the joined subquery T also exposes an ID column.
+            wstr+="WHERE(@listakod = '-1' OR(F2.EXPORT_STATUS = @listakod)) AND (@admin_kruserid = '0' OR(KONTEROZO = @kontero_filter)) " + Environment.NewLine;
+            // F2.ID is qualified because the joined subqueries T, TKH and TKV also expose an ID
+            // column.
             wstr+="ORDER BY mehet, MSZAM, F2.ID " + Environment.NewLine;
         }
         // Values are passed as SqlParameter objects, so they are bound to the command instead of
-        // being spliced into the SQL text. @admin_kruserid comes from the current user's data, not
-        // from par.
-        System.Data.Entity.Infrastructure.DbRawSqlQuery<fokonyvitorzsertek> wres = wkdc1.Database.SqlQuery<fokonyvitorzsertek>(wstr, new object[]{new SqlParameter("@tol", par.datumtol),new SqlParameter("@ig", par.datumig),new SqlParameter("@Mszamtol", par.munkszamtol),new SqlParameter("@Mszamig", par.munkszamig),new SqlParameter("@koltseghelytol", par.koltseghelytol),new SqlParameter("@koltseghelyig", par.koltseghelyig),new SqlParameter("@koltsegviselotol", par.koltsegviselotol),new SqlParameter("@koltsegviseloig", par.koltsegviseloig),new SqlParameter("@listakod", par.listakod),new SqlParameter("@admin_kruserid", prgvar.Aktuseradat.kruserid)});
+        // being spliced into the SQL text. @admin_kruserid and @kontero_filter come from the current
+        // user's data, not from par.
+        System.Data.Entity.Infrastructure.DbRawSqlQuery<fokonyvitorzsertek> wres = wkdc1.Database.SqlQuery<fokonyvitorzsertek>(wstr, new object[]{new SqlParameter("@tol", par.datumtol),new SqlParameter("@ig", par.datumig),new SqlParameter("@Mszamtol", par.munkszamtol),new SqlParameter("@Mszamig", par.munkszamig),new SqlParameter("@koltseghelytol", par.koltseghelytol),new SqlParameter("@koltseghelyig", par.koltseghelyig),new SqlParameter("@koltsegviselotol", par.koltsegviselotol),new SqlParameter("@koltsegviseloig", par.koltsegviseloig),new SqlParameter("@listakod", par.listakod),new SqlParameter("@admin_kruserid", prgvar.Aktuseradat.kruserid),new SqlParameter("@kontero_filter", prgvar.Aktuseradat.kruserid)});
         // ToList runs the query once and materialises the rows; enumerating the raw query again
         // would run it again.
         return wres.ToList();
