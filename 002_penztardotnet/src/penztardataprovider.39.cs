@@ -42,8 +42,10 @@ namespace penztardotnet
                 }
                 server.ConnectionContext.Disconnect();
             }
-            catch
+            catch (Exception ex)
             {
+                // A failed script or connection stops the update; the user is told which error.
+                MessageBox.Show(ex.GetBaseException().Message, "Hiba", MessageBoxButton.OK, MessageBoxImage.Error);
             }
             // This line is reached whether or not a script failed, because the catch above takes
             // every exception, so the wait cursor is always cleared.
@@ -114,7 +116,7 @@ namespace penztardotnet
                 // Of the four branches, the three KLASSZ slots match only CS030, while the PRIM
                 // slot also matches CS031 and CS032. The currency amount is always 0 and the
                 // currency name is always NULL.
-                sql += "MAX(u.id) id , BIZONYLAT_SZAMA, BIZONYLAT_DATUMA, BIZONYLAT_BRUTTO, DEVIZA_BRUTTO, DEVRÖVNEV " + Environment.NewLine;
+                sql += "MAX(u.id) id , BIZONYLAT_SZAMA, BIZONYLAT_DATUMA, BIZONYLAT_BRUTTO, DEVIZA_BRUTTO, DEVRÖVNEV AS devrovnev " + Environment.NewLine;
                 sql += "FROM(" + Environment.NewLine;
                 sql += "SELECT" + Environment.NewLine;
                 sql += "BIZONYLAT_SZAMA = (CASE WHEN KLASSZ_1_SZHELY='CS030' THEN KLASSZ_1_SZKÓD ELSE  NULL END)" + Environment.NewLine;
@@ -124,7 +126,7 @@ namespace penztardotnet
                 sql += ",DEVRÖVNEV =NULL	" + Environment.NewLine;
                 sql += ",t.ALLAPOT" + Environment.NewLine;
                 sql += ",t.PARTNERID" + Environment.NewLine;
-                sql += "FROM [K_ELSO_2015].[dbo].[kartetell] t join [k_MAIN_2012].[dbo].[kartet] p on t.PARTNERID = p.PARTNERID WHERE (t.LLAPOT = 1 OR t.LLAPOT = 3) AND t.PARTNERID = @partnerid" + Environment.NewLine;
+                sql += "FROM [K_ELSO_2015].[dbo].[kartetell] t join [k_MAIN_2012].[dbo].[kartet] p on t.PARTNERID = p.PARTNERID WHERE (t.ALLAPOT = 1 OR t.ALLAPOT = 3) AND t.PARTNERID = @partnerid" + Environment.NewLine;
                 sql += "UNION ALL" + Environment.NewLine;
                 sql += "SELECT" + Environment.NewLine;
                 sql += "BIZONYLAT_SZAMA = (CASE WHEN KLASSZ_2_SZHELY='CS030' THEN KLASSZ_2_SZKÓD ELSE  NULL END)" + Environment.NewLine;
@@ -134,7 +136,7 @@ namespace penztardotnet
                 sql += ",DEVRÖVNEV =NULL	" + Environment.NewLine;
                 sql += ",t.ALLAPOT" + Environment.NewLine;
                 sql += ",t.PARTNERID" + Environment.NewLine;
-                sql += "FROM [K_ELSO_2015].[dbo].[kartetell] t join [k_MAIN_2012].[dbo].[kartet] p on t.PARTNERID = p.PARTNERID WHERE (t.LLAPOT = 1 OR t.LLAPOT = 3) AND t.PARTNERID = @partnerid" + Environment.NewLine;
+                sql += "FROM [K_ELSO_2015].[dbo].[kartetell] t join [k_MAIN_2012].[dbo].[kartet] p on t.PARTNERID = p.PARTNERID WHERE (t.ALLAPOT = 1 OR t.ALLAPOT = 3) AND t.PARTNERID = @partnerid" + Environment.NewLine;
                 sql += "UNION ALL" + Environment.NewLine;
                 sql += "SELECT" + Environment.NewLine;
                 sql += "BIZONYLAT_SZAMA = (CASE WHEN KLASSZ_3_SZHELY='CS030'  THEN KLASSZ_3_SZKÓD ELSE  NULL END)" + Environment.NewLine;
@@ -144,7 +146,7 @@ namespace penztardotnet
                 sql += ",DEVRÖVNEV =NULL	" + Environment.NewLine;
                 sql += ",t.ALLAPOT" + Environment.NewLine;
                 sql += ",t.PARTNERID" + Environment.NewLine;
-                sql += "FROM [K_ELSO_2015].[dbo].[kartetell] t join [k_MAIN_2012].[dbo].[kartet] p on t.PARTNERID = p.PARTNERID WHERE (t.LLAPOT = 1 OR t.LLAPOT = 3) AND t.PARTNERID = @partnerid" + Environment.NewLine;
+                sql += "FROM [K_ELSO_2015].[dbo].[kartetell] t join [k_MAIN_2012].[dbo].[kartet] p on t.PARTNERID = p.PARTNERID WHERE (t.ALLAPOT = 1 OR t.ALLAPOT = 3) AND t.PARTNERID = @partnerid" + Environment.NewLine;
                 sql += "UNION ALL" + Environment.NewLine;
                 sql += "SELECT" + Environment.NewLine;
                 sql += "BIZONYLAT_SZAMA = (CASE WHEN PRIM_SZHELY='CS030' OR PRIM_SZHELY='CS031' OR PRIM_SZHELY='CS032' THEN PRIM_SZKÓD ELSE  NULL END)" + Environment.NewLine;
@@ -154,14 +156,14 @@ namespace penztardotnet
                 sql += ",DEVRÖVNEV =NULL" + Environment.NewLine;
                 sql += ",t.ALLAPOT" + Environment.NewLine;
                 sql += ",t.PARTNERID" + Environment.NewLine;
-                sql += "FROM [K_ELSO_2015].[dbo].[kartetell] t join [k_MAIN_2012].[dbo].[kartet] p on t.PARTNERID = p.PARTNERID WHERE (t.LLAPOT = 1 OR t.LLAPOT = 3) AND t.PARTNERID = @partnerid" + Environment.NewLine;
+                sql += "FROM [K_ELSO_2015].[dbo].[kartetell] t join [k_MAIN_2012].[dbo].[kartet] p on t.PARTNERID = p.PARTNERID WHERE (t.ALLAPOT = 1 OR t.ALLAPOT = 3) AND t.PARTNERID = @partnerid" + Environment.NewLine;
                 sql += ")as z JOIN [k_MAIN_2012].[dbo].[kartet] u ON z.PARTNERID = u.PARTNERID" + Environment.NewLine;
                 sql += "WHERE" + Environment.NewLine;
                 // Only the document whose number equals bsz is returned, which is the opposite of
                 // GetAllBizonylatOsszerendeleshez, where that number is left out. Branches whose
                 // slot code is not listed produce NULL numbers and drop out here.
                 sql += "(BIZONYLAT_SZAMA =@bsz AND BIZONYLAT_SZAMA IS NOT NULL)" + Environment.NewLine;
-                sql += "AND (u.Helyell = 0 or u.Helyell = NULL)" + Environment.NewLine;
+                sql += "AND (u.Helyell = 0 or u.Helyell IS NULL)" + Environment.NewLine;
                 sql += "AND(ALLAPOT != 5)" + Environment.NewLine;
                 // Rows from different slots with the same number, date and gross amount collapse
                 // into one row. MAX(u.id) keeps a single id for each group.
