@@ -180,8 +180,9 @@ namespace penztardotnet
                                (finds.All(t => f.nev1.ToUpper().Contains(t)
                                                || (f.nev2 == null ? false : f.nev2.ToUpper().Contains(t)))
                                )
-                               ).Take(take).ToList();
-                partnerlist = partnerlist.OrderBy(q => q.nev1).ToList();
+                               ).ToList();
+                // Sorted before the take, so the first matches by name are kept.
+                partnerlist = partnerlist.OrderBy(q => q.nev1).Take(take).ToList();
                 foreach (var partneritem in partnerlist)
                 {
                     var ppads = new PartnerDisplay();

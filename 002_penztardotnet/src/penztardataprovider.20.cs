@@ -59,7 +59,7 @@ namespace penztardotnet
 			XElement xElement = XElement.Parse(text);
 			if (xElement != null)
 			{
-				kontir_elsoEntities kontir_elsoEntities = new kontir_elsoEntities(ConnString);
+				using kontir_elsoEntities kontir_elsoEntities = new kontir_elsoEntities(ConnString);
 				DbContextTransaction dbContextTransaction = null;
 				try
 				{
@@ -117,6 +117,7 @@ namespace penztardotnet
 				}
 				finally
 				{
+					dbContextTransaction?.Dispose();
 					if (kontir_elsoEntities.Database.Connection.State == ConnectionState.Open)
 					{
 						kontir_elsoEntities.Database.Connection.Close();

@@ -170,7 +170,7 @@ namespace penztardotnet
         {
             try
             {
-                BelreVan.IBelreVan cli = new BelreVan.BelreVanClient();
+                using BelreVan.BelreVanClient cli = new BelreVan.BelreVanClient();
                 BelreVan.DownloadRequest dr = new BelreVan.DownloadRequest();
                 dr.RegkodMd5 = strproc.Md5AddSecret("Szigor" + prgvar.Cegnyitasbolcegadat.Reg);
                 dr.PrgKod = prgvar.Regkod;
@@ -191,6 +191,7 @@ namespace penztardotnet
                 {
                     // tpath is joined to the file name without a separator, so it must already end
                     // in one.
+                    using (ref1.FileByteStream)
                     using (FileStream fs = File.Create(tpath + filenev))
                     {
                         ref1.FileByteStream.CopyTo(fs);
@@ -228,7 +229,7 @@ namespace penztardotnet
             DateTime ret = DateTime.MinValue;
             try
             {
-                BelreVan.IBelreVan cli = new BelreVan.BelreVanClient();
+                using BelreVan.BelreVanClient cli = new BelreVan.BelreVanClient();
                 BelreVan.DownloadRequest dr = new BelreVan.DownloadRequest();
                 dr.RegkodMd5 = strproc.Md5AddSecret("Szigor" + prgvar.Cegnyitasbolcegadat.Reg);
                 dr.PrgKod = prgvar.Regkod;
