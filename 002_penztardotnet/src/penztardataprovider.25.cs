@@ -280,6 +280,7 @@ namespace penztardotnet
                     elemek.s05               = a.s05;
                     elemek.s20               = a.s20;
                     elemek.s25               = a.s25;
+                    elemek.s27               = a.s27;
                     elemek.s30 = string.IsNullOrEmpty(a.s30)
                         ? null
                         : a.s30;

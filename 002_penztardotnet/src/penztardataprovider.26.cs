@@ -31,7 +31,7 @@ namespace penztardotnet
                     {
                         // Keresés aktuális könyvelésben fix programkododóval
                         // programkod KONTIR adatbazis:kontirsav
-                        if (strproc.Eleme_e(Convert.ToInt32(p.programkod), new int[] { 501, 503, 504, 600, 601, 602, 603, 604, 605, 606, 607, 608, 609, 610, 700 }) == true) db++;
+                        if (strproc.Eleme_e(Convert.ToInt32(p.programkod), new int[] { 501, 502, 503, 504, 600, 601, 602, 603, 604, 605, 606, 607, 608, 609, 610, 700 }) == true) db++;
                     }
                 }
                 else

@@ -111,9 +111,10 @@ namespace penztardotnet
                     result = false;
                     err = err + "Adatfajtától függően gyakran kötelező a teljesítés dátumának megadása." + Environment.NewLine;
                 }
-                // Read once, this switch drives both VAT-collector checks below. When it is off,
-                // afagyujt is neither required nor looked up.
-                bool flag = strproc.FindBooleanParam(idoszakwidthparams.hpparam, "bizonylatnaplokon_afagyujto_osszesito_tiltasa", false);
+                // Read once, this switch drives both VAT-collector checks below. The collector code
+                // is required and looked up only where the period's ban on the VAT-collector summary
+                // is set to false; with the ban on, or no such key, afagyujt is neither.
+                bool flag = !strproc.FindBooleanParam(idoszakwidthparams.hpparam, "bizonylatnaplokon_afagyujto_osszesito_tiltasa", true);
                 konyvtip = kadat.konyvtip;
                 if (strproc.Eleme_e(konyvtip.Value, new int[]
                 {
@@ -188,10 +189,11 @@ namespace penztardotnet
                 }) && strproc.Penztarvagybank_e(kadat.s27, "Könyvtípus bevételi/kiadási pénztárnak", iid, ""))
                 {
                     // The newest entry date among rows with programkod 500 on the same cash-desk
-                    // account s27. A new receipt or payment must be dated strictly after it, so a
-                    // same-day entry is rejected too. With no earlier rows, Max yields null,
+                    // account s27, in the period checked above (the active one for period id 0). A
+                    // new receipt or payment must be dated strictly after it, so a same-day entry is
+                    // rejected too. With no earlier rows, Max yields null,
                     // Convert.ToDateTime turns that into DateTime.MinValue, and the check passes.
-                    DateTime utolsoDatum = Convert.ToDateTime(kontir_elsoentities.kontirsav.Where((kontirsav x) => x.idoszak_azonosito == kadat.idoszak_azonosito && x.s27 == kadat.s27 && x.programkod == new int?(500)).Select((kontirsav x) => x.s05).Max());
+                    DateTime utolsoDatum = Convert.ToDateTime(kontir_elsoentities.kontirsav.Where((kontirsav x) => x.idoszak_azonosito == iid && x.s27 == kadat.s27 && x.programkod == new int?(500)).Select((kontirsav x) => x.s05).Max());
                     if (utolsoDatum >= kadat.s05)
                     {
                         result = false;

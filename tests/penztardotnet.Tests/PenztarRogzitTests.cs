@@ -197,14 +197,57 @@ namespace penztardotnet.Tests
 
             var s = Sorok().Single(x => x.kulcs == k.kulcs);
             Assert.True(p.Modosithato(s, ref msg));
-            s.s60 = 300;
+            (s.s60, s.s27) = (300, "3812");
             Assert.True(p.KontirsaveUjmodipenztar(s, t));
-            Assert.Equal(300, Sorok().Single(x => x.kulcs == k.kulcs).s60);
+            Assert.Equal((300m, "3812"), Sorok().Where(x => x.kulcs == k.kulcs).Select(x => (x.s60 ?? 0, x.s27)).Single());
 
             Assert.True(p.Modosithato(s, ref msg));
             Assert.True(p.KontirsavTorol(s, ref msg), msg);
             Assert.Single(Sorok());
             Assert.Empty(p.GetAllFelbontas(k.kulcs, true));
+
+            // A code-500 row of the desk account dated that day rejects the posting, also one with
+            // no period id (the active period's rows count).
+            using (var db = new kontir_elsoEntities())
+            {
+                db.kontirsav.Add(new kontirsav { idoszak_azonosito = 1, s27 = "3811", programkod = 500, s05 = Ma });
+                db.SaveChanges();
+            }
+            k.idoszak_azonosito = 0;
+            Assert.False(p.EgySorCheck(k, ref msg));
+            Assert.Contains("már rögzítettek bizonylatot", msg);
+
+            // A fulfilment account needs the VAT collector only where the period allows its summary.
+            k.s30 = "911";
+            foreach (bool tiltas in new[] { true, false })
+            {
+                using (var db = new kontir_elsoEntities())
+                {
+                    var ido = db.idoszak.Find((short)1);
+                    string x = ido.hpparam;
+                    strproc.SetBooleanParam(ref x, "bizonylatnaplokon_afagyujto_osszesito_tiltasa", tiltas);
+                    ido.hpparam = x;
+                    db.SaveChanges();
+                }
+                new penztardataprovider().GetAllIdoszakWidthParams();
+                p.EgySorCheck(k, ref msg);
+                Assert.Equal(!tiltas, msg.Contains("áfagyűjtő kódjának"));
+            }
+        }
+
+        // A posting that a code-502 row refers to is not modifiable, as with the other codes.
+        [DbFact]
+        public void A_posting_referred_to_by_a_502_row_is_not_modifiable()
+        {
+            var p = Indit("HUF");
+            using (var db = new kontir_elsoEntities())
+            {
+                db.kontirsav.Add(new kontirsav { idoszak_azonosito = 1, sorazonosito = 7, programkod = 502 });
+                db.SaveChanges();
+            }
+            string err = "";
+            Assert.False(p.KontirsavModosithato(new kontirsavdisplay { kulcs = 7, idoszak_azonosito = 1, s05 = Ma }, true, ref err));
+            Assert.Equal("Nem módosítható!", err);
         }
     }
 }
