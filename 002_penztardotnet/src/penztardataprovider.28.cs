@@ -426,7 +426,11 @@ namespace penztardotnet
                 // in one block per item.
                 foreach (kontirsavdisplay item2 in item.kontirozasok)
                 {
-                  result &= this.EgySorCheck(item2, ref text);
+                  // Both checks clear the text they are given, so each call gets its own and the
+                  // messages are added up here.
+                  string text1 = string.Empty;
+                  result &= this.EgySorCheck(item2, ref text1);
+                  text += text1;
                   if (adat.devrovnev == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49116))
                   {
                     num3 += item2.s60.GetValueOrDefault();
@@ -438,7 +442,9 @@ namespace penztardotnet
                   string text2 = string.Empty;
                   foreach (felbontasdisplay adat2 in item2.felbontasok)
                   {
-                    result &= this.EgySorFelbontasaCheck(item2, adat2, ref text2, false);
+                    string text3 = string.Empty;
+                    result &= this.EgySorFelbontasaCheck(item2, adat2, ref text3, false);
+                    text2 += text3;
                   }
                   text += text2;
                 }

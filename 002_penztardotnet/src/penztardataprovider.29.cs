@@ -57,9 +57,9 @@ namespace penztardotnet
                     err += srsz + "Devizás bevételi/kiadási társaság/megjegyzés tételhez 0-nál nagyobb bevételi/kiadási devizaösszeget kell megadni!" + Environment.NewLine;
                 }
             }
-            // Partner and note are exclusive: a line has exactly one of them. Null partnerid also
-            // differs from 0, so it takes this branch and is read as id 0 by GetValueOrDefault.
-            if (adat.partnerid != 0)
+            // Partner and note are exclusive: a line has exactly one of them. A null partnerid
+            // counts as no partner, like 0.
+            if (adat.partnerid.GetValueOrDefault() != 0)
             {
                 partner partner = new partner();
                 // A lookup that returns true but leaves partnerid at 0 is also treated as missing.

@@ -8,14 +8,17 @@ namespace penztardotnet
     {
         public bool Penztaradatoktarol(penztarfejdisplay adat)
         {
-            kontir_elsoEntities wkd = new kontir_elsoEntities(prgvar.EFConnectionString);
+            using kontir_elsoEntities wkd = new kontir_elsoEntities(prgvar.EFConnectionString);
             System.Data.Entity.DbContextTransaction tran = null;
             bool result = true;
             try
             {
                 int dbnaptari = Convert.ToInt32(strproc.FindIntegerParam(prgvar.Aktidoszak.hpparam, "dbnaptari", 0));
                 wkd.Database.Connection.Open();
-                tran = wkd.Database.BeginTransaction();
+                // Serializable, so the rows read for the number below stay locked until the commit
+                // and a second save at the same time cannot take the same number; of two such
+                // saves one may fail instead, and is rolled back.
+                tran = wkd.Database.BeginTransaction(System.Data.IsolationLevel.Serializable);
                 var item = new penztarfej();
                 // The next voucher number is the highest one so far for this period, cash desk and
                 // direction plus one; DefaultIfEmpty(0) makes the first voucher of a period get 1.
@@ -183,7 +186,7 @@ namespace penztardotnet
         /// </summary>
         public bool KontirsaveUjmodipenztar(kontirsavdisplay adat, penztarteteldisplay item)
         {
-            kontir_elsoEntities wkd = new kontir_elsoEntities(prgvar.EFConnectionString);
+            using kontir_elsoEntities wkd = new kontir_elsoEntities(prgvar.EFConnectionString);
             System.Data.Entity.DbContextTransaction tran = null;
             bool result = true;
             try
