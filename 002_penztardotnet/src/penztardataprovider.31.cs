@@ -76,7 +76,7 @@ namespace penztardotnet
                 if (tip == 0)
                 {
                     string utasitas = string.Empty;
-                    utasitas += "SELECT fej.ev, fej.bszam, fej.bdatum, partner.partnerid, partner.nev1+partner.nev2 partnernev, RTRIM(fej.bszamstr) bszamstr,fej.kiorbe kiorbe,fej.brutto_osszesen brutto,fej.arfolyam arfolyam, " + Environment.NewLine;
+                    utasitas += "SELECT fej.ev, fej.bszam, fej.bdatum, partner.partnerid, partner.nev1+ISNULL(partner.nev2,'') partnernev, RTRIM(fej.bszamstr) bszamstr,fej.kiorbe kiorbe,fej.brutto_osszesen brutto,fej.arfolyam arfolyam, " + Environment.NewLine;
                     utasitas += "'' biznev, fej.biztipid biztipid,''fiznev,2 bizszam, " + Environment.NewLine;
                     utasitas += "kr.nev devrovnev, fej.bizkelt " + Environment.NewLine;
                     utasitas += "FROM ( " + Environment.NewLine;
@@ -86,10 +86,10 @@ namespace penztardotnet
                     utasitas += "		FROM hpbizfej a WHERE a.hppenztarid = " + hppenztarid.ToString() + " " + Environment.NewLine;
                     // Only invoices that have at least one line item are listed.
                     utasitas += "		AND (select count(*) from hpbiztet where hpbiztet.biztipus=a.biztipus and hpbiztet.ev=a.ev and hpbiztet.bszam=a.bszam)>0 " + Environment.NewLine;
-                    // An invoice drops out once a live cash voucher with a nonzero currency amount
-                    // refers to it by bszam, biztipid, ev and biztipus. A voucher with a zero
-                    // currency amount does not hide it.
-                    utasitas += "		AND NOT EXISTS(SELECT bszam FROM penztarfej WHERE bszam = a.bszam AND biztipid = a.biztipid AND ev = a.ev AND biztipus= a.biztipus and storno=0 and osszegdeviza<>0) " + Environment.NewLine;
+                    // An invoice drops out once a live cash voucher with a nonzero amount refers to
+                    // it by bszam, biztipid, ev and biztipus, whether or not it has a currency
+                    // amount. A voucher with a zero amount does not hide it.
+                    utasitas += "		AND NOT EXISTS(SELECT bszam FROM penztarfej WHERE bszam = a.bszam AND biztipid = a.biztipid AND ev = a.ev AND biztipus= a.biztipus and storno=0 and osszeg<>0) " + Environment.NewLine;
                     utasitas += "		AND biztipus = 1 AND storno = 0) fej " + Environment.NewLine;
                     utasitas += "INNER JOIN partner " + Environment.NewLine;
                     utasitas += "ON partner.partnerid = fej.partnerid " + Environment.NewLine;
