@@ -168,11 +168,12 @@ namespace penztardotnet
             afatip adat;
 
             // Among rates of this type started on or before mikor, the latest start is in force.
+            // With none started by then there is no rate, and 0 comes back.
             adat = wkdcx.afatip
                .Where(x => x.afatipusid == afatipusid
                && x.ervkezd <= mikor)
                .OrderByDescending(y => y.ervkezd).FirstOrDefault();
-            return Convert.ToDouble(adat.afa);
+            return Convert.ToDouble(adat?.afa ?? 0);
         }
 
         /// <summary>

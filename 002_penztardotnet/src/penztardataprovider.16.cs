@@ -102,8 +102,7 @@ namespace penztardotnet
                 else
                     Like += attr + " AND (f01 LIKE '" + szam.Replace("'", "''") + "%' ) )";
             }
-            Like = Like + " COLLATE Hungarian_CI_AI";
-            if (Like == "WHERE f00 = 'index' AND (  COLLATE Hungarian_CI_AI") Like = attr+ "+ῤҽϐ͘Ϩ";
+            if (Like == "WHERE f00 = 'index' AND ( ") Like = attr+ "+ῤҽϐ͘Ϩ";
             return Like;
         }
 
@@ -121,8 +120,7 @@ namespace penztardotnet
                 else
                     Like += "(f01 LIKE '" + szam.Replace("'", "''") + "%' COLLATE Hungarian_CI_AI ) OR (f01 LIKE '" + szam.Replace("'", "''") + "%' ) )";
             }
-            Like = Like + " COLLATE Hungarian_CI_AI";
-            if (Like == "WHERE f00 = 'index' AND (  COLLATE Hungarian_CI_AI") Like = "WHERE f00 LIKE '%ӷʪӷʪ%'";
+            if (Like == "WHERE f00 = 'index' AND ( ") Like = "WHERE f00 LIKE '%ӷʪӷʪ%'";
 
             return Like;
         }

@@ -125,6 +125,7 @@ namespace penztardotnet.Tests
             {
                 Assert.Equal(27d, p.ervenyes_afakulcs(db, tid, new DateTime(2023, 12, 31)));
                 Assert.Equal(5d, p.ervenyes_afakulcs(db, tid, new DateTime(2024, 6, 1)));
+                Assert.Equal(0d, p.ervenyes_afakulcs(db, tid, new DateTime(2011, 12, 31)));
             }
             var kulcsok = p.GetAllAfatipusAfaja(tid);
             Assert.Equal(new[] { 5m, 27m }, kulcsok.Select(x => x.afa));
