@@ -59,6 +59,15 @@ namespace penztardotnet
             return s == DateTime.MinValue ? DateTime.Today : s;
         }
 
+        /// <summary>
+        /// After a failed save, drops its added, changed and deleted entries from the shared wkdc,
+        /// so the next SaveChanges does not try them again.
+        /// </summary>
+        private void Elvet()
+        {
+            foreach (var e in wkdc.ChangeTracker.Entries().Where(x => x.State != EntityState.Unchanged).ToList()) e.State = EntityState.Detached;
+        }
+
 
         /// <summary>
         /// Visszaadja egy tábla valamely attribútumának
@@ -193,8 +202,7 @@ namespace penztardotnet
             }
             catch
             {
-                // The failed changes are dropped from wkdc, so the next SaveChanges does not try them again.
-                foreach (var e in wkdc.ChangeTracker.Entries().Where(x => x.State != EntityState.Unchanged).ToList()) e.State = EntityState.Detached;
+                Elvet();
                 return false;
             }
         }
@@ -379,7 +387,7 @@ namespace penztardotnet
              }
             catch
             {
-                foreach (var e in wkdc.ChangeTracker.Entries().Where(x => x.State != EntityState.Unchanged).ToList()) e.State = EntityState.Detached;
+                Elvet();
                 return -1;
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
 using System.Linq;
 using System.Windows;
 
@@ -74,8 +73,7 @@ namespace penztardotnet
             }
             catch
             {
-                // The failed change is dropped from the shared wkdc, so later saves do not try it again.
-                foreach (var e in wkdc.ChangeTracker.Entries().Where(x => x.State != EntityState.Unchanged).ToList()) e.State = EntityState.Detached;
+                Elvet();
                 return -1;
             }
         }
