@@ -181,6 +181,9 @@ namespace penztardotnet
                 RemoteFileInfo ref1 = new RemoteFileInfo();
                 if (string.IsNullOrEmpty(tpath)) tpath = strproc.Teljesutvonal(Environment.GetEnvironmentVariable("ABKDATAPATH"));
                 ref1 = cli.DownloadFile(dr);
+                // The downloaded stream is closed on every path below, whether a file is written
+                // or not.
+                using Stream letoltott = ref1.FileByteStream;
                 string filenev = ref1.FileName;
                 // A name without an extension is saved as a .zip file.
                 if (string.IsNullOrEmpty(Path.GetExtension(filenev))) filenev += ".zip";
@@ -191,10 +194,9 @@ namespace penztardotnet
                 {
                     // tpath is joined to the file name without a separator, so it must already end
                     // in one.
-                    using (ref1.FileByteStream)
                     using (FileStream fs = File.Create(tpath + filenev))
                     {
-                        ref1.FileByteStream.CopyTo(fs);
+                        letoltott.CopyTo(fs);
                     }
                 }
                 // tpath gets the full file path even when Status is nonzero and no file was

@@ -89,9 +89,11 @@ namespace penztardotnet
             };
             brWorker.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs we)
             {
-                // The output is finished only when the loop was neither stopped by cancellation
-                // nor ended by an error.
-                if(!bbreak && we.Error == null)
+                // An error in the loop is shown and the output is not finished; neither is it
+                // after a cancellation.
+                if(we.Error != null)
+                    MessageBox.Show(we.Error.GetBaseException().Message, "Hiba", MessageBoxButton.OK, MessageBoxImage.Error);
+                else if(!bbreak)
                 {
                     vege(par.output);
                 }
@@ -207,7 +209,9 @@ namespace penztardotnet
             };
             brWorker.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs we)
             {
-                if(!bbreak && we.Error == null)
+                if(we.Error != null)
+                    MessageBox.Show(we.Error.GetBaseException().Message, "Hiba", MessageBoxButton.OK, MessageBoxImage.Error);
+                else if(!bbreak)
                 {
                     vege(par.output);
                 }
