@@ -2,7 +2,7 @@ using Xunit;
 
 namespace penztardotnet.Tests
 {
-    // The provider members issue 7 adds (penztardataprovider.44.cs), over the SQLite model.
+    // The provider's queries (penztardataprovider.Lekerdezesek.cs), over the SQLite model.
     public class ProviderMembersTests
     {
         static kontir_elsoEntities Uj()

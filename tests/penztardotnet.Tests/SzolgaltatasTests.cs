@@ -48,7 +48,7 @@ namespace penztardotnet.Tests
             nwr.Tipus = 0;
             Assert.Equal(1, fvSrv.DownloadNews(nwr).Status);
 
-            // The provider's file download and update information (penztardataprovider.32.cs).
+            // The provider's file download and update information (penztardataprovider.FelbontasFrissites.cs).
             var p = new penztardataprovider();
             string cel = Directory.CreateTempSubdirectory().FullName + Path.DirectorySeparatorChar, tpath = cel, leiras = null;
             Assert.Equal(0, p.FileDownLoadService(2, 2024, ref tpath, null));

@@ -1,5 +1,5 @@
 // The parts of the MNB exchange-rate service reference that Reference.cs and
-// MNBServiceReferenceHp/MNBService.cs lack: the contract, two response wrappers, five body types.
+// MNBService.cs lack: the contract, two response wrappers, five body types.
 namespace Penztar.www.mnb.hu.webservices {
 
     [System.ServiceModel.ServiceContractAttribute(Namespace="http://www.mnb.hu/webservices/")]
