@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace dotnetcommon
 {
@@ -13,7 +12,6 @@ namespace dotnetcommon
     /// </summary>
     public static class AvSQLServers
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<string> GetAvSQLServers(bool localonly)
         {
             List<string> AvSQLServersL = new List<string>();

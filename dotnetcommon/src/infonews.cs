@@ -1,6 +1,5 @@
 using dotnetcommon.BelreVan;
 using System;
-using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Windows;
@@ -9,7 +8,6 @@ namespace dotnetcommon
 {
    public static class infonews
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ShowInfonews(string reg, ushort regkod)
         {
             try

@@ -1,6 +1,5 @@
 using dotnetcommon.BelreVan;
 using System;
-using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Windows;
@@ -13,7 +12,6 @@ namespace dotnetcommon
     /// </summary>
     public partial class rtfPopup : Window
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public rtfPopup(NewsRequest nwr, NewsInfoResponse resp)
         {
             // InitializeComponent must run first, since txtTitle and the other named controls are
@@ -33,32 +31,26 @@ namespace dotnetcommon
 
         string rtf = string.Empty;
         private NewsInfoResponse Resp { 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get; 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set; 
         }
 
         private NewsRequest Nwr
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             // NavigateToString renders the text as HTML; an empty body is used when the newsletter
             // text is null or empty.
-            err.NavigateToString(string.IsNullOrEmpty(rtf) ? "<html><body></body></html>" : rtf);
+            browser.NavigateToString(string.IsNullOrEmpty(rtf) ? "<html><body></body></html>" : rtf);
             checkBoxRead.Content = "A hírlevél minden lényeges pontját megértettem.";
             btOk.Content = "BEZÁR";
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
             private void btOk_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -73,7 +65,7 @@ namespace dotnetcommon
                     Nwr.Datum = DateTime.Now;
                     Nwr.HirlevelAzon = Resp.HirlevelAzon;
                     Nwr.Tipus = 1;
-                    ReadedResponse read = fvSrv.ReadedNews(Nwr);
+                    fvSrv.ReadedNews(Nwr);
                 }
             }
             catch

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -7,7 +6,6 @@ namespace dotnetcommon
 {
    public static class strproc
     {
-       [MethodImpl(MethodImplOptions.NoInlining)]
        public static string Md5AddSecret(string strChange)
        {
            byte[] bytes = Encoding.UTF8.GetBytes(strChange);
