@@ -9,8 +9,8 @@ namespace dotnetcommon
        public static string Md5AddSecret(string strChange)
        {
            byte[] bytes = Encoding.UTF8.GetBytes(strChange);
-           MD5 corr = new MD5CryptoServiceProvider();
-           byte[] result = corr.ComputeHash(bytes);
+           MD5 md5 = new MD5CryptoServiceProvider();
+           byte[] result = md5.ComputeHash(bytes);
            StringBuilder sb = new StringBuilder();
            for (int i = 0; i < result.Length; i++)
            {
