@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,7 +22,6 @@ namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetEUadoszam(kontir_elsoEntities _wkdcx, int pid)
         {
             string result = string.Empty;
@@ -36,7 +34,6 @@ namespace penztardotnet
             return result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Partnerexistadoszamalapjan(string asz)
         {
             asz = asz.SafeSubstring(0, 8);
@@ -52,7 +49,6 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int DokumentumMuv(kontir_elsoEntities _wkdc, dokumentumok adat, short newormodi)
         {
             try
@@ -106,7 +102,6 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int DokumentumNewOrModi(ref dokdisplayseged dadat, short newormodi)
         {
             int dokid = 0;
@@ -199,7 +194,6 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void DokView(Guid guid, Grid own = null)
         {
             string[] docs = Directory.GetFiles(prgvar.DokDirCeg, guid.ToString() + ".*");
@@ -264,7 +258,6 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static BitmapSource GetMainIcon(short szint, string ext = "")
         {
             BitmapSource bms = null;

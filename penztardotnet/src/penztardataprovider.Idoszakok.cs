@@ -10,7 +10,6 @@ using System.Windows;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Data.Entity;
-using System.Runtime.CompilerServices;
 using Spire.Xls;
 using Spire.Xls.Core.Spreadsheet;
 using System.Data.Entity.Infrastructure;
@@ -18,7 +17,6 @@ namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool MnbExcelimport (DateTime d0, DateTime d1, string file)
         {
             kontir_elsoEntities wkdc = new kontir_elsoEntities();
@@ -116,7 +114,6 @@ namespace penztardotnet
                 
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<sablon> GetAllSablon(Int16 tipus)
         {
              var result=new List<sablon>();
@@ -149,14 +146,12 @@ namespace penztardotnet
             return result;
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<idoszak> GetAllIdoszak()
         {
             return (from u in wkdc.idoszak
                     orderby u.idoszak_kezdete descending
                     select u).ToList();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetAllIdoszakWidthParams()
         {
             var query = from u in wkdc.idoszak
@@ -179,7 +174,6 @@ namespace penztardotnet
           }          
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public idoszak UtolsoIdoszak()
         {
            
@@ -201,7 +195,6 @@ namespace penztardotnet
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void KixConvert(string filename)
         {
             // The output goes next to the input with "XX" appended, for example "a.ops" becomes
@@ -307,7 +300,6 @@ namespace penztardotnet
             }
         }
        
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void IdoszakParamFeldolgoz(kontir_elsoEntities _wkdc,sablon sb, Int16 id, Int16 eid)
         {
             // The name "IDO" means there is no template file. The period and its settings are
@@ -457,7 +449,6 @@ namespace penztardotnet
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void DeleteIdoszakAdatok(kontir_elsoEntities _wkdc,Int16 id)
         {
             // This lists every user table with an idoszak_azonosito column, except INTERF and
@@ -474,7 +465,6 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Idoszaktorolheto(Int16 id)
         {
             // UNION merges the matching rows into at most one row of 1. The sum below is therefore

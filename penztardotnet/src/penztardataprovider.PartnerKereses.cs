@@ -17,7 +17,6 @@ namespace penztardotnet
     public partial class penztardataprovider
     {
         #region Egypartnercsoport
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         bool EgyPartnercsoportkiolvas(kontir_elsoEntities wkdcx, int partnerid, ref pcsoptip adat)
         {
             try
@@ -51,7 +50,6 @@ namespace penztardotnet
         #endregion
 
         #region Partner
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string EgyPartnerESzamlaidkiolvas(int id, ref partner padat)
         {
             string xml = string.Empty;
@@ -74,7 +72,6 @@ namespace penztardotnet
             return xml;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string EgyPartnerESzamlaidkiolvas(int id)
         {
             string xml = string.Empty;
@@ -98,7 +95,6 @@ namespace penztardotnet
             return xml;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool EgyPartnerESzamlaidir(int id, string eid)
         {
             bool ret = true;
@@ -151,7 +147,6 @@ namespace penztardotnet
         /// <summary>
         ///  Visszaad egy partner listát
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<PartnerDisplay> PartnerPopupAdatok(string pnevlike, int take)
         {
 
@@ -199,7 +194,6 @@ namespace penztardotnet
         }
         #endregion
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public int PartnerKeresXml(kontir_elsoEntities _wkdcx, partner adat)
         {
             var ppq = 0;
@@ -233,7 +227,6 @@ namespace penztardotnet
 
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 
         public List<partner> PartnerekKeresAdoszam(kontir_elsoEntities _wkdcx, string adoszam)
         {
@@ -310,7 +303,6 @@ namespace penztardotnet
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 
         public List<partner> PartnerekKeresHasonlo(kontir_elsoEntities _wkdcx, partner ujadat, List<partner> pcst)
         {

@@ -7,13 +7,11 @@ using System;
 using System.Windows.Controls;
 using System.Linq;
 
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<PartnerDisplay> GetAllPartnerDisplay(short szur, short ord, int pcsid, List<PartnerDisplay> res = null)
         {
             List<partner> lKS;

@@ -4,14 +4,12 @@ using System.Data.Entity;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Runtime.CompilerServices;
 using System;
 
 namespace penztardotnet
 {
     public partial class penztardataprovider 
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         
         public List<PartnerDisplay> GetAllPartnerDisplayKontirozashoz(short szur, short ord, int pcsid, List<PartnerDisplay> res = null)
         {

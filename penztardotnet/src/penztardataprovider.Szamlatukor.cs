@@ -27,7 +27,6 @@ namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<szamlatukor> GetAllSzamlatukor(int iid, bool osszesitois = true)
         {
             if (osszesitois)
@@ -36,7 +35,6 @@ namespace penztardotnet
                 return wkdc.szamlatukor.Where(x => x.idoszak_azonosito == iid && x.f00 == "index").OrderBy(p => p.f01).ToList();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<fokonyvitorzsdisplay> GetAllSzamlatukorDisplay(int iid)
         {
 
@@ -71,7 +69,6 @@ namespace penztardotnet
         }
 
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string Fokonyviszamok2like(string szamlak)
         {
             // Its callers' statements have their WHERE already, so the account filter joins it with AND.
@@ -89,7 +86,6 @@ namespace penztardotnet
             return Like;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string Fokonyviszamok2like(string szamlak, string attr)
         {
             string Like = "WHERE f00 = 'index' AND ( "; ;
@@ -107,7 +103,6 @@ namespace penztardotnet
         }
 
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string Fokonyviszamok2likeS27S27(string szamlak)
         {
             string Like = "WHERE f00 = 'index' AND ( "; ;
@@ -125,7 +120,6 @@ namespace penztardotnet
             return Like;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<devizaszamlaszamdisplay> GetAlldevizaszamlaszamdisplay(int iid, string szamlak, string hpparam)
         {
             {
@@ -155,14 +149,12 @@ namespace penztardotnet
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public szamlatukor EgySzamlatukoradatKiolvas(kontir_elsoEntities _wkdc, int iid, string f01)
         {
             var _dc = _wkdc == null ? wkdc : _wkdc;
             return _dc.szamlatukor.Where(x => x.idoszak_azonosito == iid && x.f01 == f01).FirstOrDefault();
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool SzamlatukorMuv(szamlatukor adat, short newormodi)
         {
             try
@@ -209,7 +201,6 @@ namespace penztardotnet
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool SzamlatukorTorolheto(szamlatukor adat)
         {
             string sqlCommand = string.Empty;
@@ -232,7 +223,6 @@ namespace penztardotnet
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string SzamlatukorListasqlosszeallit(Listaparams par)
         {
             string sqlCommand = string.Empty;

@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.Entity;
 using System.Data.SqlClient;
 using System.Data.Entity.Validation;
-using System.Runtime.CompilerServices;
 
 
 
@@ -16,7 +15,6 @@ namespace penztardotnet
         public kontir_elsoEntities wkdc;
         private string ConnString;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public penztardataprovider()
         {
             wkdc = null;
@@ -32,7 +30,6 @@ namespace penztardotnet
         /// Visszaadja null-ként, ha string null vagy whitespace.
         /// Ha csak üres stringről van szó (""), akkor azt null-ként adja vissza
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string IsNull(string s)
         {
             // A string of only spaces or tabs also becomes null, not just "".
@@ -42,7 +39,6 @@ namespace penztardotnet
         /// <summary>
         /// Visszaadja null-ként, ha Nullable DateTime null vagy DateTime.MinValue.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime? IsNull(DateTime? s)
         {
             // DateTime.MinValue is treated as "no date" and returns null.
@@ -52,7 +48,6 @@ namespace penztardotnet
         /// <summary>
         /// Visszaadja a mai dátumot, ha null-ból jön
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime IsNull(DateTime s)
         {
             // Today carries no time part, so an unset date becomes today at 00:00.
@@ -74,7 +69,6 @@ namespace penztardotnet
         /// a különböző értékeit (DISTINCT jelleggel), amely érték nem egyezik a kiveve értékével.
         /// Felhasználja többek közt a combobox-okba kiteendő adatok előállításának.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<string> GetTablabanattributumkiveveegy(kontir_elsoEntities _wkdc, string attr, string kiveve)
         {
             kontir_elsoEntities _wkdc__ = _wkdc ?? wkdc;
@@ -94,7 +88,6 @@ namespace penztardotnet
         /// <summary>
         /// Egy adott táblanév létezését vizsgálja.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool TableExist(kontir_elsoEntities _wkdc, string tablename)
         {
             // A null name is sent as an empty string, so the parameter always has a value.
@@ -113,7 +106,6 @@ namespace penztardotnet
         /// Egy devizatip objektumokat tartalmazó List-tel tér vissza, amely minden
         /// devizatip-ját tartalmazza.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<devizatip> GetAllDevizatip()
         {
             List<devizatip> adatok = new List<devizatip>();
@@ -128,7 +120,6 @@ namespace penztardotnet
         /// Egy devizatipdispl objektumokat tartalmazó List-tel tér vissza, amely minden
         /// devizatip-ját tartalmazza.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<devizatipdispl> GetAllDevizatipII()
         {
             List<devizatipdispl> adatok = new List<devizatipdispl>();
@@ -162,7 +153,6 @@ namespace penztardotnet
         /// newormodi==2: A DEVIZATIP tábla paraméterként kapott objektum-változóban (DEVIZATIP típusú) megadott
         /// devrovnev sort törli, és az ARFOLYAM tábla ugyanezzel a devrovnev-vel rendelkező sorait is törli.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DevizatipMuv(devizatip adat, short newormodi)
         {
             try
@@ -248,7 +238,6 @@ namespace penztardotnet
         /// Egy adott devizatip - wdevrovnev - teljes adatsorát adja vissza devizatip típusú objektumként
         /// wdevrovnev nem üres, a kiolvasás az adatbázisból soros
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyDevizaadatkiolvas(kontir_elsoEntities _wkdcx, string devrovnev, ref devizatip adat)
         {
             kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
@@ -281,7 +270,6 @@ namespace penztardotnet
         /// igazzal tér vissza, ha bent van
         /// Csak igazat-hamisat adaggreg
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyDevizaadatkeres(kontir_elsoEntities _wkdcx, string devrovnev)
         {
             kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
@@ -309,7 +297,6 @@ namespace penztardotnet
         /// Egy banktipdispl objektumokat tartalmazó List-tel tér vissza, amely minden
         /// banktip-ját tartalmazza.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<banktipdispl> GetAllBanktip()
         {
             List<banktipdispl> adatok = new List<banktipdispl>();
@@ -343,7 +330,6 @@ namespace penztardotnet
         /// BANKID sort törli, és az ARFOLYAM tábla ugyanezzel a bankid-vel rendelkező sorait is törli.
         /// newormodi==2 esetén 0-t, egyébként a bankid-ot adja vissza, hiba esetén -1-et.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int BanktipMuv(bank adat, short newormodi)
         {
             try
@@ -396,7 +382,6 @@ namespace penztardotnet
         /// Egy adott bankid-vel rendelkező bankcél teljes adatsorát adja vissza banktip típusú objektumként.
         /// wbankid nem üres, a kiolvasás az adatbázisból soros
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyBankadatkiolvas(kontir_elsoEntities _wkdcx, int bankid, ref bank adat)
         {
             kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
@@ -425,7 +410,6 @@ namespace penztardotnet
         /// Egy adott bank.rnev-vel rendelkező bankcél teljes adatsorát adja vissza banktip típusú objektumként.
         /// rnev nem üres, a kiolvasás az adatbázisból soros
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyBankadatkiolvas(kontir_elsoEntities _wkdcx, string rnev, ref bank adat)
         {
             kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
@@ -454,7 +438,6 @@ namespace penztardotnet
         /// Csak igazat-hamisat adaggreg.
         /// rnev nem üres, a keresés az adatbázisból soros
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyBankadatkeres(kontir_elsoEntities _wkdcx, string rnev)
         {
             kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
