@@ -30,9 +30,9 @@ namespace penztardotnet
             if (pid == 0)
             {
                 adat.p = new partner();
-                adat.p.artipid = (short)0;
-                adat.p.fizmodtip = (short)0;
-                adat.p.csodjelzo = (short)0;
+                adat.p.artipid = 0;
+                adat.p.fizmodtip = 0;
+                adat.p.csodjelzo = 0;
                 adat.p.kruserid = prgvar.Aktuseradat.kruserid;
             }
             else
@@ -321,17 +321,17 @@ namespace penztardotnet
                         if (rekord.partnerid != 1)
                         {
                             rekord.partnerid = 0;
-                            rekord.artipid = (short)0;
-                            rekord.atutalasnap = (short)0;
-                            rekord.csodjelzo = (short)0;
-                            rekord.engforg = (short)1;
+                            rekord.artipid = 0;
+                            rekord.atutalasnap = 0;
+                            rekord.csodjelzo = 0;
+                            rekord.engforg = 1;
                             rekord.engi = 0;
-                            rekord.engpartcsoport = (short)1;
-                            rekord.engtermek = (short)1;
-                            rekord.fizmodtip = (short)0;
-                            rekord.hasznalt = (short)0;
+                            rekord.engpartcsoport = 1;
+                            rekord.engtermek = 1;
+                            rekord.fizmodtip = 0;
+                            rekord.hasznalt = 0;
                             rekord.kruserid = prgvar.Aktuseradat.kruserid;
-                            rekord.megjelenik = (short)1;
+                            rekord.megjelenik = 1;
                             rekord.pidregi = 0;
                             rekord.partnerid = PartnerInsertModi(wdc, rekord);
                             vissza &= rekord.partnerid != 0;
@@ -409,16 +409,16 @@ namespace penztardotnet
                         if (rekord.partnerid != 1)
                         {
                             rekord.partnerid = 0;
-                            rekord.artipid = (short)0;
-                            rekord.csodjelzo = (short)0;
-                            rekord.engforg = (short)1;
+                            rekord.artipid = 0;
+                            rekord.csodjelzo = 0;
+                            rekord.engforg = 1;
                             rekord.engi = 0;
-                            rekord.engpartcsoport = (short)1;
-                            rekord.engtermek = (short)1;
-                            rekord.fizmodtip = (short)0;
-                            rekord.hasznalt = (short)0;
+                            rekord.engpartcsoport = 1;
+                            rekord.engtermek = 1;
+                            rekord.fizmodtip = 0;
+                            rekord.hasznalt = 0;
                             rekord.kruserid = prgvar.Aktuseradat.kruserid;
-                            rekord.megjelenik = (short)1;
+                            rekord.megjelenik = 1;
                             rekord.pidregi = 0;
                             rekord.partnerid = PartnerInsertModi(wdc, rekord);
                             // partnercount ends up holding the id returned for the last row, or 0
