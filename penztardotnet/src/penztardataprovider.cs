@@ -71,7 +71,7 @@ namespace penztardotnet
         /// </summary>
         private List<string> GetTablabanattributumkiveveegy(kontir_elsoEntities _wkdc, string attr, string kiveve)
         {
-            kontir_elsoEntities _wkdc__ = _wkdc ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdc ?? wkdc;
 
             string sqlstring = string.Empty;
 
@@ -81,7 +81,7 @@ namespace penztardotnet
             // is NULL are dropped too, since NOT (NULL = x) is not true in SQL.
             sqlstring = "Select distinct ([" + attr.Replace("]", "]]") + "]) as Col1 from penztar where (not [" + attr.Replace("]", "]]") + "]={1})";
 
-            List<string> list = _wkdc__.Database.SqlQuery<string>(sqlstring, attr, kiveve).ToList();
+            List<string> list = wkdcx.Database.SqlQuery<string>(sqlstring, attr, kiveve).ToList();
             return list;
         }
 
@@ -202,8 +202,8 @@ namespace penztardotnet
         /// </summary>
         public List<arfolyam> GetAllArfolyam(string devrovnev, int bankid)
         {
-            using (kontir_elsoEntities local = new kontir_elsoEntities(ConnString))
-                return local.arfolyam.Where(h => h.devrovnev == devrovnev && h.bankid == bankid).OrderByDescending(h => h.devdat).ToList();
+            using (kontir_elsoEntities _wkdc = new kontir_elsoEntities(ConnString))
+                return _wkdc.arfolyam.Where(h => h.devrovnev == devrovnev && h.bankid == bankid).OrderByDescending(h => h.devdat).ToList();
         }
 
         /// <summary>
@@ -212,19 +212,19 @@ namespace penztardotnet
         /// </summary>
         public bool ArfolyamMuv(params arfolyam[] adatok)
         {
-            using (kontir_elsoEntities local = new kontir_elsoEntities(ConnString))
+            using (kontir_elsoEntities _wkdc = new kontir_elsoEntities(ConnString))
             {
                 try
                 {
                     foreach (arfolyam adat in adatok)
                     {
-                        arfolyam o = local.arfolyam.Find(adat.devrovnev, adat.bankid, adat.devdat);
-                        if (o == null) { local.arfolyam.Add(adat); continue; }
+                        arfolyam o = _wkdc.arfolyam.Find(adat.devrovnev, adat.bankid, adat.devdat);
+                        if (o == null) { _wkdc.arfolyam.Add(adat); continue; }
                         o.devertv = adat.devertv;
                         o.devertk = adat.devertk;
                         o.deverte = adat.deverte;
                     }
-                    local.SaveChanges();
+                    _wkdc.SaveChanges();
                     return true;
                 }
                 catch
@@ -240,7 +240,7 @@ namespace penztardotnet
         /// </summary>
         private bool EgyDevizaadatkiolvas(kontir_elsoEntities _wkdcx, string devrovnev, ref devizatip adat)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
             try
             {
                 // An empty devrovnev afterwards means no row was found. The other fields keep
@@ -248,7 +248,7 @@ namespace penztardotnet
                 adat.devrovnev = "";
                 if (!string.IsNullOrEmpty(devrovnev))
                 {
-                    foreach (devizatip row in _wkdcx__.devizatip.Where(h => h.devrovnev == devrovnev))
+                    foreach (devizatip row in wkdcx.devizatip.Where(h => h.devrovnev == devrovnev))
                     {
                         adat.devnev = row.devnev;
                         adat.devrovnev = row.devrovnev;
@@ -272,14 +272,14 @@ namespace penztardotnet
         /// </summary>
         private bool EgyDevizaadatkeres(kontir_elsoEntities _wkdcx, string devrovnev)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
             try
             {
                 int db = 0;
                 // An empty code counts as found without querying the database.
                 if (devrovnev != "")
                 {
-                    db = _wkdcx__.devizatip.Where(h => h.devrovnev == devrovnev).Count();
+                    db = wkdcx.devizatip.Where(h => h.devrovnev == devrovnev).Count();
                 }
                 else db = 1;
                 return db > 0;
@@ -384,14 +384,14 @@ namespace penztardotnet
         /// </summary>
         private bool EgyBankadatkiolvas(kontir_elsoEntities _wkdcx, int bankid, ref bank adat)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
 
             try
             {
                 // A bankid of 0 afterwards means no row matched. The other fields are left
                 // unchanged in that case.
                 adat.bankid = 0;
-                foreach (bank row in _wkdcx__.bank.Where(h => h.bankid == bankid))
+                foreach (bank row in wkdcx.bank.Where(h => h.bankid == bankid))
                 {
                     adat.bankid = row.bankid;
                     adat.banknev = row.banknev;
@@ -412,13 +412,13 @@ namespace penztardotnet
         /// </summary>
         private bool EgyBankadatkiolvas(kontir_elsoEntities _wkdcx, string rnev, ref bank adat)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
 
             try
             {
                 adat.bankid = 0;
                 // With several rows of the same rnev, the values of the last one read are kept.
-                foreach (bank row in _wkdcx__.bank.Where(h => h.rnev == rnev))
+                foreach (bank row in wkdcx.bank.Where(h => h.rnev == rnev))
                 {
                     adat.bankid = row.bankid;
                     adat.banknev = row.banknev;
@@ -440,12 +440,12 @@ namespace penztardotnet
         /// </summary>
         private bool EgyBankadatkeres(kontir_elsoEntities _wkdcx, string rnev)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
 
             try
             {
                 // Unlike the currency check, an empty rnev is looked up like any other value.
-                int db = _wkdcx__.bank.Where(h => h.rnev == rnev).Count();
+                int db = wkdcx.bank.Where(h => h.rnev == rnev).Count();
                 return db > 0;
             }
             catch
