@@ -226,8 +226,7 @@ namespace penztardotnet
         {
             // An empty cell reads as an empty string, which PartnerInsertModi later stores as
             // null.
-            string retvalue = oSheet.Range[row, col].Value == null ? string.Empty : oSheet.Range[row, col].Value.ToString();
-            return retvalue;
+            return oSheet.Range[row, col].Value == null ? string.Empty : oSheet.Range[row, col].Value.ToString();
         }
 
         /// <summary>
@@ -262,8 +261,7 @@ namespace penztardotnet
             try
             {
                 // Any read error gives 0.0 instead of an exception.
-                double tmp = oSheet.Range[row, col].NumberValue;
-                return tmp;
+                return oSheet.Range[row, col].NumberValue;
             }
             catch
             {

@@ -81,8 +81,7 @@ namespace penztardotnet
             // is NULL are dropped too, since NOT (NULL = x) is not true in SQL.
             sqlstring = "Select distinct ([" + attr.Replace("]", "]]") + "]) as Col1 from penztar where (not [" + attr.Replace("]", "]]") + "]={1})";
 
-            List<string> list = wkdcx.Database.SqlQuery<string>(sqlstring, attr, kiveve).ToList();
-            return list;
+            return wkdcx.Database.SqlQuery<string>(sqlstring, attr, kiveve).ToList();
         }
 
         /// <summary>
