@@ -107,7 +107,7 @@ namespace penztardotnet
                 TPDFReport PDFReport;
                 PDFReport = new TPDFReport(strproc.PdfDllPath(), false); //LIBPDF
 
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
                     pdflistafejlecekkitolt(_wkdc, ref PDFReport, par, _idrange);
                     par.pdffilename = PDFReport.fname;
@@ -129,7 +129,7 @@ namespace penztardotnet
                 }
                 csvcreate csv = new csvcreate(); // New CSV file (Delete if exist)
                 csv.Listakod = par.listakod;
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     par.pdffilename = csv.filename;
                     // Header columns are numbered 1 to 6, the same positions the data cells use in
@@ -169,7 +169,7 @@ namespace penztardotnet
                             break;
                         }
                         string s = _pbt.tetelnev;
-                        if (par.output == 1)
+                        if (par.output == Printout.CSV)
                         {
                             try
                             {
@@ -192,7 +192,7 @@ namespace penztardotnet
 
                             }
                         }
-                        else if (par.output == 0)
+                        else if (par.output == Printout.PDF)
                         {
                             // b1 is true only until the first record has been handled, so
                             // falrajzol runs just once, before the first PDF row.
@@ -217,7 +217,7 @@ namespace penztardotnet
                 }, new ProgressDialog.ProgressDialogSettings(true, true, false));
                 // This runs after the dialog returns, even when it was cancelled, so the rows
                 // written so far are still finalised and saved.
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
                     PDFReport.Vonalrajzol(0, 100);
                     PDFReport.Veglegesit();
@@ -225,7 +225,7 @@ namespace penztardotnet
                     byte[] bKuldes = new byte[1];
                     PDFReport.pdfSave(ref bKuldes);
                 }
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     csv.Save();
                 }
