@@ -41,13 +41,13 @@ namespace penztardotnet
             try
             {
 
-                if (newormodi == 0) //Rögzítés
+                if (newormodi == (short)MuvFajta.New) //Rögzítés
                 {
                     adat.hasznalt = 0;
                     wkdc.afatipusok.Add(adat);
                 }
 
-                if (newormodi == 1) // Módosítás
+                if (newormodi == (short)MuvFajta.Modi) // Módosítás
                 {
                     var query_order = wkdc.afatipusok
                         .Where(x => x.afatipusid == adat.afatipusid);
@@ -57,7 +57,7 @@ namespace penztardotnet
                     }
                 }
 
-                if (newormodi == 2) // Törlése az afatipus    
+                if (newormodi == (short)MuvFajta.Torol) // Törlése az afatipus    
                 {
                     var query_order = wkdc.afatipusok
                         .Where(x => x.afatipusid == adat.afatipusid);
@@ -123,12 +123,12 @@ namespace penztardotnet
             try
             {
 
-                if (newormodi == 0) //rögzítés
+                if (newormodi == (short)MuvFajta.New) //rögzítés
                 {
                     wkdc.afatip.Add(adat);
                 }
 
-                if (newormodi == 1) // Módosítás
+                if (newormodi == (short)MuvFajta.Modi) // Módosítás
                 {
                     var query_order = wkdc.afatip
                         .Where(x => x.afatipid == adat.afatipid);
@@ -142,7 +142,7 @@ namespace penztardotnet
                     }
                 }
 
-                if (newormodi == 2)   // Törlés
+                if (newormodi == (short)MuvFajta.Torol)   // Törlés
                 {
                     var query_order = wkdc.afatip
                         .Where(x => x.afatipid == adat.afatipid);

@@ -150,11 +150,11 @@ namespace penztardotnet
             try
             {
                 Int16 ret = 0;
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     _wkdc.dockat.Add(adat);
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     var list = _wkdc.dockat.Where(x => x.kategoriaid == adat.kategoriaid && x.dokid == adat.dokid);
                     foreach (var item in list)
@@ -177,11 +177,11 @@ namespace penztardotnet
             try
             {
                 Int32 ret = 0;
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     _wkdc.kategoria.Add(adat);
                 }
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     var list = _wkdc.kategoria.Where(x => x.kategoriaid == adat.kategoriaid);
                     foreach (var item in list)
@@ -189,7 +189,7 @@ namespace penztardotnet
                         item.kategorianev = adat.kategorianev;
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     // Take(1) limits both queries to existence checks.
                     var list = _wkdc.dockat.Where(x => x.kategoriaid == adat.kategoriaid).Take(1);

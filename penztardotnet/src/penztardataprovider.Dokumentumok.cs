@@ -56,13 +56,13 @@ namespace penztardotnet
                 short mainkat = 0;
                 // Mode 0 adds, 1 updates, 2 deletes; any other value only saves pending changes
                 // and returns adat.dokid.
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     // An empty remark is stored as null.
                     if (string.IsNullOrEmpty(adat.dokmegjegyzes)) adat.dokmegjegyzes = null;
                     _wkdc.dokumentumok.Add(adat);
                 }
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     foreach (var item in _wkdc.dokumentumok.Where(x => x.dokid == adat.dokid))
                     {
@@ -75,7 +75,7 @@ namespace penztardotnet
                         item.partnerid = adat.partnerid;
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     foreach (var item in _wkdc.dokumentumok.Where(x => x.dokid == adat.dokid))
                     {
@@ -93,7 +93,7 @@ namespace penztardotnet
                 _wkdc.SaveChanges();
                 // A delete returns 0 and any exception returns -1, so only a positive result is a
                 // document id.
-                if (newormodi == 2) return mainkat;
+                if (newormodi == (short)MuvFajta.Torol) return mainkat;
                 return adat.dokid;
             }
             catch
@@ -125,7 +125,7 @@ namespace penztardotnet
                 dok.doknev = dadat.doknev;
                 dok.ev = dadat.ev;
                 dok.partnerid = dadat.partnerid;
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     // DokumentumMuv swallows its own errors and returns -1; then no category link
                     // is written, retval stays 0, and the final save and commit still run.
@@ -138,7 +138,7 @@ namespace penztardotnet
                         retval = DokKatMuv(_wkdc, dokkat, newormodi);
                     }
                 }
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     dokid = dadat.dokid;
                     // Only the name and remark are updated here. The remark is stored as given, so
@@ -163,7 +163,7 @@ namespace penztardotnet
                         retval = DokKatMuv(_wkdc, dokkat, 0);
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     dokid = dadat.dokid;
                     foreach (var item in _wkdc.dokumentumok.Where(x => x.dokid == dokid))

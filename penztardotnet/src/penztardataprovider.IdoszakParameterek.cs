@@ -33,7 +33,7 @@ namespace penztardotnet
                 // inside one transaction.
                 context.Database.Connection.Open();
                 transaction = context.Database.BeginTransaction();
-                if (newormodi == 0) //new
+                if (newormodi == (short)MuvFajta.New) //new
                 {
                     context.idoszak.Add(adat);
                     // Saved inside the transaction so that a store-generated key is filled in on
@@ -41,7 +41,7 @@ namespace penztardotnet
                     context.SaveChanges();
                     IdoszakParamFeldolgoz(context, sb, adat.idoszak_azonosito, Aktidoszakadat.idoszak_azonosito);
                 }
-                if (newormodi == 1) //edit
+                if (newormodi == (short)MuvFajta.Modi) //edit
                 {
                     var lista = (from a in context.idoszak
                                 where a.idoszak_azonosito == adat.idoszak_azonosito
@@ -52,7 +52,7 @@ namespace penztardotnet
                         rekord.idoszak_vege = adat.idoszak_vege;
                     }
                 }
-                if (newormodi == 2) //delete
+                if (newormodi == (short)MuvFajta.Torol) //delete
                 {
                     // Dependent data is removed first, in the same transaction, and then the
                     // period row is removed.

@@ -32,12 +32,12 @@ namespace penztardotnet
                 Int16 reval = 0;
 
 
-                if (newormodi == 0)//új bevitel
+                if (newormodi == (short)MuvFajta.New)//új bevitel
                 {
                     wkdc.pcsoptip.Add(adat);
                 }
 
-                if (newormodi == 1)//módosítás
+                if (newormodi == (short)MuvFajta.Modi)//módosítás
                 {
                     // If no group has this id, nothing changes and the id is still returned.
                     var vis_pes = wkdc.pcsoptip.Where(s => s.pcstipid == adat.pcstipid);
@@ -51,7 +51,7 @@ namespace penztardotnet
                     }
                 }
 
-                if (newormodi == 2)//törlés
+                if (newormodi == (short)MuvFajta.Torol)//törlés
                 {
                     ObjectParameter in_err = new ObjectParameter("err", 0);
                     in_err.Value = 0;
@@ -64,7 +64,7 @@ namespace penztardotnet
 
                 wkdc.SaveChanges();
 
-                if (newormodi == 2) return Convert.ToInt32(reval);
+                if (newormodi == (short)MuvFajta.Torol) return Convert.ToInt32(reval);
                 // This is read after SaveChanges, so a key the store generates for a new row is
                 // already filled in.
                 return adat.pcstipid;
@@ -119,7 +119,7 @@ namespace penztardotnet
                 // as the same card, and "12345678" is what gets stored and returned.
                 adat.kulsoid = adat.kulsoid.Replace(" ", string.Empty);
 
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     //új bevitel
                     //megvizsgáljuk, hogy a külső vevőkártya azonosítója egyedi-e
@@ -134,7 +134,7 @@ namespace penztardotnet
                         adat.kulsoid = string.Empty;
                 }
 
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     //módosít
                     var vis_pes = wkdc.partnerkulsoid.Where(s => s.partnerid == adat.partnerid && s.kulsoid == adat.kulsoid);
@@ -148,7 +148,7 @@ namespace penztardotnet
                 }
 
 
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     var vis_pes = wkdc.partnerkulsoid.Where(s => s.partnerid == adat.partnerid && s.kulsoid == adat.kulsoid);
                     foreach (partnerkulsoid a in vis_pes)

@@ -485,18 +485,18 @@ namespace penztardotnet
                 short retVal = 0;
                 // Mode 0 zeroes the id first, so PartnerInsertModi always inserts. Mode 1 keeps
                 // the given id, and an id of 0 there inserts as well.
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     adat.p.partnerid = 0;
                     adat.p.partnerid = PartnerInsertModi(_wkdc, adat.p);
                 }
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     adat.p.partnerid = PartnerInsertModi(_wkdc, adat.p);
                 }
                 // Mode 2 deletes through the partner_torol procedure, and its rval output, not the
                 // partner id, becomes the return value.
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     System.Data.Entity.Core.Objects.ObjectParameter rval = new System.Data.Entity.Core.Objects.ObjectParameter("rval", 0);
                     rval.Value = 0;
@@ -506,7 +506,7 @@ namespace penztardotnet
                 _wkdc.SaveChanges();
                 // pcstipid 0 is the "-- Nincs csoport --" entry from GetPartnerModiAdat, so
                 // choosing it adds no group row; nor does a delete or a save that failed (id 0).
-                if (adat.pcstipid != 0 && newormodi != 2 && adat.p.partnerid != 0)
+                if (adat.pcstipid != 0 && newormodi != (short)MuvFajta.Torol && adat.p.partnerid != 0)
                 {
                     pcsop p = new pcsop();
                     p.partnerid = adat.p.partnerid;
@@ -515,7 +515,7 @@ namespace penztardotnet
                     _wkdc.pcsop.Add(p);
                     _wkdc.SaveChanges();
                 }
-                if (newormodi == 2) return Convert.ToInt32(retVal);
+                if (newormodi == (short)MuvFajta.Torol) return Convert.ToInt32(retVal);
                 // For modes 0 and 1 this is the id from PartnerInsertModi, which is 0 when saving
                 // failed. The -1 below means an exception in this method.
                 return adat.p.partnerid;

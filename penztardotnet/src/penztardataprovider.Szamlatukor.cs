@@ -161,12 +161,12 @@ namespace penztardotnet
             {
                 adat.idegen = string.IsNullOrEmpty(adat.idegen) ? null : adat.idegen;
                 //új
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     wkdc.szamlatukor.Add(adat);
                 }
                 //mod
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     var elemek = wkdc.szamlatukor.Where(x => x.idoszak_azonosito == adat.idoszak_azonosito && x.f01 == adat.f01);
 
@@ -180,7 +180,7 @@ namespace penztardotnet
                     }
                 }
                 //törlés
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     var elemek = wkdc.szamlatukor.Where(x => x.idoszak_azonosito == adat.idoszak_azonosito && x.f01 == adat.f01);
 

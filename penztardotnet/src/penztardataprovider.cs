@@ -156,12 +156,12 @@ namespace penztardotnet
         {
             try
             {
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     wkdc.devizatip.Add(adat);
                 }
 
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     // Every row with the given code is updated. If none matches, nothing changes
                     // and the call still returns true.
@@ -171,7 +171,7 @@ namespace penztardotnet
                         o.hasznalt = adat.hasznalt;
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     //levesszük az ARFOLYAM táblából is a megfelelő sorokat
                     foreach (arfolyam o in wkdc.arfolyam.Where(h => h.devrovnev == adat.devrovnev))
@@ -333,12 +333,12 @@ namespace penztardotnet
         {
             try
             {
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     wkdc.bank.Add(adat);
                 }
 
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     // Only banknev and hasznalt are copied, so rnev cannot be changed through an
                     // update.
@@ -348,7 +348,7 @@ namespace penztardotnet
                         o.hasznalt = adat.hasznalt;
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     //levesszük az ARFOLYAM táblából is a megfelelő sorokat
                     foreach (arfolyam o in wkdc.arfolyam.Where(h => h.bankid == adat.bankid))
@@ -367,7 +367,7 @@ namespace penztardotnet
                 // Delete returns 0 and add or update returns adat.bankid as it stands after
                 // SaveChanges. For example, an update of bankid 5 gives 5, and any exception gives
                 // -1.
-                return newormodi == 2 ? 0 : adat.bankid;
+                return newormodi == (short)MuvFajta.Torol ? 0 : adat.bankid;
 
              }
             catch
