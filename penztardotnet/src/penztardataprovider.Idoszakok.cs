@@ -233,15 +233,15 @@ namespace penztardotnet
                 }
                 // Only rowsets of type VISSZA are converted. A rowset without a tipus attribute
                 // throws here.
-                var years=root.Elements("rowset").Where(p=>p.Attribute("tipus").Value=="VISSZA");
-                if (years!=null)
+                var rowsetek=root.Elements("rowset").Where(p=>p.Attribute("tipus").Value=="VISSZA");
+                if (rowsetek!=null)
                 {
-                    var query = from d in years.Elements("sor")
+                    var query = from d in rowsetek.Elements("sor")
                                 select d;
 
-                    foreach (var month in query)
+                    foreach (var sor in query)
                     {
-                        var query2 = from d in month.Elements("mezo")
+                        var query2 = from d in sor.Elements("mezo")
                                     select d;
                         foreach (var mezo in query2)
                         {
@@ -268,31 +268,31 @@ namespace penztardotnet
                     root.Add(new XAttribute("eszlelemkod","UTF-8"));
                     
                 }
-                var years=root.Elements("oszlop").Select(p=>p);
-                if (years!=null)
+                var oszlopok=root.Elements("oszlop").Select(p=>p);
+                if (oszlopok!=null)
                 {
                     
-                    foreach (var month in years)
+                    foreach (var oszlop in oszlopok)
                     {
-                            XAttribute nev=month.Attribute("nev");
+                            XAttribute nev=oszlop.Attribute("nev");
                             if (nev!=null)
                             {
                                 string funkcio=nev.Value;
                                 XElement newnev=XElement.Parse(strproc.Kontirfbparam2xmlparam(funkcio));
                                 // AddFirst makes the later-added eredmenyfeltoltese element come
                                 // before this one.
-                                month.AddFirst(newnev);
+                                oszlop.AddFirst(newnev);
                             }
-                            XAttribute nev2=month.Attribute("eredmenyfeltoltese");
+                            XAttribute nev2=oszlop.Attribute("eredmenyfeltoltese");
                             if (nev2!=null)
                             {
                                 string funkcio=nev2.Value;
                                 XElement newnev=XElement.Parse("<eredmenyfeltoltese>"+StringExtensions.UppercaseFirst(funkcio)+"</eredmenyfeltoltese>");
-                                month.AddFirst(newnev);
+                                oszlop.AddFirst(newnev);
                             }
                             // This drops every attribute of the column, including ones not
                             // converted to elements above.
-                            month.RemoveAttributes();
+                            oszlop.RemoveAttributes();
 
                     }
                 }
@@ -315,9 +315,9 @@ namespace penztardotnet
                                 select d;
                     string mytable=string.Empty;
                     string str_ins=string.Empty;
-                    foreach (var month in query)
+                    foreach (var rowset in query)
                     {
-                        mytable=month.Attribute("tipus").Value;
+                        mytable=rowset.Attribute("tipus").Value;
                         // Rowsets whose tipus does not name an existing table are skipped.
                         if(TableExist(_wkdc,mytable))
                         {
@@ -331,7 +331,7 @@ namespace penztardotnet
                                 // decide how each value is bound.
                                 str_ins="INSERT into USU (idoszak_azonosito,ent_azon,ufelhazon,uftipview,utlevnev,utel) values (";
                             }
-                            var query2 = from d in month.Elements("sor")
+                            var query2 = from d in rowset.Elements("sor")
                                         select d;
                         
                             foreach(var row in query2)
