@@ -349,7 +349,7 @@ namespace penztardotnet
                 {
                     int vevozipcount = 0;
                     int fartav = 0;
-                    int partnercount = 0;
+                    int utolsoid = 0;
                     var workbook = new Spire.Xls.Workbook();
                     workbook.LoadFromFile(file);  //the file path
 
@@ -361,40 +361,40 @@ namespace penztardotnet
                     // Row 1 is treated as a header, and data rows run from 2 through sheet.LastRow
                     // inclusive. Columns are fixed by position; irsz is column 4 and telepules is
                     // column 5.
-                    for (int rowi = sheet.LastRow, recordCount = 2; recordCount <= rowi; recordCount++)
+                    for (int utolsosor = sheet.LastRow, sor = 2; sor <= utolsosor; sor++)
                     {
                         rowc = 1;
                         partner rekord = new partner();
                         rekord.partnerid = 0;
-                        rekord.nev1 = ExcelStringAdatOlvas(sheet, recordCount, 1).SafeSubstring(0, 40);
-                        rekord.nev2 = ExcelStringAdatOlvas(sheet, recordCount, 2).SafeSubstring(0, 40);
-                        rekord.orszag = ExcelStringAdatOlvas(sheet, recordCount, 3).SafeSubstring(0, 20);
-                        rekord.telepules = ExcelStringAdatOlvas(sheet, recordCount, 5).SafeSubstring(0, 30);
-                        rekord.irsz = ExcelStringAdatOlvas(sheet, recordCount, 4).SafeSubstring(0, 8);
-                        rekord.utca = ExcelStringAdatOlvas(sheet, recordCount, 6).SafeSubstring(0, 30);
-                        rekord.kozterjell = ExcelStringAdatOlvas(sheet, recordCount, 7).SafeSubstring(0, 10);
-                        rekord.hazszam = ExcelStringAdatOlvas(sheet, recordCount, 8).SafeSubstring(0, 5);
-                        rekord.epulet = ExcelStringAdatOlvas(sheet, recordCount, 9).SafeSubstring(0, 5);
-                        rekord.lepcsohaz = ExcelStringAdatOlvas(sheet, recordCount, 10).SafeSubstring(0, 5);
-                        rekord.emelet = ExcelStringAdatOlvas(sheet, recordCount, 11).SafeSubstring(0, 5);
-                        rekord.ajto = ExcelStringAdatOlvas(sheet, recordCount, 12).SafeSubstring(0, 5);
-                        rekord.bankszam = ExcelStringAdatOlvas(sheet, recordCount, 13).SafeSubstring(0, 40);
-                        rekord.adoszam = ExcelStringAdatOlvas(sheet, recordCount, 14).SafeSubstring(0, 20);
-                        rekord.euadoszam = ExcelStringAdatOlvas(sheet, recordCount, 15).SafeSubstring(0, 20);
-                        rekord.ugyintezo = ExcelStringAdatOlvas(sheet, recordCount, 16).SafeSubstring(0, 40);
-                        rekord.telefon = ExcelStringAdatOlvas(sheet, recordCount, 17).SafeSubstring(0, 20);
-                        rekord.fax = ExcelStringAdatOlvas(sheet, recordCount, 18).SafeSubstring(0, 20);
-                        rekord.email = ExcelStringAdatOlvas(sheet, recordCount, 19).SafeSubstring(0, 50);
+                        rekord.nev1 = ExcelStringAdatOlvas(sheet, sor, 1).SafeSubstring(0, 40);
+                        rekord.nev2 = ExcelStringAdatOlvas(sheet, sor, 2).SafeSubstring(0, 40);
+                        rekord.orszag = ExcelStringAdatOlvas(sheet, sor, 3).SafeSubstring(0, 20);
+                        rekord.telepules = ExcelStringAdatOlvas(sheet, sor, 5).SafeSubstring(0, 30);
+                        rekord.irsz = ExcelStringAdatOlvas(sheet, sor, 4).SafeSubstring(0, 8);
+                        rekord.utca = ExcelStringAdatOlvas(sheet, sor, 6).SafeSubstring(0, 30);
+                        rekord.kozterjell = ExcelStringAdatOlvas(sheet, sor, 7).SafeSubstring(0, 10);
+                        rekord.hazszam = ExcelStringAdatOlvas(sheet, sor, 8).SafeSubstring(0, 5);
+                        rekord.epulet = ExcelStringAdatOlvas(sheet, sor, 9).SafeSubstring(0, 5);
+                        rekord.lepcsohaz = ExcelStringAdatOlvas(sheet, sor, 10).SafeSubstring(0, 5);
+                        rekord.emelet = ExcelStringAdatOlvas(sheet, sor, 11).SafeSubstring(0, 5);
+                        rekord.ajto = ExcelStringAdatOlvas(sheet, sor, 12).SafeSubstring(0, 5);
+                        rekord.bankszam = ExcelStringAdatOlvas(sheet, sor, 13).SafeSubstring(0, 40);
+                        rekord.adoszam = ExcelStringAdatOlvas(sheet, sor, 14).SafeSubstring(0, 20);
+                        rekord.euadoszam = ExcelStringAdatOlvas(sheet, sor, 15).SafeSubstring(0, 20);
+                        rekord.ugyintezo = ExcelStringAdatOlvas(sheet, sor, 16).SafeSubstring(0, 40);
+                        rekord.telefon = ExcelStringAdatOlvas(sheet, sor, 17).SafeSubstring(0, 20);
+                        rekord.fax = ExcelStringAdatOlvas(sheet, sor, 18).SafeSubstring(0, 20);
+                        rekord.email = ExcelStringAdatOlvas(sheet, sor, 19).SafeSubstring(0, 50);
                         short tmpvege = 0;
                         // When the cell is not a valid short, TryParse sets tmpvege to 0. A blank
                         // cell, text such as "abc", or 70000, which overflows a short, all store
                         // 0.
-                        short.TryParse(ExcelStringAdatOlvas(sheet, recordCount, 20), out tmpvege);
+                        short.TryParse(ExcelStringAdatOlvas(sheet, sor, 20), out tmpvege);
                         rekord.atutalasnap = tmpvege;
-                        rekord.kulsoid = ExcelStringAdatOlvas(sheet, recordCount, 21).SafeSubstring(0, 20);
+                        rekord.kulsoid = ExcelStringAdatOlvas(sheet, sor, 21).SafeSubstring(0, 20);
                         // kulsoid and idegenid both come from column 21. The fallback keeps
                         // idegenid non-null for the Length test below.
-                        rekord.idegenid = (ExcelStringAdatOlvas(sheet, recordCount, 21).SafeSubstring(0, 20)) ?? string.Empty;
+                        rekord.idegenid = (ExcelStringAdatOlvas(sheet, sor, 21).SafeSubstring(0, 20)) ?? string.Empty;
                         // Only ids of at most 9 characters update vevozipcount. A longer id leaves
                         // the previous row's value, which cannot raise fartav again.
                         if (rekord.idegenid.Length <= 9)
@@ -419,9 +419,9 @@ namespace penztardotnet
                             rekord.megjelenik = 1;
                             rekord.pidregi = 0;
                             rekord.partnerid = PartnerInsertModi(wdc, rekord);
-                            // partnercount ends up holding the id returned for the last row, or 0
-                            // if that row failed. It is not a number of rows.
-                            partnercount = rekord.partnerid;
+                            // utolsoid ends up holding the id returned for the last row, or 0
+                            // if that row failed.
+                            utolsoid = rekord.partnerid;
                             vissza &= rekord.partnerid != 0;
                             if (pcsid != 0 && rekord.partnerid > 0)
                             {
@@ -436,7 +436,7 @@ namespace penztardotnet
                     // Runs only when that last id is below the largest vevozipcount seen. For
                     // example, a last id of 120 with fartav 150 runs it, and a failed last row (0)
                     // runs it whenever fartav is above 0.
-                    if (partnercount < fartav)
+                    if (utolsoid < fartav)
                     {
                         wdc.Database.ExecuteSqlCommand("sp_addvevozipaging @ipvevozip", new System.Data.SqlClient.SqlParameter("ipvevozip", fartav));
                     }
