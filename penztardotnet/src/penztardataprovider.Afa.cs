@@ -80,12 +80,12 @@ namespace penztardotnet
 
         public List<afatip> GetAllAfatipusAfaja(int afatipusid)
         {
-            List<afatip> categories = new List<afatip>();
+            List<afatip> afatip_lst = new List<afatip>();
 
             // Newest start date first, so the current rate of the type leads the list.
-            categories = wkdc.afatip.Where(x => x.afatipusid == afatipusid)
+            afatip_lst = wkdc.afatip.Where(x => x.afatipusid == afatipusid)
                 .OrderByDescending(y => y.ervkezd).ToList();
-            return categories;
+            return afatip_lst;
         }
 
 
@@ -93,23 +93,23 @@ namespace penztardotnet
 
         public List<afatip> GetAllAfatip(DateTime ma)
         {
-            List<afatip> categories = new List<afatip>();
+            List<afatip> afatip_lst = new List<afatip>();
 
             // Keeps every rate whose start is on or before ma, superseded ones included, so one
             // type can appear more than once; highest rate first.
-            categories = wkdc.afatip.Where(x => x.ervkezd <= ma)
+            afatip_lst = wkdc.afatip.Where(x => x.ervkezd <= ma)
                 .OrderByDescending(y => y.afa).ToList();
-            return categories;
+            return afatip_lst;
         }
 
 
         public List<afatip> GetAllAfakulcs()
         {
-            List<afatip> categories = new List<afatip>();
+            List<afatip> afatip_lst = new List<afatip>();
 
-            categories = wkdc.afatip
+            afatip_lst = wkdc.afatip
                 .OrderBy(y => y.afa).ToList();
-            return categories;
+            return afatip_lst;
         }
 
 

@@ -57,8 +57,8 @@ namespace penztardotnet
                     // Dependent data is removed first, in the same transaction, and then the
                     // period row is removed.
                     DeleteIdoszakAdatok(context, adat.idoszak_azonosito);
-                    var lista5 = context.idoszak.Where(a => a.idoszak_azonosito == adat.idoszak_azonosito);
-                    foreach (var rekord in lista5)
+                    var lista = context.idoszak.Where(a => a.idoszak_azonosito == adat.idoszak_azonosito);
+                    foreach (var rekord in lista)
                     {
                         context.idoszak.Remove(rekord);
                     }
