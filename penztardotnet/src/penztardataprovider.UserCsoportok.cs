@@ -136,8 +136,8 @@ namespace penztardotnet
                 // connection that carries the transaction; finally closes it again.
                 _wkdc.Database.Connection.Open();
                 Wtranz = _wkdc.Database.BeginTransaction();
-                var WaktKruserid = _wkdc.krgrjog.Where(x => x.krusergroupid == guid);
-                foreach (var item in WaktKruserid)
+                var Wregijogok = _wkdc.krgrjog.Where(x => x.krusergroupid == guid);
+                foreach (var item in Wregijogok)
                 {
                     _wkdc.krgrjog.Remove(item);
                 }
@@ -307,8 +307,8 @@ namespace penztardotnet
             {
                 _wkdc.Database.Connection.Open();
                 Wtranz = _wkdc.Database.BeginTransaction();
-                var WaktKruserid = _wkdc.kruserjog.Where(x => x.kruserid == uid);
-                foreach (var item in WaktKruserid)
+                var Wregijogok = _wkdc.kruserjog.Where(x => x.kruserid == uid);
+                foreach (var item in Wregijogok)
                 {
                     _wkdc.kruserjog.Remove(item);
                 }
