@@ -197,25 +197,25 @@ namespace penztardotnet
         public void DokView(Guid guid, Grid own = null)
         {
             string[] docs = Directory.GetFiles(prgvar.DokDirCeg, guid.ToString() + ".*");
-            string pdfdoc = string.Empty;
+            string dokfajl = string.Empty;
             string ext = string.Empty;
             // If several files share the guid, the last one in the returned order is shown.
             foreach (string item in docs)
             {
                 ext = System.IO.Path.GetExtension(item).ToLower();
-                pdfdoc = item;
+                dokfajl = item;
             }
             // The grid is cleared first, so it stays empty when no file is found or the extension
             // is unknown.
             if (own != null) own.Children.Clear();
-            if (!string.IsNullOrEmpty(pdfdoc))
+            if (!string.IsNullOrEmpty(dokfajl))
             {
                 switch (ext)
                 {
                     case ".pdf":
                         if (own == null)
                         {
-                            prgvar.PdfView(pdfdoc, false);
+                            prgvar.PdfView(dokfajl, false);
                         }
                         else
                         {
@@ -225,7 +225,7 @@ namespace penztardotnet
                             // and loaded.
                             own.Children.Add(host);
                             host.Child = pdf;
-                            pdf.LoadPdf(pdfdoc);
+                            pdf.LoadPdf(dokfajl);
                         }
                         return;
                     case ".tif":
@@ -240,19 +240,19 @@ namespace penztardotnet
                     case ".ico":
                         if (own == null)
                         {
-                            prgvar.ImageView(pdfdoc);
+                            prgvar.ImageView(dokfajl);
                         }
                         else
                         {
                             tools.imageviewusercontrol image = new tools.imageviewusercontrol();
                             own.Children.Add(image);
-                            image.ImageLoad(pdfdoc);
+                            image.ImageLoad(dokfajl);
                         }
                         return;
                     default:
                         // Unknown extensions open in the CSV viewer, but only when no grid is
                         // given.
-                        if (own == null) prgvar.CsvView(pdfdoc);
+                        if (own == null) prgvar.CsvView(dokfajl);
                         break;
                 }
             }
