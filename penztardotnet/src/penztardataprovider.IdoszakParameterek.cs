@@ -301,8 +301,7 @@ namespace penztardotnet
 
             // valos maps to telj as 1 or 0, and vevok maps to ptipus as 1 or -1. fsz is used as a
             // LIKE pattern, so callers supply any wildcards.
-            System.Data.Entity.Infrastructure.DbRawSqlQuery<HivDisplay> lista = this.wkdc.Database.SqlQuery<HivDisplay>(q, new SqlParameter("@p0", partnerid), new SqlParameter("@p1", Convert.ToInt16(valos)), new SqlParameter("@p2", vevok ? 1 : -1), new SqlParameter("@p3", fsz));
-            return lista.ToList();
+            return this.wkdc.Database.SqlQuery<HivDisplay>(q, new SqlParameter("@p0", partnerid), new SqlParameter("@p1", Convert.ToInt16(valos)), new SqlParameter("@p2", vevok ? 1 : -1), new SqlParameter("@p3", fsz)).ToList();
         }
         /// <summary>
         /// Differs from GetAllHivbizonylat only in how the ugyfel and nevjel_export columns are
@@ -337,8 +336,7 @@ namespace penztardotnet
             q += "  (hiv.telj = @p1) AND (hiv.ptipus = @p2) ";
             q += "  AND (hiv.hivszam like @p3)";
 
-            System.Data.Entity.Infrastructure.DbRawSqlQuery<HivDisplay> lista = this.wkdc.Database.SqlQuery<HivDisplay>(q, new SqlParameter("@p0", partnerid), new SqlParameter("@p1", Convert.ToInt16(valos)), new SqlParameter("@p2", vevok ? 1 : -1), new SqlParameter("@p3", fsz));
-            return lista.ToList();
+            return this.wkdc.Database.SqlQuery<HivDisplay>(q, new SqlParameter("@p0", partnerid), new SqlParameter("@p1", Convert.ToInt16(valos)), new SqlParameter("@p2", vevok ? 1 : -1), new SqlParameter("@p3", fsz)).ToList();
         }
         public string GetIdoszakParam(int idoszak_id)
         {
