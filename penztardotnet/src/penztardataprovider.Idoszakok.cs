@@ -179,8 +179,8 @@ namespace penztardotnet
            
             // When no period exists, this new object is returned with its end set to the last day
             // of the previous calendar year.
-            idoszak i=new idoszak();
-            i.idoszak_vege=new DateTime(DateTime.Today.Year-1,12,31);
+            idoszak utolso=new idoszak();
+            utolso.idoszak_vege=new DateTime(DateTime.Today.Year-1,12,31);
 
             // The latest period is the one with the highest identifier, not the latest start date.
             var query= (from u in wkdc.idoszak
@@ -189,9 +189,9 @@ namespace penztardotnet
            
             foreach (var item in query)
             {
-                 i=item;
+                 utolso=item;
             }
-           return i;
+           return utolso;
         }
 
 
