@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,7 +22,6 @@ namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetEUadoszam(kontir_elsoEntities _wkdcx, int pid)
         {
             string result = string.Empty;
@@ -36,7 +34,6 @@ namespace penztardotnet
             return result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Partnerexistadoszamalapjan(string asz)
         {
             asz = asz.SafeSubstring(0, 8);
@@ -52,7 +49,6 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int DokumentumMuv(kontir_elsoEntities _wkdc, dokumentumok adat, short newormodi)
         {
             try
@@ -60,13 +56,13 @@ namespace penztardotnet
                 short mainkat = 0;
                 // Mode 0 adds, 1 updates, 2 deletes; any other value only saves pending changes
                 // and returns adat.dokid.
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     // An empty remark is stored as null.
                     if (string.IsNullOrEmpty(adat.dokmegjegyzes)) adat.dokmegjegyzes = null;
                     _wkdc.dokumentumok.Add(adat);
                 }
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     foreach (var item in _wkdc.dokumentumok.Where(x => x.dokid == adat.dokid))
                     {
@@ -79,7 +75,7 @@ namespace penztardotnet
                         item.partnerid = adat.partnerid;
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     foreach (var item in _wkdc.dokumentumok.Where(x => x.dokid == adat.dokid))
                     {
@@ -97,7 +93,7 @@ namespace penztardotnet
                 _wkdc.SaveChanges();
                 // A delete returns 0 and any exception returns -1, so only a positive result is a
                 // document id.
-                if (newormodi == 2) return mainkat;
+                if (newormodi == (short)MuvFajta.Torol) return mainkat;
                 return adat.dokid;
             }
             catch
@@ -106,7 +102,6 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int DokumentumNewOrModi(ref dokdisplayseged dadat, short newormodi)
         {
             int dokid = 0;
@@ -130,7 +125,7 @@ namespace penztardotnet
                 dok.doknev = dadat.doknev;
                 dok.ev = dadat.ev;
                 dok.partnerid = dadat.partnerid;
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     // DokumentumMuv swallows its own errors and returns -1; then no category link
                     // is written, retval stays 0, and the final save and commit still run.
@@ -143,7 +138,7 @@ namespace penztardotnet
                         retval = DokKatMuv(_wkdc, dokkat, newormodi);
                     }
                 }
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     dokid = dadat.dokid;
                     // Only the name and remark are updated here. The remark is stored as given, so
@@ -168,7 +163,7 @@ namespace penztardotnet
                         retval = DokKatMuv(_wkdc, dokkat, 0);
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     dokid = dadat.dokid;
                     foreach (var item in _wkdc.dokumentumok.Where(x => x.dokid == dokid))
@@ -199,29 +194,28 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void DokView(Guid guid, Grid own = null)
         {
             string[] docs = Directory.GetFiles(prgvar.DokDirCeg, guid.ToString() + ".*");
-            string pdfdoc = string.Empty;
+            string dokfajl = string.Empty;
             string ext = string.Empty;
             // If several files share the guid, the last one in the returned order is shown.
             foreach (string item in docs)
             {
                 ext = System.IO.Path.GetExtension(item).ToLower();
-                pdfdoc = item;
+                dokfajl = item;
             }
             // The grid is cleared first, so it stays empty when no file is found or the extension
             // is unknown.
             if (own != null) own.Children.Clear();
-            if (!string.IsNullOrEmpty(pdfdoc))
+            if (!string.IsNullOrEmpty(dokfajl))
             {
                 switch (ext)
                 {
                     case ".pdf":
                         if (own == null)
                         {
-                            prgvar.PdfView(pdfdoc, false);
+                            prgvar.PdfView(dokfajl, false);
                         }
                         else
                         {
@@ -231,7 +225,7 @@ namespace penztardotnet
                             // and loaded.
                             own.Children.Add(host);
                             host.Child = pdf;
-                            pdf.LoadPdf(pdfdoc);
+                            pdf.LoadPdf(dokfajl);
                         }
                         return;
                     case ".tif":
@@ -246,25 +240,24 @@ namespace penztardotnet
                     case ".ico":
                         if (own == null)
                         {
-                            prgvar.ImageView(pdfdoc);
+                            prgvar.ImageView(dokfajl);
                         }
                         else
                         {
                             tools.imageviewusercontrol image = new tools.imageviewusercontrol();
                             own.Children.Add(image);
-                            image.ImageLoad(pdfdoc);
+                            image.ImageLoad(dokfajl);
                         }
                         return;
                     default:
                         // Unknown extensions open in the CSV viewer, but only when no grid is
                         // given.
-                        if (own == null) prgvar.CsvView(pdfdoc);
+                        if (own == null) prgvar.CsvView(dokfajl);
                         break;
                 }
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static BitmapSource GetMainIcon(short szint, string ext = "")
         {
             BitmapSource bms = null;

@@ -33,7 +33,7 @@ namespace penztardotnet
                 // inside one transaction.
                 context.Database.Connection.Open();
                 transaction = context.Database.BeginTransaction();
-                if (newormodi == 0) //new
+                if (newormodi == (short)MuvFajta.New) //new
                 {
                     context.idoszak.Add(adat);
                     // Saved inside the transaction so that a store-generated key is filled in on
@@ -41,7 +41,7 @@ namespace penztardotnet
                     context.SaveChanges();
                     IdoszakParamFeldolgoz(context, sb, adat.idoszak_azonosito, Aktidoszakadat.idoszak_azonosito);
                 }
-                if (newormodi == 1) //edit
+                if (newormodi == (short)MuvFajta.Modi) //edit
                 {
                     var lista = (from a in context.idoszak
                                 where a.idoszak_azonosito == adat.idoszak_azonosito
@@ -52,13 +52,13 @@ namespace penztardotnet
                         rekord.idoszak_vege = adat.idoszak_vege;
                     }
                 }
-                if (newormodi == 2) //delete
+                if (newormodi == (short)MuvFajta.Torol) //delete
                 {
                     // Dependent data is removed first, in the same transaction, and then the
                     // period row is removed.
                     DeleteIdoszakAdatok(context, adat.idoszak_azonosito);
-                    var lista5 = context.idoszak.Where(a => a.idoszak_azonosito == adat.idoszak_azonosito);
-                    foreach (var rekord in lista5)
+                    var lista = context.idoszak.Where(a => a.idoszak_azonosito == adat.idoszak_azonosito);
+                    foreach (var rekord in lista)
                     {
                         context.idoszak.Remove(rekord);
                     }
@@ -301,8 +301,7 @@ namespace penztardotnet
 
             // valos maps to telj as 1 or 0, and vevok maps to ptipus as 1 or -1. fsz is used as a
             // LIKE pattern, so callers supply any wildcards.
-            System.Data.Entity.Infrastructure.DbRawSqlQuery<HivDisplay> lista = this.wkdc.Database.SqlQuery<HivDisplay>(q, new SqlParameter("@p0", partnerid), new SqlParameter("@p1", Convert.ToInt16(valos)), new SqlParameter("@p2", vevok ? 1 : -1), new SqlParameter("@p3", fsz));
-            return lista.ToList();
+            return this.wkdc.Database.SqlQuery<HivDisplay>(q, new SqlParameter("@p0", partnerid), new SqlParameter("@p1", Convert.ToInt16(valos)), new SqlParameter("@p2", vevok ? 1 : -1), new SqlParameter("@p3", fsz)).ToList();
         }
         /// <summary>
         /// Differs from GetAllHivbizonylat only in how the ugyfel and nevjel_export columns are
@@ -337,8 +336,7 @@ namespace penztardotnet
             q += "  (hiv.telj = @p1) AND (hiv.ptipus = @p2) ";
             q += "  AND (hiv.hivszam like @p3)";
 
-            System.Data.Entity.Infrastructure.DbRawSqlQuery<HivDisplay> lista = this.wkdc.Database.SqlQuery<HivDisplay>(q, new SqlParameter("@p0", partnerid), new SqlParameter("@p1", Convert.ToInt16(valos)), new SqlParameter("@p2", vevok ? 1 : -1), new SqlParameter("@p3", fsz));
-            return lista.ToList();
+            return this.wkdc.Database.SqlQuery<HivDisplay>(q, new SqlParameter("@p0", partnerid), new SqlParameter("@p1", Convert.ToInt16(valos)), new SqlParameter("@p2", vevok ? 1 : -1), new SqlParameter("@p3", fsz)).ToList();
         }
         public string GetIdoszakParam(int idoszak_id)
         {

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Data.Entity;
-using System.Runtime.CompilerServices;
 using Spire.Xls;
 using Spire.Xls.Core.Spreadsheet;
 using System.Data.Entity.Infrastructure;
@@ -18,7 +17,6 @@ namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool MnbExcelimport (DateTime d0, DateTime d1, string file)
         {
             kontir_elsoEntities wkdc = new kontir_elsoEntities();
@@ -116,7 +114,6 @@ namespace penztardotnet
                 
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<sablon> GetAllSablon(Int16 tipus)
         {
              var result=new List<sablon>();
@@ -149,14 +146,12 @@ namespace penztardotnet
             return result;
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<idoszak> GetAllIdoszak()
         {
             return (from u in wkdc.idoszak
                     orderby u.idoszak_kezdete descending
                     select u).ToList();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetAllIdoszakWidthParams()
         {
             var query = from u in wkdc.idoszak
@@ -179,14 +174,13 @@ namespace penztardotnet
           }          
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public idoszak UtolsoIdoszak()
         {
            
             // When no period exists, this new object is returned with its end set to the last day
             // of the previous calendar year.
-            idoszak i=new idoszak();
-            i.idoszak_vege=new DateTime(DateTime.Today.Year-1,12,31);
+            idoszak utolso=new idoszak();
+            utolso.idoszak_vege=new DateTime(DateTime.Today.Year-1,12,31);
 
             // The latest period is the one with the highest identifier, not the latest start date.
             var query= (from u in wkdc.idoszak
@@ -195,13 +189,12 @@ namespace penztardotnet
            
             foreach (var item in query)
             {
-                 i=item;
+                 utolso=item;
             }
-           return i;
+           return utolso;
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void KixConvert(string filename)
         {
             // The output goes next to the input with "XX" appended, for example "a.ops" becomes
@@ -240,15 +233,15 @@ namespace penztardotnet
                 }
                 // Only rowsets of type VISSZA are converted. A rowset without a tipus attribute
                 // throws here.
-                var years=root.Elements("rowset").Where(p=>p.Attribute("tipus").Value=="VISSZA");
-                if (years!=null)
+                var rowsetek=root.Elements("rowset").Where(p=>p.Attribute("tipus").Value=="VISSZA");
+                if (rowsetek!=null)
                 {
-                    var query = from d in years.Elements("sor")
+                    var query = from d in rowsetek.Elements("sor")
                                 select d;
 
-                    foreach (var month in query)
+                    foreach (var sor in query)
                     {
-                        var query2 = from d in month.Elements("mezo")
+                        var query2 = from d in sor.Elements("mezo")
                                     select d;
                         foreach (var mezo in query2)
                         {
@@ -275,31 +268,31 @@ namespace penztardotnet
                     root.Add(new XAttribute("eszlelemkod","UTF-8"));
                     
                 }
-                var years=root.Elements("oszlop").Select(p=>p);
-                if (years!=null)
+                var oszlopok=root.Elements("oszlop").Select(p=>p);
+                if (oszlopok!=null)
                 {
                     
-                    foreach (var month in years)
+                    foreach (var oszlop in oszlopok)
                     {
-                            XAttribute nev=month.Attribute("nev");
+                            XAttribute nev=oszlop.Attribute("nev");
                             if (nev!=null)
                             {
                                 string funkcio=nev.Value;
                                 XElement newnev=XElement.Parse(strproc.Kontirfbparam2xmlparam(funkcio));
                                 // AddFirst makes the later-added eredmenyfeltoltese element come
                                 // before this one.
-                                month.AddFirst(newnev);
+                                oszlop.AddFirst(newnev);
                             }
-                            XAttribute nev2=month.Attribute("eredmenyfeltoltese");
+                            XAttribute nev2=oszlop.Attribute("eredmenyfeltoltese");
                             if (nev2!=null)
                             {
                                 string funkcio=nev2.Value;
                                 XElement newnev=XElement.Parse("<eredmenyfeltoltese>"+StringExtensions.UppercaseFirst(funkcio)+"</eredmenyfeltoltese>");
-                                month.AddFirst(newnev);
+                                oszlop.AddFirst(newnev);
                             }
                             // This drops every attribute of the column, including ones not
                             // converted to elements above.
-                            month.RemoveAttributes();
+                            oszlop.RemoveAttributes();
 
                     }
                 }
@@ -307,7 +300,6 @@ namespace penztardotnet
             }
         }
        
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void IdoszakParamFeldolgoz(kontir_elsoEntities _wkdc,sablon sb, Int16 id, Int16 eid)
         {
             // The name "IDO" means there is no template file. The period and its settings are
@@ -323,9 +315,9 @@ namespace penztardotnet
                                 select d;
                     string mytable=string.Empty;
                     string str_ins=string.Empty;
-                    foreach (var month in query)
+                    foreach (var rowset in query)
                     {
-                        mytable=month.Attribute("tipus").Value;
+                        mytable=rowset.Attribute("tipus").Value;
                         // Rowsets whose tipus does not name an existing table are skipped.
                         if(TableExist(_wkdc,mytable))
                         {
@@ -339,7 +331,7 @@ namespace penztardotnet
                                 // decide how each value is bound.
                                 str_ins="INSERT into USU (idoszak_azonosito,ent_azon,ufelhazon,uftipview,utlevnev,utel) values (";
                             }
-                            var query2 = from d in month.Elements("sor")
+                            var query2 = from d in rowset.Elements("sor")
                                         select d;
                         
                             foreach(var row in query2)
@@ -457,7 +449,6 @@ namespace penztardotnet
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void DeleteIdoszakAdatok(kontir_elsoEntities _wkdc,Int16 id)
         {
             // This lists every user table with an idoszak_azonosito column, except INTERF and
@@ -474,7 +465,6 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Idoszaktorolheto(Int16 id)
         {
             // UNION merges the matching rows into at most one row of 1. The sum below is therefore

@@ -32,12 +32,12 @@ namespace penztardotnet
                 Int16 reval = 0;
 
 
-                if (newormodi == 0)//új bevitel
+                if (newormodi == (short)MuvFajta.New)//új bevitel
                 {
                     wkdc.pcsoptip.Add(adat);
                 }
 
-                if (newormodi == 1)//módosítás
+                if (newormodi == (short)MuvFajta.Modi)//módosítás
                 {
                     // If no group has this id, nothing changes and the id is still returned.
                     var vis_pes = wkdc.pcsoptip.Where(s => s.pcstipid == adat.pcstipid);
@@ -51,7 +51,7 @@ namespace penztardotnet
                     }
                 }
 
-                if (newormodi == 2)//törlés
+                if (newormodi == (short)MuvFajta.Torol)//törlés
                 {
                     ObjectParameter in_err = new ObjectParameter("err", 0);
                     in_err.Value = 0;
@@ -64,7 +64,7 @@ namespace penztardotnet
 
                 wkdc.SaveChanges();
 
-                if (newormodi == 2) return Convert.ToInt32(reval);
+                if (newormodi == (short)MuvFajta.Torol) return Convert.ToInt32(reval);
                 // This is read after SaveChanges, so a key the store generates for a new row is
                 // already filled in.
                 return adat.pcstipid;
@@ -119,7 +119,7 @@ namespace penztardotnet
                 // as the same card, and "12345678" is what gets stored and returned.
                 adat.kulsoid = adat.kulsoid.Replace(" ", string.Empty);
 
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     //új bevitel
                     //megvizsgáljuk, hogy a külső vevőkártya azonosítója egyedi-e
@@ -134,7 +134,7 @@ namespace penztardotnet
                         adat.kulsoid = string.Empty;
                 }
 
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     //módosít
                     var vis_pes = wkdc.partnerkulsoid.Where(s => s.partnerid == adat.partnerid && s.kulsoid == adat.kulsoid);
@@ -148,7 +148,7 @@ namespace penztardotnet
                 }
 
 
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     var vis_pes = wkdc.partnerkulsoid.Where(s => s.partnerid == adat.partnerid && s.kulsoid == adat.kulsoid);
                     foreach (partnerkulsoid a in vis_pes)
@@ -231,29 +231,29 @@ namespace penztardotnet
                 {
                     adat.partnerid = a.partnerid;
                     adat.pidregi = a.pidregi;
-                    adat.nev1 = ((object)a.nev1 == null) ? String.Empty : a.nev1;
-                    adat.nev2 = ((object)a.nev2 == null) ? String.Empty : a.nev2;
-                    adat.orszag = ((object)a.orszag == null) ? String.Empty : a.orszag;
-                    adat.irsz = ((object)a.irsz == null) ? String.Empty : a.irsz;
-                    adat.telepules = ((object)a.telepules == null) ? String.Empty : a.telepules;
-                    adat.utca = ((object)a.utca == null) ? String.Empty : a.utca;
-                    adat.megjegyzes = ((object)a.megjegyzes == null) ? String.Empty : a.megjegyzes;
-                    adat.vevofszam = ((object)a.vevofszam == null) ? String.Empty : a.vevofszam;
-                    adat.szallitofszam = ((object)a.szallitofszam == null) ? String.Empty : a.szallitofszam;
+                    adat.nev1 = (a.nev1 == null) ? String.Empty : a.nev1;
+                    adat.nev2 = (a.nev2 == null) ? String.Empty : a.nev2;
+                    adat.orszag = (a.orszag == null) ? String.Empty : a.orszag;
+                    adat.irsz = (a.irsz == null) ? String.Empty : a.irsz;
+                    adat.telepules = (a.telepules == null) ? String.Empty : a.telepules;
+                    adat.utca = (a.utca == null) ? String.Empty : a.utca;
+                    adat.megjegyzes = (a.megjegyzes == null) ? String.Empty : a.megjegyzes;
+                    adat.vevofszam = (a.vevofszam == null) ? String.Empty : a.vevofszam;
+                    adat.szallitofszam = (a.szallitofszam == null) ? String.Empty : a.szallitofszam;
                     adat.engtermek = a.engtermek;
                     adat.engforg = a.engforg;
                     adat.engpartcsoport = a.engpartcsoport;
                     adat.megjelenik = a.megjelenik;
                     adat.fizmodtip = a.fizmodtip;
                     adat.csodjelzo = a.csodjelzo;
-                    adat.csjelzoindok = ((object)a.csjelzoindok == null) ? String.Empty : a.csjelzoindok;
-                    adat.ugyintezo = ((object)a.ugyintezo == null) ? String.Empty : a.ugyintezo;
-                    adat.telefon = ((object)a.telefon == null) ? String.Empty : a.telefon;
-                    adat.fax = ((object)a.fax == null) ? String.Empty : a.fax;
-                    adat.email = ((object)a.email == null) ? String.Empty : a.email;
-                    adat.adoszam = ((object)a.adoszam == null) ? String.Empty : a.adoszam;
-                    adat.euadoszam = ((object)a.euadoszam == null) ? String.Empty : a.euadoszam;
-                    adat.bankszam = ((object)a.bankszam == null) ? String.Empty : a.bankszam;
+                    adat.csjelzoindok = (a.csjelzoindok == null) ? String.Empty : a.csjelzoindok;
+                    adat.ugyintezo = (a.ugyintezo == null) ? String.Empty : a.ugyintezo;
+                    adat.telefon = (a.telefon == null) ? String.Empty : a.telefon;
+                    adat.fax = (a.fax == null) ? String.Empty : a.fax;
+                    adat.email = (a.email == null) ? String.Empty : a.email;
+                    adat.adoszam = (a.adoszam == null) ? String.Empty : a.adoszam;
+                    adat.euadoszam = (a.euadoszam == null) ? String.Empty : a.euadoszam;
+                    adat.bankszam = (a.bankszam == null) ? String.Empty : a.bankszam;
                     adat.artipid = a.artipid;
                     adat.atutalasnap = a.atutalasnap;
                     adat.kruserid = a.kruserid;
@@ -261,15 +261,15 @@ namespace penztardotnet
                     // kulsoid, idegenid and param are copied without null replacement, so they can
                     // be null after a match, unlike the other text fields.
                     adat.kulsoid = a.kulsoid;
-                    adat.kozterjell = ((object)a.kozterjell == null) ? String.Empty : a.kozterjell;
-                    adat.hazszam = ((object)a.hazszam == null) ? String.Empty : a.hazszam;
-                    adat.epulet = ((object)a.epulet == null) ? String.Empty : a.epulet;
-                    adat.lepcsohaz = ((object)a.lepcsohaz == null) ? String.Empty : a.lepcsohaz;
-                    adat.emelet = ((object)a.emelet == null) ? String.Empty : a.emelet;
-                    adat.ajto = ((object)a.ajto == null) ? string.Empty : a.ajto;
+                    adat.kozterjell = (a.kozterjell == null) ? String.Empty : a.kozterjell;
+                    adat.hazszam = (a.hazszam == null) ? String.Empty : a.hazszam;
+                    adat.epulet = (a.epulet == null) ? String.Empty : a.epulet;
+                    adat.lepcsohaz = (a.lepcsohaz == null) ? String.Empty : a.lepcsohaz;
+                    adat.emelet = (a.emelet == null) ? String.Empty : a.emelet;
+                    adat.ajto = (a.ajto == null) ? string.Empty : a.ajto;
                     adat.engi = a.engi;
-                    adat.jovengszam = ((object)a.jovengszam == null) ? String.Empty : a.jovengszam;
-                    adat.mukengszam = ((object)a.mukengszam == null) ? String.Empty : a.mukengszam;
+                    adat.jovengszam = (a.jovengszam == null) ? String.Empty : a.jovengszam;
+                    adat.mukengszam = (a.mukengszam == null) ? String.Empty : a.mukengszam;
                     adat.idegenid = a.idegenid;
                     adat.param = a.param;
                 }

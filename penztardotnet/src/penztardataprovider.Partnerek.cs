@@ -30,9 +30,9 @@ namespace penztardotnet
             if (pid == 0)
             {
                 adat.p = new partner();
-                adat.p.artipid = (short)0;
-                adat.p.fizmodtip = (short)0;
-                adat.p.csodjelzo = (short)0;
+                adat.p.artipid = 0;
+                adat.p.fizmodtip = 0;
+                adat.p.csodjelzo = 0;
                 adat.p.kruserid = prgvar.Aktuseradat.kruserid;
             }
             else
@@ -226,8 +226,7 @@ namespace penztardotnet
         {
             // An empty cell reads as an empty string, which PartnerInsertModi later stores as
             // null.
-            string retvalue = oSheet.Range[row, col].Value == null ? string.Empty : oSheet.Range[row, col].Value.ToString();
-            return retvalue;
+            return oSheet.Range[row, col].Value == null ? string.Empty : oSheet.Range[row, col].Value.ToString();
         }
 
         /// <summary>
@@ -262,8 +261,7 @@ namespace penztardotnet
             try
             {
                 // Any read error gives 0.0 instead of an exception.
-                double tmp = oSheet.Range[row, col].NumberValue;
-                return tmp;
+                return oSheet.Range[row, col].NumberValue;
             }
             catch
             {
@@ -321,17 +319,17 @@ namespace penztardotnet
                         if (rekord.partnerid != 1)
                         {
                             rekord.partnerid = 0;
-                            rekord.artipid = (short)0;
-                            rekord.atutalasnap = (short)0;
-                            rekord.csodjelzo = (short)0;
-                            rekord.engforg = (short)1;
+                            rekord.artipid = 0;
+                            rekord.atutalasnap = 0;
+                            rekord.csodjelzo = 0;
+                            rekord.engforg = 1;
                             rekord.engi = 0;
-                            rekord.engpartcsoport = (short)1;
-                            rekord.engtermek = (short)1;
-                            rekord.fizmodtip = (short)0;
-                            rekord.hasznalt = (short)0;
+                            rekord.engpartcsoport = 1;
+                            rekord.engtermek = 1;
+                            rekord.fizmodtip = 0;
+                            rekord.hasznalt = 0;
                             rekord.kruserid = prgvar.Aktuseradat.kruserid;
-                            rekord.megjelenik = (short)1;
+                            rekord.megjelenik = 1;
                             rekord.pidregi = 0;
                             rekord.partnerid = PartnerInsertModi(wdc, rekord);
                             vissza &= rekord.partnerid != 0;
@@ -351,7 +349,7 @@ namespace penztardotnet
                 {
                     int vevozipcount = 0;
                     int fartav = 0;
-                    int partnercount = 0;
+                    int utolsoid = 0;
                     var workbook = new Spire.Xls.Workbook();
                     workbook.LoadFromFile(file);  //the file path
 
@@ -363,40 +361,40 @@ namespace penztardotnet
                     // Row 1 is treated as a header, and data rows run from 2 through sheet.LastRow
                     // inclusive. Columns are fixed by position; irsz is column 4 and telepules is
                     // column 5.
-                    for (int rowi = sheet.LastRow, recordCount = 2; recordCount <= rowi; recordCount++)
+                    for (int utolsosor = sheet.LastRow, sor = 2; sor <= utolsosor; sor++)
                     {
                         rowc = 1;
                         partner rekord = new partner();
                         rekord.partnerid = 0;
-                        rekord.nev1 = ExcelStringAdatOlvas(sheet, recordCount, 1).SafeSubstring(0, 40);
-                        rekord.nev2 = ExcelStringAdatOlvas(sheet, recordCount, 2).SafeSubstring(0, 40);
-                        rekord.orszag = ExcelStringAdatOlvas(sheet, recordCount, 3).SafeSubstring(0, 20);
-                        rekord.telepules = ExcelStringAdatOlvas(sheet, recordCount, 5).SafeSubstring(0, 30);
-                        rekord.irsz = ExcelStringAdatOlvas(sheet, recordCount, 4).SafeSubstring(0, 8);
-                        rekord.utca = ExcelStringAdatOlvas(sheet, recordCount, 6).SafeSubstring(0, 30);
-                        rekord.kozterjell = ExcelStringAdatOlvas(sheet, recordCount, 7).SafeSubstring(0, 10);
-                        rekord.hazszam = ExcelStringAdatOlvas(sheet, recordCount, 8).SafeSubstring(0, 5);
-                        rekord.epulet = ExcelStringAdatOlvas(sheet, recordCount, 9).SafeSubstring(0, 5);
-                        rekord.lepcsohaz = ExcelStringAdatOlvas(sheet, recordCount, 10).SafeSubstring(0, 5);
-                        rekord.emelet = ExcelStringAdatOlvas(sheet, recordCount, 11).SafeSubstring(0, 5);
-                        rekord.ajto = ExcelStringAdatOlvas(sheet, recordCount, 12).SafeSubstring(0, 5);
-                        rekord.bankszam = ExcelStringAdatOlvas(sheet, recordCount, 13).SafeSubstring(0, 40);
-                        rekord.adoszam = ExcelStringAdatOlvas(sheet, recordCount, 14).SafeSubstring(0, 20);
-                        rekord.euadoszam = ExcelStringAdatOlvas(sheet, recordCount, 15).SafeSubstring(0, 20);
-                        rekord.ugyintezo = ExcelStringAdatOlvas(sheet, recordCount, 16).SafeSubstring(0, 40);
-                        rekord.telefon = ExcelStringAdatOlvas(sheet, recordCount, 17).SafeSubstring(0, 20);
-                        rekord.fax = ExcelStringAdatOlvas(sheet, recordCount, 18).SafeSubstring(0, 20);
-                        rekord.email = ExcelStringAdatOlvas(sheet, recordCount, 19).SafeSubstring(0, 50);
+                        rekord.nev1 = ExcelStringAdatOlvas(sheet, sor, 1).SafeSubstring(0, 40);
+                        rekord.nev2 = ExcelStringAdatOlvas(sheet, sor, 2).SafeSubstring(0, 40);
+                        rekord.orszag = ExcelStringAdatOlvas(sheet, sor, 3).SafeSubstring(0, 20);
+                        rekord.telepules = ExcelStringAdatOlvas(sheet, sor, 5).SafeSubstring(0, 30);
+                        rekord.irsz = ExcelStringAdatOlvas(sheet, sor, 4).SafeSubstring(0, 8);
+                        rekord.utca = ExcelStringAdatOlvas(sheet, sor, 6).SafeSubstring(0, 30);
+                        rekord.kozterjell = ExcelStringAdatOlvas(sheet, sor, 7).SafeSubstring(0, 10);
+                        rekord.hazszam = ExcelStringAdatOlvas(sheet, sor, 8).SafeSubstring(0, 5);
+                        rekord.epulet = ExcelStringAdatOlvas(sheet, sor, 9).SafeSubstring(0, 5);
+                        rekord.lepcsohaz = ExcelStringAdatOlvas(sheet, sor, 10).SafeSubstring(0, 5);
+                        rekord.emelet = ExcelStringAdatOlvas(sheet, sor, 11).SafeSubstring(0, 5);
+                        rekord.ajto = ExcelStringAdatOlvas(sheet, sor, 12).SafeSubstring(0, 5);
+                        rekord.bankszam = ExcelStringAdatOlvas(sheet, sor, 13).SafeSubstring(0, 40);
+                        rekord.adoszam = ExcelStringAdatOlvas(sheet, sor, 14).SafeSubstring(0, 20);
+                        rekord.euadoszam = ExcelStringAdatOlvas(sheet, sor, 15).SafeSubstring(0, 20);
+                        rekord.ugyintezo = ExcelStringAdatOlvas(sheet, sor, 16).SafeSubstring(0, 40);
+                        rekord.telefon = ExcelStringAdatOlvas(sheet, sor, 17).SafeSubstring(0, 20);
+                        rekord.fax = ExcelStringAdatOlvas(sheet, sor, 18).SafeSubstring(0, 20);
+                        rekord.email = ExcelStringAdatOlvas(sheet, sor, 19).SafeSubstring(0, 50);
                         short tmpvege = 0;
                         // When the cell is not a valid short, TryParse sets tmpvege to 0. A blank
                         // cell, text such as "abc", or 70000, which overflows a short, all store
                         // 0.
-                        short.TryParse(ExcelStringAdatOlvas(sheet, recordCount, 20), out tmpvege);
+                        short.TryParse(ExcelStringAdatOlvas(sheet, sor, 20), out tmpvege);
                         rekord.atutalasnap = tmpvege;
-                        rekord.kulsoid = ExcelStringAdatOlvas(sheet, recordCount, 21).SafeSubstring(0, 20);
+                        rekord.kulsoid = ExcelStringAdatOlvas(sheet, sor, 21).SafeSubstring(0, 20);
                         // kulsoid and idegenid both come from column 21. The fallback keeps
                         // idegenid non-null for the Length test below.
-                        rekord.idegenid = (ExcelStringAdatOlvas(sheet, recordCount, 21).SafeSubstring(0, 20)) ?? string.Empty;
+                        rekord.idegenid = (ExcelStringAdatOlvas(sheet, sor, 21).SafeSubstring(0, 20)) ?? string.Empty;
                         // Only ids of at most 9 characters update vevozipcount. A longer id leaves
                         // the previous row's value, which cannot raise fartav again.
                         if (rekord.idegenid.Length <= 9)
@@ -409,21 +407,21 @@ namespace penztardotnet
                         if (rekord.partnerid != 1)
                         {
                             rekord.partnerid = 0;
-                            rekord.artipid = (short)0;
-                            rekord.csodjelzo = (short)0;
-                            rekord.engforg = (short)1;
+                            rekord.artipid = 0;
+                            rekord.csodjelzo = 0;
+                            rekord.engforg = 1;
                             rekord.engi = 0;
-                            rekord.engpartcsoport = (short)1;
-                            rekord.engtermek = (short)1;
-                            rekord.fizmodtip = (short)0;
-                            rekord.hasznalt = (short)0;
+                            rekord.engpartcsoport = 1;
+                            rekord.engtermek = 1;
+                            rekord.fizmodtip = 0;
+                            rekord.hasznalt = 0;
                             rekord.kruserid = prgvar.Aktuseradat.kruserid;
-                            rekord.megjelenik = (short)1;
+                            rekord.megjelenik = 1;
                             rekord.pidregi = 0;
                             rekord.partnerid = PartnerInsertModi(wdc, rekord);
-                            // partnercount ends up holding the id returned for the last row, or 0
-                            // if that row failed. It is not a number of rows.
-                            partnercount = rekord.partnerid;
+                            // utolsoid ends up holding the id returned for the last row, or 0
+                            // if that row failed.
+                            utolsoid = rekord.partnerid;
                             vissza &= rekord.partnerid != 0;
                             if (pcsid != 0 && rekord.partnerid > 0)
                             {
@@ -438,7 +436,7 @@ namespace penztardotnet
                     // Runs only when that last id is below the largest vevozipcount seen. For
                     // example, a last id of 120 with fartav 150 runs it, and a failed last row (0)
                     // runs it whenever fartav is above 0.
-                    if (partnercount < fartav)
+                    if (utolsoid < fartav)
                     {
                         wdc.Database.ExecuteSqlCommand("sp_addvevozipaging @ipvevozip", new System.Data.SqlClient.SqlParameter("ipvevozip", fartav));
                     }
@@ -487,18 +485,18 @@ namespace penztardotnet
                 short retVal = 0;
                 // Mode 0 zeroes the id first, so PartnerInsertModi always inserts. Mode 1 keeps
                 // the given id, and an id of 0 there inserts as well.
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     adat.p.partnerid = 0;
                     adat.p.partnerid = PartnerInsertModi(_wkdc, adat.p);
                 }
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     adat.p.partnerid = PartnerInsertModi(_wkdc, adat.p);
                 }
                 // Mode 2 deletes through the partner_torol procedure, and its rval output, not the
                 // partner id, becomes the return value.
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     System.Data.Entity.Core.Objects.ObjectParameter rval = new System.Data.Entity.Core.Objects.ObjectParameter("rval", 0);
                     rval.Value = 0;
@@ -508,7 +506,7 @@ namespace penztardotnet
                 _wkdc.SaveChanges();
                 // pcstipid 0 is the "-- Nincs csoport --" entry from GetPartnerModiAdat, so
                 // choosing it adds no group row; nor does a delete or a save that failed (id 0).
-                if (adat.pcstipid != 0 && newormodi != 2 && adat.p.partnerid != 0)
+                if (adat.pcstipid != 0 && newormodi != (short)MuvFajta.Torol && adat.p.partnerid != 0)
                 {
                     pcsop p = new pcsop();
                     p.partnerid = adat.p.partnerid;
@@ -517,7 +515,7 @@ namespace penztardotnet
                     _wkdc.pcsop.Add(p);
                     _wkdc.SaveChanges();
                 }
-                if (newormodi == 2) return Convert.ToInt32(retVal);
+                if (newormodi == (short)MuvFajta.Torol) return Convert.ToInt32(retVal);
                 // For modes 0 and 1 this is the id from PartnerInsertModi, which is 0 when saving
                 // failed. The -1 below means an exception in this method.
                 return adat.p.partnerid;

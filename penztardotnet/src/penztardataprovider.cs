@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.Entity;
 using System.Data.SqlClient;
 using System.Data.Entity.Validation;
-using System.Runtime.CompilerServices;
 
 
 
@@ -16,7 +15,6 @@ namespace penztardotnet
         public kontir_elsoEntities wkdc;
         private string ConnString;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public penztardataprovider()
         {
             wkdc = null;
@@ -32,7 +30,6 @@ namespace penztardotnet
         /// Visszaadja null-ként, ha string null vagy whitespace.
         /// Ha csak üres stringről van szó (""), akkor azt null-ként adja vissza
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string IsNull(string s)
         {
             // A string of only spaces or tabs also becomes null, not just "".
@@ -42,7 +39,6 @@ namespace penztardotnet
         /// <summary>
         /// Visszaadja null-ként, ha Nullable DateTime null vagy DateTime.MinValue.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime? IsNull(DateTime? s)
         {
             // DateTime.MinValue is treated as "no date" and returns null.
@@ -52,7 +48,6 @@ namespace penztardotnet
         /// <summary>
         /// Visszaadja a mai dátumot, ha null-ból jön
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime IsNull(DateTime s)
         {
             // Today carries no time part, so an unset date becomes today at 00:00.
@@ -74,10 +69,9 @@ namespace penztardotnet
         /// a különböző értékeit (DISTINCT jelleggel), amely érték nem egyezik a kiveve értékével.
         /// Felhasználja többek közt a combobox-okba kiteendő adatok előállításának.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<string> GetTablabanattributumkiveveegy(kontir_elsoEntities _wkdc, string attr, string kiveve)
         {
-            kontir_elsoEntities _wkdc__ = _wkdc ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdc ?? wkdc;
 
             string sqlstring = string.Empty;
 
@@ -87,14 +81,12 @@ namespace penztardotnet
             // is NULL are dropped too, since NOT (NULL = x) is not true in SQL.
             sqlstring = "Select distinct ([" + attr.Replace("]", "]]") + "]) as Col1 from penztar where (not [" + attr.Replace("]", "]]") + "]={1})";
 
-            List<string> list = _wkdc__.Database.SqlQuery<string>(sqlstring, attr, kiveve).ToList();
-            return list;
+            return wkdcx.Database.SqlQuery<string>(sqlstring, attr, kiveve).ToList();
         }
 
         /// <summary>
         /// Egy adott táblanév létezését vizsgálja.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool TableExist(kontir_elsoEntities _wkdc, string tablename)
         {
             // A null name is sent as an empty string, so the parameter always has a value.
@@ -113,7 +105,6 @@ namespace penztardotnet
         /// Egy devizatip objektumokat tartalmazó List-tel tér vissza, amely minden
         /// devizatip-ját tartalmazza.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<devizatip> GetAllDevizatip()
         {
             List<devizatip> adatok = new List<devizatip>();
@@ -128,7 +119,6 @@ namespace penztardotnet
         /// Egy devizatipdispl objektumokat tartalmazó List-tel tér vissza, amely minden
         /// devizatip-ját tartalmazza.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<devizatipdispl> GetAllDevizatipII()
         {
             List<devizatipdispl> adatok = new List<devizatipdispl>();
@@ -162,17 +152,16 @@ namespace penztardotnet
         /// newormodi==2: A DEVIZATIP tábla paraméterként kapott objektum-változóban (DEVIZATIP típusú) megadott
         /// devrovnev sort törli, és az ARFOLYAM tábla ugyanezzel a devrovnev-vel rendelkező sorait is törli.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DevizatipMuv(devizatip adat, short newormodi)
         {
             try
             {
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     wkdc.devizatip.Add(adat);
                 }
 
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     // Every row with the given code is updated. If none matches, nothing changes
                     // and the call still returns true.
@@ -182,7 +171,7 @@ namespace penztardotnet
                         o.hasznalt = adat.hasznalt;
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     //levesszük az ARFOLYAM táblából is a megfelelő sorokat
                     foreach (arfolyam o in wkdc.arfolyam.Where(h => h.devrovnev == adat.devrovnev))
@@ -212,8 +201,8 @@ namespace penztardotnet
         /// </summary>
         public List<arfolyam> GetAllArfolyam(string devrovnev, int bankid)
         {
-            using (kontir_elsoEntities local = new kontir_elsoEntities(ConnString))
-                return local.arfolyam.Where(h => h.devrovnev == devrovnev && h.bankid == bankid).OrderByDescending(h => h.devdat).ToList();
+            using (kontir_elsoEntities _wkdc = new kontir_elsoEntities(ConnString))
+                return _wkdc.arfolyam.Where(h => h.devrovnev == devrovnev && h.bankid == bankid).OrderByDescending(h => h.devdat).ToList();
         }
 
         /// <summary>
@@ -222,19 +211,19 @@ namespace penztardotnet
         /// </summary>
         public bool ArfolyamMuv(params arfolyam[] adatok)
         {
-            using (kontir_elsoEntities local = new kontir_elsoEntities(ConnString))
+            using (kontir_elsoEntities _wkdc = new kontir_elsoEntities(ConnString))
             {
                 try
                 {
                     foreach (arfolyam adat in adatok)
                     {
-                        arfolyam o = local.arfolyam.Find(adat.devrovnev, adat.bankid, adat.devdat);
-                        if (o == null) { local.arfolyam.Add(adat); continue; }
+                        arfolyam o = _wkdc.arfolyam.Find(adat.devrovnev, adat.bankid, adat.devdat);
+                        if (o == null) { _wkdc.arfolyam.Add(adat); continue; }
                         o.devertv = adat.devertv;
                         o.devertk = adat.devertk;
                         o.deverte = adat.deverte;
                     }
-                    local.SaveChanges();
+                    _wkdc.SaveChanges();
                     return true;
                 }
                 catch
@@ -248,10 +237,9 @@ namespace penztardotnet
         /// Egy adott devizatip - wdevrovnev - teljes adatsorát adja vissza devizatip típusú objektumként
         /// wdevrovnev nem üres, a kiolvasás az adatbázisból soros
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyDevizaadatkiolvas(kontir_elsoEntities _wkdcx, string devrovnev, ref devizatip adat)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
             try
             {
                 // An empty devrovnev afterwards means no row was found. The other fields keep
@@ -259,7 +247,7 @@ namespace penztardotnet
                 adat.devrovnev = "";
                 if (!string.IsNullOrEmpty(devrovnev))
                 {
-                    foreach (devizatip row in _wkdcx__.devizatip.Where(h => h.devrovnev == devrovnev))
+                    foreach (devizatip row in wkdcx.devizatip.Where(h => h.devrovnev == devrovnev))
                     {
                         adat.devnev = row.devnev;
                         adat.devrovnev = row.devrovnev;
@@ -281,17 +269,16 @@ namespace penztardotnet
         /// igazzal tér vissza, ha bent van
         /// Csak igazat-hamisat adaggreg
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyDevizaadatkeres(kontir_elsoEntities _wkdcx, string devrovnev)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
             try
             {
                 int db = 0;
                 // An empty code counts as found without querying the database.
                 if (devrovnev != "")
                 {
-                    db = _wkdcx__.devizatip.Where(h => h.devrovnev == devrovnev).Count();
+                    db = wkdcx.devizatip.Where(h => h.devrovnev == devrovnev).Count();
                 }
                 else db = 1;
                 return db > 0;
@@ -309,7 +296,6 @@ namespace penztardotnet
         /// Egy banktipdispl objektumokat tartalmazó List-tel tér vissza, amely minden
         /// banktip-ját tartalmazza.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<banktipdispl> GetAllBanktip()
         {
             List<banktipdispl> adatok = new List<banktipdispl>();
@@ -343,17 +329,16 @@ namespace penztardotnet
         /// BANKID sort törli, és az ARFOLYAM tábla ugyanezzel a bankid-vel rendelkező sorait is törli.
         /// newormodi==2 esetén 0-t, egyébként a bankid-ot adja vissza, hiba esetén -1-et.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int BanktipMuv(bank adat, short newormodi)
         {
             try
             {
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     wkdc.bank.Add(adat);
                 }
 
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     // Only banknev and hasznalt are copied, so rnev cannot be changed through an
                     // update.
@@ -363,7 +348,7 @@ namespace penztardotnet
                         o.hasznalt = adat.hasznalt;
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     //levesszük az ARFOLYAM táblából is a megfelelő sorokat
                     foreach (arfolyam o in wkdc.arfolyam.Where(h => h.bankid == adat.bankid))
@@ -382,7 +367,7 @@ namespace penztardotnet
                 // Delete returns 0 and add or update returns adat.bankid as it stands after
                 // SaveChanges. For example, an update of bankid 5 gives 5, and any exception gives
                 // -1.
-                return newormodi == 2 ? 0 : adat.bankid;
+                return newormodi == (short)MuvFajta.Torol ? 0 : adat.bankid;
 
              }
             catch
@@ -396,17 +381,16 @@ namespace penztardotnet
         /// Egy adott bankid-vel rendelkező bankcél teljes adatsorát adja vissza banktip típusú objektumként.
         /// wbankid nem üres, a kiolvasás az adatbázisból soros
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyBankadatkiolvas(kontir_elsoEntities _wkdcx, int bankid, ref bank adat)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
 
             try
             {
                 // A bankid of 0 afterwards means no row matched. The other fields are left
                 // unchanged in that case.
                 adat.bankid = 0;
-                foreach (bank row in _wkdcx__.bank.Where(h => h.bankid == bankid))
+                foreach (bank row in wkdcx.bank.Where(h => h.bankid == bankid))
                 {
                     adat.bankid = row.bankid;
                     adat.banknev = row.banknev;
@@ -425,16 +409,15 @@ namespace penztardotnet
         /// Egy adott bank.rnev-vel rendelkező bankcél teljes adatsorát adja vissza banktip típusú objektumként.
         /// rnev nem üres, a kiolvasás az adatbázisból soros
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyBankadatkiolvas(kontir_elsoEntities _wkdcx, string rnev, ref bank adat)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
 
             try
             {
                 adat.bankid = 0;
                 // With several rows of the same rnev, the values of the last one read are kept.
-                foreach (bank row in _wkdcx__.bank.Where(h => h.rnev == rnev))
+                foreach (bank row in wkdcx.bank.Where(h => h.rnev == rnev))
                 {
                     adat.bankid = row.bankid;
                     adat.banknev = row.banknev;
@@ -454,15 +437,14 @@ namespace penztardotnet
         /// Csak igazat-hamisat adaggreg.
         /// rnev nem üres, a keresés az adatbázisból soros
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EgyBankadatkeres(kontir_elsoEntities _wkdcx, string rnev)
         {
-            kontir_elsoEntities _wkdcx__ = _wkdcx ?? wkdc;
+            kontir_elsoEntities wkdcx = _wkdcx ?? wkdc;
 
             try
             {
                 // Unlike the currency check, an empty rnev is looked up like any other value.
-                int db = _wkdcx__.bank.Where(h => h.rnev == rnev).Count();
+                int db = wkdcx.bank.Where(h => h.rnev == rnev).Count();
                 return db > 0;
             }
             catch
