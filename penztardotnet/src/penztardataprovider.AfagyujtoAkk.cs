@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Entity;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -11,14 +10,12 @@ namespace penztardotnet
 {
 	public partial class penztardataprovider
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<apeh_agy> GetAllAfagyujto()
 		{
 			DbSet<apeh_agy> source = wkdc.apeh_agy;
 			return source.OrderBy(x => x.gyujto_kod).ToList();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool EgyAfagyujtoadatkiolvas(kontir_elsoEntities _wkdcx, string agy, ref apeh_agy adat)
 		{
 			kontir_elsoEntities kontir_elsoEntities = _wkdcx ?? wkdc;
@@ -44,7 +41,6 @@ namespace penztardotnet
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool AixConvertAndImport(string filename, ref string err)
 		{
 			XmlDocument xmlDocument = new XmlDocument();
@@ -127,7 +123,6 @@ namespace penztardotnet
 			return true;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<akkpb> GetAllAkk(short iid, short tipus)
 		{
 			kontir_elsoEntities kontir_elsoEntities = new kontir_elsoEntities(ConnString);
@@ -139,7 +134,6 @@ namespace penztardotnet
 			return source2.ToList();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public akkpb EgyAkkadatKiolvas(kontir_elsoEntities _wkdc, int iid, short tipus, string akkpbid)
 		{
 			kontir_elsoEntities kontir_elsoEntities = _wkdc ?? wkdc;
@@ -147,7 +141,6 @@ namespace penztardotnet
 			return source.FirstOrDefault(x => x.idoszak_azonosito == iid && x.tipus == tipus && x.akkpbid == akkpbid);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool AkkpbMuv(akkpb adat, short newormodi)
 		{
 			try
@@ -198,7 +191,6 @@ namespace penztardotnet
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string AkkpbListasqlosszeallit(Listaparams par)
 		{
 			string text = string.Empty;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using penztardotnet.ProgressDialog;
 using System.Windows;
 using System.Data.Entity;
@@ -18,7 +17,6 @@ namespace penztardotnet
         /// Builds the account balance list as a PDF (output 0) or a CSV (output 1). par.tipus picks
         /// one of three column layouts: 0–1, 2–3 and 4. Any exception makes it return false.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Akkpblista(ref Listaparams parx)
         {
             bool result = true;
@@ -374,7 +372,6 @@ namespace penztardotnet
         }
         #endregion
         #region GetCegadatok
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetCegadatok()
         {
             // Every krceg row is read and the last one's profile wins. Since no order is given,
@@ -392,7 +389,6 @@ namespace penztardotnet
         /// <summary>
         /// Same rule as above, read through the caller's context.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetCegadatok(kontir_elsoEntities _wkdc)
         {
             string profile = "";
@@ -404,7 +400,6 @@ namespace penztardotnet
 
             return profile;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SaveCegParam(string profile)
         {
             try
@@ -423,7 +418,6 @@ namespace penztardotnet
                 return false;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SaveCegParam( kontir_elsoEntities _wkdc, string profile)
         {
             try
@@ -444,7 +438,6 @@ namespace penztardotnet
         #endregion
 
         #region GetAllBizonylatKivalasztashoz
-        [MethodImpl (MethodImplOptions.NoInlining) ]
         public List<bizonylatdisplay> GetAllBizonylatKivalasztashoz(int partnerid, string bszam, int bizonylatid)
         {
             List<bizonylatdisplay> result= new List<bizonylatdisplay>();
@@ -492,7 +485,6 @@ namespace penztardotnet
         #endregion
         // módosítása levő, illetve újonnan létrhozott bizonylat módosítása az adatbázisban
         #region penztar
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool BizonylatUjModi(kontir_elsoEntities wkdcx, bizonylat a,short uj) 
         {
             // uj 0 inserts a copy of a, and uj 1 updates the row with a's bizonylatid. Any other

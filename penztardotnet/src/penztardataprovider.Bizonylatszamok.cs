@@ -1,7 +1,6 @@
 using System;
 using System.Data.Entity;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace penztardotnet {
@@ -11,7 +10,6 @@ namespace penztardotnet {
         /// az 500-as programkódú forintosítások legnagyobb dátumát adja vissza fsz&iid alapján
         /// </summary>
         /// <returns>maximális dátum</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime ForintositasMaxDatuma(kontir_elsoEntities _wkdc, string fsz, int iid) {
             // Stays DateTime.MinValue when no entry matches, so callers get MinValue rather than
             // null for an empty result.
@@ -46,7 +44,6 @@ namespace penztardotnet {
         /// <param name="konyvtip">könyvtípus</param>
         /// <param name="s35e">ha true, akkor visszaadjuk az utolsó bizonylatszámot, ha false, akkor az utolsó sorszámot</param>
         /// <returns>bizonylatszám, vagy sorszám</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string UtolsoBizonylatszamvagysorszam(short konyvtip, bool s35e) {
             using (kontir_elsoEntities pd = new kontir_elsoEntities(ConnString)) {
                 string result = string.Empty;
@@ -76,7 +73,6 @@ namespace penztardotnet {
         /// </summary>
         /// <param name="kimeno">a pénztárfej kiorbe értéke, amire szűrünk</param>
         /// <returns>bizonylatszám</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string UtolsoPenztarBizonylatszam(short kimeno) {
             using (kontir_elsoEntities pd = new kontir_elsoEntities(ConnString)) {
                 string result = string.Empty;
@@ -103,7 +99,6 @@ namespace penztardotnet {
         /// <param name="iid">idoszakazonosito</param>
         /// <returns>true, ha nincs 500-as programkód az időszakban</returns>
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Van500asprogramkod(int iid) {
             #region DARABSZÁM lekérdezése
 

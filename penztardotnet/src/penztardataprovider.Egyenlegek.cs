@@ -13,7 +13,6 @@ namespace penztardotnet
     #region Plus plussok
     public partial class penztardataprovider
     {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void PBEgyenlegszamol_rogzitobol(PBEgyenleg egyi, int iid, string fsz)
         {
             string sql;
@@ -36,7 +35,6 @@ namespace penztardotnet
                 egyi.K += itm.GetValueOrDefault();
             }
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void RogzitettEgyenlegszamol_rogzitobol(PBEgyenleg egyi, short konyvtip, int bizonylatid)
         {
             short tipus;
@@ -111,7 +109,6 @@ namespace penztardotnet
                 return;
             }
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void RogzitettEgyenlegszamol(PBEgyenleg egyi, short konyvtip, int bizonylatid)
         {
             short tipus;
@@ -183,7 +180,6 @@ namespace penztardotnet
         /// <param name="a"></param>
         /// <param name="uj">0 : új elemet vesz fel a kontirsavr-ba; 1 : módosít az adott kulcson</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool KontirsavrUjmodi(kontir_elsoEntities wkdcx, kontirsav a, short uj)
         {
             kontirsav forras;
@@ -316,7 +312,6 @@ namespace penztardotnet
         /// <param name="wkdcx"></param>
         /// <param name="a"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool KontirsavrUjmodiFromBizonylat(kontir_elsoEntities wkdcx, bizonylat a)
         {
             bizonylat biz;
@@ -382,7 +377,6 @@ namespace penztardotnet
         /// <param name="wkdcx"></param>
         /// <param name="a"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool KontirsavUjmodiFromBizonylat(kontir_elsoEntities wkdcx, bizonylat a)
         {
             bizonylat biz;
@@ -448,7 +442,6 @@ namespace penztardotnet
         /// <param name="a"></param>
         /// <param name="bizonylatid_new"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool Kontirsavrmodibizonylatid(kontir_elsoEntities wkdcx, kontirsav a, int bizonylatid_new)
         {
             kontirsav forras;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet
 {
@@ -11,7 +10,6 @@ namespace penztardotnet
     /// Checks one breakdown row of a posting. All messages are collected in err, which is cleared
     /// first, instead of stopping at the first error.
     /// </summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public bool EgySorFelbontasaCheck(kontirsav kadat, felbontasdisplay fadat, ref string err, bool tools)
     {
       bool result = true;
@@ -189,7 +187,6 @@ namespace penztardotnet
       return result;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void KontirsavrTorolFelbontas(kontir_elsoEntities _wkdc, int kulcs)
     {
       // Rows are only marked for removal; the caller must call SaveChanges on the same context.
@@ -202,7 +199,6 @@ namespace penztardotnet
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void KontirsavTorolFelbontas(kontir_elsoEntities _wkdc, int kulcs)
     {
       foreach (felbontas_kont felbontas_kont2 in 
@@ -218,7 +214,6 @@ namespace penztardotnet
     /// The breakdown rows are removed before the posting so that no breakdown is left without its
     /// posting when the context is saved.
     /// </summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void EgykontirsavrTorol(kontir_elsoEntities _wkdc, kontirsavr item)
     {
       this.KontirsavrTorolFelbontas(_wkdc, item.kulcs);
@@ -229,7 +224,6 @@ namespace penztardotnet
     /// Deletes the posting with the key from the display row, together with its breakdowns, and
     /// saves. Any exception yields false and nothing is saved.
     /// </summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public bool EgykontirsavrTorol(kontirsavdisplay adat)
     {
       bool result;
@@ -260,7 +254,6 @@ namespace penztardotnet
     /// postings. Otherwise the header is read and the archived items and postings are loaded.
     /// Postings and breakdowns are loaded only when felad is 1.
     /// </summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public bool Penztaradatokkiolvas(ref penztarfejdisplay adat)
     {
       bool result;
@@ -309,7 +302,6 @@ namespace penztardotnet
     /// Appends every problem found to err without clearing it, so the caller can combine messages.
     /// Any exception, such as null item or posting lists, returns false.
     /// </summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public bool PenztaradatokCheck(ref string err, penztarfejdisplay adat)
     {
       

@@ -24,7 +24,6 @@ namespace penztardotnet
     public partial class penztardataprovider
     {
         //Főkönyvi számlaegyenlegek
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<fokonyvitorzsertek> GettAllFokonyvitorzsertek(kontir_elsoEntities wkdcx, Listaparams par)
         {
             kontir_elsoEntities cc = wkdcx;
@@ -243,7 +242,6 @@ namespace penztardotnet
         }
 
         //Főkönyvi egyenlegek
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public fokonyvitorzsertek GetEgyFokonyvitorzsertek(List<fokonyvitorzsertek> fertekek, string f01)
         {
             // Find returns the first entry whose fksz equals f01 under ordinal, case-sensitive

@@ -11,10 +11,6 @@ namespace penztardotnet
 {
 public partial class penztardataprovider
 {
-    /// <summary>
-    /// The JIT never inlines this method, so it always keeps its own stack frame.
-    /// </summary>
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public List<fokonyvitorzsertek> GettAllFokonyvitorzsertekHavibontasbanExcelhez(kontir_elsoEntities wkdcx, Listaparams par)
     {
         // A null context from the caller falls back to the class's own wkdc.

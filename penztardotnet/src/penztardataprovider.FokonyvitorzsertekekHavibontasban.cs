@@ -23,7 +23,6 @@ namespace penztardotnet
         /// <param name="wkdcx">a kontextus</param>
         /// <param name="iid">a host id-je</param>
         /// <returns>minden fokönyvi </returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<fokonyvitorzsertek> GettAllFokonyvitorzsertekHavibontasban(kontir_elsoEntities wkdcx, int iid)
         {
             // Local copy so the shared field wkdc is never overwritten by a caller-supplied

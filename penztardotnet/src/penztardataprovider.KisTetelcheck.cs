@@ -6,7 +6,6 @@ using System.Data.Common;
 using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet
 {
@@ -16,7 +15,6 @@ namespace penztardotnet
     public partial class penztardataprovider
     {
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool KisTetelcheck(penztarfejdisplay fej, penztarteteldisplay adat, ref string err, bool Devpenztar_e = false, bool bevetel = true)
         {
             // All checks run even after one fails, so err collects every message in one pass; err
@@ -101,7 +99,6 @@ namespace penztardotnet
         /// Only flags entities as used in the tracked context; nothing is saved here, so the caller
         /// must call SaveChanges. Always returns true.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Hasznalttatesz(kontir_elsoEntities _wkdc, kontirsav adat)
         {
             _wkdc.afatip.Where(item => item.afatipid == adat.afatipid).ToList().ForEach(item =>
@@ -128,7 +125,6 @@ namespace penztardotnet
         /// Flags the header partner, every line partner, the currency and the period; lines with
         /// partnerid 0 are skipped.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Hasznalttatesz(kontir_elsoEntities _wkdc, penztarfejdisplay adat)
         {
             _wkdc.partner.Where(item => item.partnerid == adat.partnerid).ToList().ForEach(item => { item.hasznalt = 1; });

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Win32;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using penztardotnet;
 using penztardotnet.ProgressDialog;
@@ -18,7 +17,6 @@ namespace penztardotnet
         /// Builds the chart-of-accounts list for a period as PDF (output 0) or CSV (output 1).
         /// Returns false when the user cancels the progress dialog or any exception is thrown.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Szamlatukorlista(ref Listaparams parx)
         {
 #pragma warning disable IDE0059 // Unnecessary assignment of a value
@@ -182,7 +180,6 @@ namespace penztardotnet
         /// period. The list comes from the two ledger numbers configured for each kind, ordered by
         /// account number.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<szamlatukor> PenztarBankszamlaszamok(int iid, bool penztar = true)
         {
             List<szamlatukor> backlist = new List<szamlatukor>();
@@ -226,7 +223,6 @@ namespace penztardotnet
         /// <summary>
         /// Foreign-currency variant. It uses only the B cash-desk or D bank ledger number.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<szamlatukor> DevizaPenztarBankszamlaszamok(int iid, bool penztar = true)
         {
             List<szamlatukor> backlist = new List<szamlatukor>();
@@ -262,7 +258,6 @@ namespace penztardotnet
             return backlist;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<szamlatukor> AFAszamlaszamok(int iid)
         {
             string kerdarab = String.Empty;
@@ -281,7 +276,6 @@ namespace penztardotnet
         /// <summary>
         /// adott fokonyvi szamra van e kifosonyvi sor
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool FokonyviszamExistesnemosszesito(kontir_elsoEntities _wkdc, int iid, string f01)
         {
             // A null context falls back to the shared wkdc.
@@ -299,7 +293,6 @@ namespace penztardotnet
         /// <summary>
         /// osszes fokonyvitorzs kiolvasasa a fokonyvi szamok alapjan
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<fokonyvitorzsertek> GettAllFokonyvitorzsertek(kontir_elsoEntities wkdcx, int iid)
         {
             // Reads every ledger master row of a period together with the names of its level
