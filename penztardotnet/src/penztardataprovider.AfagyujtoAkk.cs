@@ -12,20 +12,18 @@ namespace penztardotnet
 	{
 		public List<apeh_agy> GetAllAfagyujto()
 		{
-			DbSet<apeh_agy> source = wkdc.apeh_agy;
-			return source.OrderBy(x => x.gyujto_kod).ToList();
+			return wkdc.apeh_agy.OrderBy(x => x.gyujto_kod).ToList();
 		}
 
 		private bool EgyAfagyujtoadatkiolvas(kontir_elsoEntities _wkdcx, string agy, ref apeh_agy adat)
 		{
-			kontir_elsoEntities kontir_elsoEntities = _wkdcx ?? wkdc;
+			kontir_elsoEntities wkdclocal = _wkdcx ?? wkdc;
 			try
 			{
 				adat.gyujto_kod = "";
 				if (!string.IsNullOrEmpty(agy))
 				{
-					DbSet<apeh_agy> source = kontir_elsoEntities.apeh_agy;
-					foreach (apeh_agy item in from x in source
+					foreach (apeh_agy item in from x in wkdclocal.apeh_agy
 		                where x.gyujto_kod == agy
 		                select x)
 					{
@@ -46,62 +44,62 @@ namespace penztardotnet
 			XmlDocument xmlDocument = new XmlDocument();
 			xmlDocument.XmlResolver = null;
 			xmlDocument.Load(filename);
-			string text = xmlDocument.InnerXml;
-			text = strproc.LowerCaseTags(text);
-			text = text.Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55352), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55370));
-			text = text.Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55388), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55396));
-			text = text.Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55402), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55410));
-			text = text.Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55416), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(52962));
-			XElement xElement = XElement.Parse(text);
+			string xmlszoveg = xmlDocument.InnerXml;
+			xmlszoveg = strproc.LowerCaseTags(xmlszoveg);
+			xmlszoveg = xmlszoveg.Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55352), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55370));
+			xmlszoveg = xmlszoveg.Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55388), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55396));
+			xmlszoveg = xmlszoveg.Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55402), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55410));
+			xmlszoveg = xmlszoveg.Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55416), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(52962));
+			XElement xElement = XElement.Parse(xmlszoveg);
 			if (xElement != null)
 			{
-				using kontir_elsoEntities kontir_elsoEntities = new kontir_elsoEntities(ConnString);
+				using kontir_elsoEntities wkdcx = new kontir_elsoEntities(ConnString);
 				DbContextTransaction dbContextTransaction = null;
 				try
 				{
-					kontir_elsoEntities.Database.Connection.Open();
-					dbContextTransaction = kontir_elsoEntities.Database.BeginTransaction();
+					wkdcx.Database.Connection.Open();
+					dbContextTransaction = wkdcx.Database.BeginTransaction();
 					IEnumerable<XElement> source = from f in xElement.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55446))
 	                    select f;
-					string text2 = string.Empty;
+					string tablanev = string.Empty;
 					string query = string.Empty;
 					foreach (XElement item in source)
 					{
-						text2 = item.Attribute(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55522)).Value.ToLower();
-						if (!(text2 == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87674)))
+						tablanev = item.Attribute(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55522)).Value.ToLower();
+						if (!(tablanev == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87674)))
 						{
 							continue;
 						}
-						kontir_elsoEntities.Database.ExecuteSqlCommand(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87694));
-						query = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55574) + text2 + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55172);
+						wkdcx.Database.ExecuteSqlCommand(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87694));
+						query = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55574) + tablanev + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55172);
 						IEnumerable<XElement> source2 = from f in item.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55460))
 		                    select f;
-						foreach (XElement item2 in source2)
+						foreach (XElement sor in source2)
 						{
-							string text3 = string.Empty;
-							string text4 = string.Empty;
-							string text5 = string.Empty;
-							IEnumerable<XElement> source3 = from g in item2.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55476))
+							string mezok = string.Empty;
+							string ertekek = string.Empty;
+							string parancs = string.Empty;
+							IEnumerable<XElement> source3 = from g in sor.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55476))
 			                    select g;
-							foreach (XElement item3 in source3)
+							foreach (XElement mezo in source3)
 							{
-								string text6 = item3.Attribute(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55658)).Value;
-								string text7 = item3.Value;
-								text7 = StringExtensions.MindStringCsere(text7, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55664), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55670));
-								text7 = StringExtensions.MindStringCsere(text7, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55670), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55678));
-								if (text6 == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87728) || text6 == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87752))
+								string mezonev = mezo.Attribute(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55658)).Value;
+								string ertek = mezo.Value;
+								ertek = StringExtensions.MindStringCsere(ertek, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55664), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55670));
+								ertek = StringExtensions.MindStringCsere(ertek, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55670), fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55678));
+								if (mezonev == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87728) || mezonev == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87752))
 								{
-									text3 = text3 + text6 + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(7686);
-									text4 += ((!string.IsNullOrEmpty(text7)) ? (fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55664) + text7 + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55756)) : fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55742));
+									mezok = mezok + mezonev + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(7686);
+									ertekek += ((!string.IsNullOrEmpty(ertek)) ? (fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55664) + ertek + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55756)) : fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55742));
 								}
 							}
-							text3 = text3.Substring(0, text3.Length - 1);
-							text4 = text4.Substring(0, text4.Length - 1);
-							text5 = query + text3 + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55764) + text4 + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(10200);
-							kontir_elsoEntities.Database.ExecuteSqlCommand(text5);
+							mezok = mezok.Substring(0, mezok.Length - 1);
+							ertekek = ertekek.Substring(0, ertekek.Length - 1);
+							parancs = query + mezok + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55764) + ertekek + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(10200);
+							wkdcx.Database.ExecuteSqlCommand(parancs);
 						}
 					}
-					kontir_elsoEntities.SaveChanges();
+					wkdcx.SaveChanges();
 					dbContextTransaction.Commit();
 					return true;
 				}
@@ -114,9 +112,9 @@ namespace penztardotnet
 				finally
 				{
 					dbContextTransaction?.Dispose();
-					if (kontir_elsoEntities.Database.Connection.State == ConnectionState.Open)
+					if (wkdcx.Database.Connection.State == ConnectionState.Open)
 					{
-						kontir_elsoEntities.Database.Connection.Close();
+						wkdcx.Database.Connection.Close();
 					}
 				}
 			}
@@ -125,9 +123,8 @@ namespace penztardotnet
 
 		public List<akkpb> GetAllAkk(short iid, short tipus)
 		{
-			kontir_elsoEntities kontir_elsoEntities = new kontir_elsoEntities(ConnString);
-			DbSet<akkpb> source = kontir_elsoEntities.akkpb;
-			IQueryable<akkpb> source2 = from x in source
+			kontir_elsoEntities wkdcx = new kontir_elsoEntities(ConnString);
+			IQueryable<akkpb> source2 = from x in wkdcx.akkpb
 	            where x.idoszak_azonosito == iid && x.tipus == tipus
 	            orderby x.akkpbid
 	            select x;
@@ -136,9 +133,8 @@ namespace penztardotnet
 
 		public akkpb EgyAkkadatKiolvas(kontir_elsoEntities _wkdc, int iid, short tipus, string akkpbid)
 		{
-			kontir_elsoEntities kontir_elsoEntities = _wkdc ?? wkdc;
-			DbSet<akkpb> source = kontir_elsoEntities.akkpb;
-			return source.FirstOrDefault(x => x.idoszak_azonosito == iid && x.tipus == tipus && x.akkpbid == akkpbid);
+			kontir_elsoEntities wkdclocal = _wkdc ?? wkdc;
+			return wkdclocal.akkpb.FirstOrDefault(x => x.idoszak_azonosito == iid && x.tipus == tipus && x.akkpbid == akkpbid);
 		}
 
 		public bool AkkpbMuv(akkpb adat, short newormodi)
@@ -157,8 +153,7 @@ namespace penztardotnet
 				}
 				if (newormodi == 1)
 				{
-					DbSet<akkpb> source = wkdc.akkpb;
-					foreach (akkpb item in from x in source
+					foreach (akkpb item in from x in wkdc.akkpb
 		                where x.idoszak_azonosito == adat.idoszak_azonosito && x.tipus == adat.tipus && x.akkpbid == adat.akkpbid
 		                select x)
 					{
@@ -173,8 +168,7 @@ namespace penztardotnet
 				}
 				if (newormodi == 2)
 				{
-					DbSet<akkpb> source2 = wkdc.akkpb;
-					IQueryable<akkpb> source3 = from x in source2
+					IQueryable<akkpb> source3 = from x in wkdc.akkpb
 		                where x.idoszak_azonosito == adat.idoszak_azonosito && x.tipus == adat.tipus && x.akkpbid == adat.akkpbid
 		                select x;
 					foreach (akkpb item2 in source3)
