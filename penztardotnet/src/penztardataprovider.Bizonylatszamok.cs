@@ -18,7 +18,7 @@ namespace penztardotnet {
             #region forintosítások lekérése
             // Grouping on the constant Dummy puts all matching rows into one group, so the query
             // yields at most one row, and none when nothing matches.
-            var query2 = (from kontirsav in _wkdc.kontirsav
+            var maxdatumok = (from kontirsav in _wkdc.kontirsav
                           where
                               kontirsav.s27 == fsz && kontirsav.idoszak_azonosito == iid && kontirsav.programkod == 500
                           select new { kontirsav.s05, Dummy = "" })
@@ -31,7 +31,7 @@ namespace penztardotnet {
 
             // Runs at most once; with no matching rows the loop is skipped and MinValue is
             // returned.
-            foreach (var forintosito in query2) {
+            foreach (var forintosito in maxdatumok) {
                 result = forintosito.Column1 ?? DateTime.MinValue;
             }
 
@@ -51,7 +51,7 @@ namespace penztardotnet {
                 #region bizonylatszám lekérdezése
                 // The row with the highest kulcs for this book type and the current user counts as
                 // the last one.
-                var query64 = (from kontirsavr in pd.kontirsavr
+                var utolsosor = (from kontirsavr in pd.kontirsavr
                                where
                                    kontirsavr.konyvtip == konyvtip
                                    &&
@@ -63,7 +63,7 @@ namespace penztardotnet {
 
                 // Without a matching row the result is an empty string; s35e picks s35 over
                 // sorszam.
-                if (query64 != null) result = s35e ? query64.s35 : query64.sorszam;
+                if (utolsosor != null) result = s35e ? utolsosor.s35 : utolsosor.sorszam;
                 return result;
             }
         }
@@ -79,7 +79,7 @@ namespace penztardotnet {
                 #region bizonylatszám lekérdezése
                 // Joins the items to their headers by penztarfejid; the item with the highest
                 // hptetelid counts as the last one.
-                var query64 = (from pt in pd.penztartetel
+                var utolsotetel = (from pt in pd.penztartetel
                                from pf in pd.penztarfej
                                where pt.penztarfejid == pf.penztarfejid && pf.kiorbe == kimeno
                                orderby pt.hptetelid descending
@@ -88,7 +88,7 @@ namespace penztardotnet {
                 #endregion
 
                 // Empty string when no item exists for this kiorbe value.
-                if (query64 != null) result = query64.ebszam;
+                if (utolsotetel != null) result = utolsotetel.ebszam;
                 return result;
             }
         }
@@ -103,7 +103,7 @@ namespace penztardotnet {
             #region DARABSZÁM lekérdezése
 
             // Queries through the wkdc context of this instance rather than one passed in.
-            var query2 = (from kontirsav in wkdc.kontirsav
+            var darab = (from kontirsav in wkdc.kontirsav
                           where
                               kontirsav.programkod == 500
                               &&
@@ -114,7 +114,7 @@ namespace penztardotnet {
             #endregion
 
             // True only when the period has no entries with program code 500.
-            return query2 == 0;
+            return darab == 0;
 
         }
     }
