@@ -56,12 +56,12 @@ namespace penztardotnet
                 }
                 // The period id must be present in prgvar.idoszakok, because the parameter lookups
                 // below dereference the found element.
-                idoszakwidthparams idoszakwidthparams = prgvar.idoszakok.Find((idoszakwidthparams x) => x.idoszak_azonosito == iid);
+                idoszakwidthparams idoszakparam = prgvar.idoszakok.Find((idoszakwidthparams x) => x.idoszak_azonosito == iid);
                 // The period must hold a true boolean parameter keyed by the entry's year and
                 // month, for example "EUBELEPES_2019_3" for a date in March 2019 (the month is not
                 // zero-padded). A missing key defaults to false and is reported as a closed
                 // business year. A null s05 falls back to today's year and month.
-                if (!strproc.FindBooleanParam(idoszakwidthparams.hpparam, "EUBELEPES_" + (kadat.s05 ?? DateTime.Today).Year + "_" + (kadat.s05 ?? DateTime.Today).Month, false))
+                if (!strproc.FindBooleanParam(idoszakparam.hpparam, "EUBELEPES_" + (kadat.s05 ?? DateTime.Today).Year + "_" + (kadat.s05 ?? DateTime.Today).Month, false))
                 {
                     result = false;
                     err = err + "Zárt üzleti év!" + Environment.NewLine;
@@ -114,7 +114,7 @@ namespace penztardotnet
                 // Read once, this switch drives both VAT-collector checks below. The collector code
                 // is required and looked up only where the period's ban on the VAT-collector summary
                 // is set to false; with the ban on, or no such key, afagyujt is neither.
-                bool flag = !strproc.FindBooleanParam(idoszakwidthparams.hpparam, "bizonylatnaplokon_afagyujto_osszesito_tiltasa", true);
+                bool afagyujtokell = !strproc.FindBooleanParam(idoszakparam.hpparam, "bizonylatnaplokon_afagyujto_osszesito_tiltasa", true);
                 konyvtip = kadat.konyvtip;
                 if (strproc.Eleme_e(konyvtip.Value, new int[]
                 {
@@ -123,7 +123,7 @@ namespace penztardotnet
                     3,
                     4,
                     5
-                }) && !string.IsNullOrEmpty(kadat.s30) && flag && string.IsNullOrEmpty(kadat.afagyujt))
+                }) && !string.IsNullOrEmpty(kadat.s30) && afagyujtokell && string.IsNullOrEmpty(kadat.afagyujt))
                 {
                     result = false;
                     err = err + "APEH áfagyűjtő összesítő telepítése esetén kötelező az áfagyűjtő kódjának megadása!" + Environment.NewLine;
@@ -139,7 +139,7 @@ namespace penztardotnet
                     3,
                     4,
                     5
-                }) && !string.IsNullOrEmpty(kadat.s30) && flag && !string.IsNullOrEmpty(kadat.afagyujt))
+                }) && !string.IsNullOrEmpty(kadat.s30) && afagyujtokell && !string.IsNullOrEmpty(kadat.afagyujt))
                 {
                     apeh_agy apeh_agy = new apeh_agy();
                     if (!this.EgyAfagyujtoadatkiolvas(kontir_elsoentities, kadat.afagyujt, ref apeh_agy) || string.IsNullOrEmpty(apeh_agy.gyujto_kod))

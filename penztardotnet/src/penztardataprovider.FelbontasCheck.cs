@@ -24,12 +24,12 @@ namespace penztardotnet
           idoszak_azonosito = prgvar.Aktidoszak_id;
 
         // Find returns null for an unknown period, and the hpparam reads below would then throw.
-        idoszakwidthparams idoszakwidthparams = prgvar.idoszakok.Find((idoszakwidthparams x) => x.idoszak_id == idoszak_azonosito);
+        idoszakwidthparams idoszakparam = prgvar.idoszakok.Find((idoszakwidthparams x) => x.idoszak_id == idoszak_azonosito);
 
-        bool usehasznknyv = strproc.FindBooleanParam(idoszakwidthparams.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97688), false);
-        bool useels = strproc.FindBooleanParam(idoszakwidthparams.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97732), false);
-        bool uselimit = strproc.FindBooleanParam(idoszakwidthparams.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97710), false);
-        bool venn = strproc.FindIntegerParam(idoszakwidthparams.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97752), 0) == 0;
+        bool usehasznknyv = strproc.FindBooleanParam(idoszakparam.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97688), false);
+        bool useels = strproc.FindBooleanParam(idoszakparam.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97732), false);
+        bool uselimit = strproc.FindBooleanParam(idoszakparam.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97710), false);
+        bool venn = strproc.FindIntegerParam(idoszakparam.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97752), 0) == 0;
 
         double maxermany = 0.0;
 
@@ -106,12 +106,12 @@ namespace penztardotnet
           }
         }
 
-        bool flag2 = false;
+        bool vankitoltott = false;
         // The line is valid only if at least one breakdown dimension is both enabled for the
         // period and filled in, and the combined value and currency value are not zero.
-        flag2 = (useels && fadat.m01 != 0) || (uselimit && fadat.kh_kod != 0) || (usehasznknyv && fadat.kv_kod != 0);
+        vankitoltott = (useels && fadat.m01 != 0) || (uselimit && fadat.kh_kod != 0) || (usehasznknyv && fadat.kv_kod != 0);
 
-        if (!flag2 || fadat.f_ertek + fadat.f_ertekvaluta == 0)
+        if (!vankitoltott || fadat.f_ertek + fadat.f_ertekvaluta == 0)
         {
           result = false;
           err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97774) + Environment.NewLine;
@@ -122,8 +122,8 @@ namespace penztardotnet
           // The amount already broken down under this posting key for the dimension must not
           // exceed the posting's maximum. Dimension 0 goes with m01, 1 with kh_kod and 2 with
           // kv_kod, the same numbers passed to FelbonttipLetezik.
-          double num4 = this.EddigFelbontott(null, fadat.kulcs, 0, 0, kadat.devrovnev, tools);
-          if (num4 > maxermany)
+          double eddigfelbontott = this.EddigFelbontott(null, fadat.kulcs, 0, 0, kadat.devrovnev, tools);
+          if (eddigfelbontott > maxermany)
           {
             err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97850) + string.Format(prgvar.numformat, maxermany) + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(7650) + kadat.devrovnev + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97900) + Environment.NewLine;
             result = false;
@@ -131,9 +131,9 @@ namespace penztardotnet
         }
                 if (uselimit && fadat.kh_kod != 0)
         {
-          double num4 = this.EddigFelbontott(null, fadat.kulcs, 1, 0, kadat.devrovnev, tools);
+          double eddigfelbontott = this.EddigFelbontott(null, fadat.kulcs, 1, 0, kadat.devrovnev, tools);
 
-                    if (num4 > maxermany)
+                    if (eddigfelbontott > maxermany)
           {
             err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97928) + string.Format(prgvar.numformat, maxermany) + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(7650) + kadat.devrovnev + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97900) + Environment.NewLine;
             result = false;
@@ -141,9 +141,9 @@ namespace penztardotnet
         }
                 if (usehasznknyv && fadat.kv_kod != 0)
         {
-          double num4 = this.EddigFelbontott(null, fadat.kulcs, 2, 0, kadat.devrovnev, tools);
+          double eddigfelbontott = this.EddigFelbontott(null, fadat.kulcs, 2, 0, kadat.devrovnev, tools);
 
-                    if (num4 > maxermany)
+                    if (eddigfelbontott > maxermany)
           {
             err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97982) + string.Format(prgvar.numformat, maxermany) + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(7650) + kadat.devrovnev + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97900) + Environment.NewLine;
             result = false;
@@ -190,23 +190,23 @@ namespace penztardotnet
     public void KontirsavrTorolFelbontas(kontir_elsoEntities _wkdc, int kulcs)
     {
       // Rows are only marked for removal; the caller must call SaveChanges on the same context.
-      foreach (felbontasr felbontasr2 in 
+      foreach (felbontasr torlendo in 
         from x in _wkdc.felbontasr
         where x.kulcs == kulcs
         select x)
       {
-        _wkdc.felbontasr.Remove(felbontasr2);
+        _wkdc.felbontasr.Remove(torlendo);
       }
     }
 
     public void KontirsavTorolFelbontas(kontir_elsoEntities _wkdc, int kulcs)
     {
-      foreach (felbontas_kont felbontas_kont2 in 
+      foreach (felbontas_kont torlendo in 
         from x in _wkdc.felbontas_kont
         where x.kulcs == kulcs
         select x)
       {
-        _wkdc.felbontas_kont.Remove(felbontas_kont2);
+        _wkdc.felbontas_kont.Remove(torlendo);
       }
     }
 
@@ -231,13 +231,13 @@ namespace penztardotnet
       {
         using (kontir_elsoEntities _wkdc = new kontir_elsoEntities(this.ConnString))
         {
-          foreach (kontirsavr kontirsavr2 in 
+          foreach (kontirsavr torlendo in 
             from x in _wkdc.kontirsavr
             where x.kulcs == adat.kulcs
             select x)
           {
-            this.KontirsavrTorolFelbontas(_wkdc, kontirsavr2.kulcs);
-            _wkdc.kontirsavr.Remove(kontirsavr2);
+            this.KontirsavrTorolFelbontas(_wkdc, torlendo.kulcs);
+            _wkdc.kontirsavr.Remove(torlendo);
           }
           _wkdc.SaveChanges();
         }
@@ -265,12 +265,12 @@ namespace penztardotnet
           {
             adat.tetelek = this.GetallPenztartetel(0, false);
             if (adat.felad == 1)
-              foreach (penztarteteldisplay item in adat.tetelek)
+              foreach (penztarteteldisplay tetel in adat.tetelek)
               {
-                item.kontirozasok = this.GetAllKontirsavrbizonylathoz(item.hptetelid, 1, 11, string.Empty, 0);
-                foreach (kontirsavdisplay item2 in item.kontirozasok)
+                tetel.kontirozasok = this.GetAllKontirsavrbizonylathoz(tetel.hptetelid, 1, 11, string.Empty, 0);
+                foreach (kontirsavdisplay kontirsor in tetel.kontirozasok)
                 {
-                  item2.felbontasok = this.GetAllFelbontas(item2.kulcs, false);
+                  kontirsor.felbontasok = this.GetAllFelbontas(kontirsor.kulcs, false);
                 }
               }
           }
@@ -279,12 +279,12 @@ namespace penztardotnet
             this.Penztarfejkiolvas(_wkdc, adat);
             adat.tetelek = this.GetallPenztartetel(adat.penztarfejid, true);
             if (adat.felad == 1)
-              foreach (penztarteteldisplay item3 in adat.tetelek)
+              foreach (penztarteteldisplay tetel in adat.tetelek)
               {
-                item3.kontirozasok = this.GetAllKontirsavbizonylathozArchiv(item3.bizonylatid, 1, string.Empty);
-                foreach (kontirsavdisplay item4 in item3.kontirozasok)
+                tetel.kontirozasok = this.GetAllKontirsavbizonylathozArchiv(tetel.bizonylatid, 1, string.Empty);
+                foreach (kontirsavdisplay kontirsor in tetel.kontirozasok)
                 {
-                  item4.felbontasok = this.GetAllFelbontas(item4.kulcs, true);
+                  kontirsor.felbontasok = this.GetAllFelbontas(kontirsor.kulcs, true);
                 }
               }
           }
@@ -350,13 +350,13 @@ namespace penztardotnet
               err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99120) + Environment.NewLine;
             }
 
-            DateTime t = adat.bdatum;
+            DateTime bdatum = adat.bdatum;
             DateTime? idoszak_vege = prgvar.Aktidoszak.idoszak_vege;
             // With an open-ended period the upper bound becomes two months after today, so
             // far-future dates are still refused.
-            DateTime t2 = idoszak_vege.HasValue ? idoszak_vege.GetValueOrDefault() : DateTime.Today.AddMonths(2);
+            DateTime felsodatum = idoszak_vege.HasValue ? idoszak_vege.GetValueOrDefault() : DateTime.Today.AddMonths(2);
 
-            if (t < prgvar.Aktidoszak.idoszak_kezdete || t2 < adat.bdatum)
+            if (bdatum < prgvar.Aktidoszak.idoszak_kezdete || felsodatum < adat.bdatum)
             {
               result = false;
               err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99256) + Environment.NewLine;
@@ -374,8 +374,7 @@ namespace penztardotnet
             decimal? osszegdeviza = adat.osszegdeviza;
             // A null foreign amount passes this check; only a present value of zero or less is
             // rejected.
-            bool flag3 = osszegdeviza.GetValueOrDefault() <= decimal.Zero & osszegdeviza.HasValue;
-            if (flag3)
+            if (osszegdeviza.GetValueOrDefault() <= decimal.Zero & osszegdeviza.HasValue)
             {
               result = false;
               err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99508) + Environment.NewLine;
@@ -400,58 +399,56 @@ namespace penztardotnet
             result = false;
             err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99638) + Environment.NewLine;
           }
-          foreach (penztarteteldisplay item in adat.tetelek)
+          foreach (penztarteteldisplay tetel in adat.tetelek)
           {
-            result &= this.KisTetelcheck(adat, item, ref err, adat.devrovnev != fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49116), adat.kiorbe == 1);
+            result &= this.KisTetelcheck(adat, tetel, ref err, adat.devrovnev != fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49116), adat.kiorbe == 1);
             if (adat.felad == 1)
             {
-              if (item.kontirozasok.Count<kontirsavdisplay>() == 0)
+              if (tetel.kontirozasok.Count<kontirsavdisplay>() == 0)
               {
                 result = false;
                 err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99682) + Environment.NewLine;
               }
               else
               {
-                decimal num3 = default(decimal);
-                string text = string.Empty;
+                decimal kontirosszeg = default(decimal);
+                string kontirhibak = string.Empty;
                 // Posting messages are collected first and appended after the loop, so they appear
                 // in one block per item.
-                foreach (kontirsavdisplay item2 in item.kontirozasok)
+                foreach (kontirsavdisplay kontirsor in tetel.kontirozasok)
                 {
                   // Both checks clear the text they are given, so each call gets its own and the
                   // messages are added up here.
-                  string text1 = string.Empty;
-                  result &= this.EgySorCheck(item2, ref text1);
-                  text += text1;
+                  string sorhiba = string.Empty;
+                  result &= this.EgySorCheck(kontirsor, ref sorhiba);
+                  kontirhibak += sorhiba;
                   if (adat.devrovnev == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49116))
                   {
-                    num3 += item2.s60.GetValueOrDefault();
+                    kontirosszeg += kontirsor.s60.GetValueOrDefault();
                   }
                   else
                   {
-                    num3 += item2.devertek.GetValueOrDefault();
+                    kontirosszeg += kontirsor.devertek.GetValueOrDefault();
                   }
-                  string text2 = string.Empty;
-                  foreach (felbontasdisplay adat2 in item2.felbontasok)
+                  string felbontashibak = string.Empty;
+                  foreach (felbontasdisplay felbontas in kontirsor.felbontasok)
                   {
-                    string text3 = string.Empty;
-                    result &= this.EgySorFelbontasaCheck(item2, adat2, ref text3, false);
-                    text2 += text3;
+                    string felbontashiba = string.Empty;
+                    result &= this.EgySorFelbontasaCheck(kontirsor, felbontas, ref felbontashiba, false);
+                    felbontashibak += felbontashiba;
                   }
-                  text += text2;
+                  kontirhibak += felbontashibak;
                 }
-                err += text;
+                err += kontirhibak;
                 // With a foreign currency the item's postings must add up to the item's gross
                 // total; with the base-currency code they must add up to the forint gross total.
                 // Only checked when posting is enabled on the header.
-                bool flag4 = adat.devrovnev != fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49116) && num3 != item.brutto_osszesen;
-                if (flag4)
+                if (adat.devrovnev != fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49116) && kontirosszeg != tetel.brutto_osszesen)
                 {
                   result = false;
                   err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99736) + Environment.NewLine;
                 }
-                bool flag5 = adat.devrovnev == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49116) && num3 != item.brutto_osszesen_ft;
-                if (flag5)
+                if (adat.devrovnev == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(49116) && kontirosszeg != tetel.brutto_osszesen_ft)
                 {
                   result = false;
                   err = err + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99736) + Environment.NewLine;
