@@ -87,7 +87,7 @@ namespace penztardotnet
                 // index from the dispatcher callbacks.
                 var observable = new System.Collections.ObjectModel.ObservableCollection<szamlatukor>(adat);
                 int jx = observable.Count();
-                ProgressDialogResult asas = ProgressDialog.ProgressDialog.Execute(Application.Current.MainWindow,
+                ProgressDialogResult eredmeny = ProgressDialog.ProgressDialog.Execute(Application.Current.MainWindow,
                 "Lista generálása folyamatban...",
                 (bw, e) =>
                 {
@@ -142,8 +142,7 @@ namespace penztardotnet
                                 // 99.995, which is reported as 99.
                                 double rate = (1.0 + index) / (0.01 + jx);
                                 rate = rate * 100.0;
-                                var percentage = rate;
-                                bw.ReportProgress((int)percentage);
+                                bw.ReportProgress((int)rate);
                                 System.Threading.Thread.Sleep(40);
                             }));
                         }
