@@ -147,11 +147,11 @@ namespace penztardotnet
 				adat.akkpbafa = (string.IsNullOrEmpty(adat.akkpbafa) ? null : adat.akkpbafa);
 				adat.akkpbell = (string.IsNullOrEmpty(adat.akkpbell) ? null : adat.akkpbell);
 				adat.gyujto_kod = (string.IsNullOrEmpty(adat.gyujto_kod) ? null : adat.gyujto_kod);
-				if (newormodi == 0)
+				if (newormodi == (short)MuvFajta.New)
 				{
 					wkdc.akkpb.Add(adat);
 				}
-				if (newormodi == 1)
+				if (newormodi == (short)MuvFajta.Modi)
 				{
 					foreach (akkpb item in from x in wkdc.akkpb
 		                where x.idoszak_azonosito == adat.idoszak_azonosito && x.tipus == adat.tipus && x.akkpbid == adat.akkpbid
@@ -166,7 +166,7 @@ namespace penztardotnet
 						item.gyujto_kod = adat.gyujto_kod;
 					}
 				}
-				if (newormodi == 2)
+				if (newormodi == (short)MuvFajta.Torol)
 				{
 					IQueryable<akkpb> source3 = from x in wkdc.akkpb
 		                where x.idoszak_azonosito == adat.idoszak_azonosito && x.tipus == adat.tipus && x.akkpbid == adat.akkpbid

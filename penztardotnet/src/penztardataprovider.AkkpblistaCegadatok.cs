@@ -29,7 +29,7 @@ namespace penztardotnet
                 string idoszak_tol_ig = GetIdoszakParam((int)par.idoszak_azonosito); 
                 TPDFReport  PDFReport; 
                 PDFReport = new TPDFReport(strproc.PdfDllPath(), false);
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
                     // The headers are filled here once, and again for every currency group further
                     // down.
@@ -106,7 +106,7 @@ namespace penztardotnet
                 }
                 var csv = new csvcreate();
                 csv.Listakod = par.listakod;
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     par.pdffilename = csv.filename;
 
@@ -196,7 +196,7 @@ namespace penztardotnet
                                             // For tipus 0 and 1 with listpen_ossz 0 or 1, this
                                             // ordering is set only for PDF output, so CSV rows
                                             // keep the order of the query.
-                                            if (par.output == 0)
+                                            if (par.output == Printout.PDF)
                                             {
                                                 // Keys are joined text with no separator, so rows
                                                 // sort by the combined string. For example,
@@ -208,7 +208,7 @@ namespace penztardotnet
                                             }
                                             break;
                                         case 1:
-                                            if (par.output == 0)
+                                            if (par.output == Printout.PDF)
                                                 res3 = result2.OrderByNatural((x) => x.azonosito);
                                             break;
                                         case 2:
@@ -246,7 +246,7 @@ namespace penztardotnet
                                     }
                                     break;
                             }
-                            if (par.output == 1)
+                            if (par.output == Printout.CSV)
                             {
                                 foreach (var item in res3)
                                 {
@@ -281,7 +281,7 @@ namespace penztardotnet
                                     csv.Write(false);
                                 }
                             }
-                            if (par.output == 0)
+                            if (par.output == Printout.PDF)
                             {
                                 pdflistafejlecekkitolt(_wkdc, ref PDFReport, par, idoszak_tol_ig);
                             }
@@ -296,7 +296,7 @@ namespace penztardotnet
                                     bbreak = true;
                                     return;
                                 }
-                                if (par.output == 0)
+                                if (par.output == Printout.PDF)
                                 {
                                     switch (par.tipus)
                                     {
@@ -349,7 +349,7 @@ namespace penztardotnet
                         }
                     }, new ProgressDialogSettings(true, true, false));
 
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
                     PDFReport.Vonalrajzol(0, 100);
                     PDFReport.Veglegesit();
@@ -358,7 +358,7 @@ namespace penztardotnet
                     byte[] dummy = new byte[1];
                     PDFReport.pdfSave(ref dummy);
                 }
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     csv.Save();
                 }
@@ -496,7 +496,7 @@ namespace penztardotnet
             a.esedekesseg_kelte = a.esedekesseg_kelte == null ? null : a.esedekesseg_kelte == DateTime.MinValue ? null : a.esedekesseg_kelte;
             bizonylat b = new bizonylat();
             // copy bizonylat
-            if (uj == 0)
+            if (uj == (short)MuvFajta.New)
             {
                 // rogzdat and the unique identifier are set only on insert. The update branch
                 // leaves both as stored.
@@ -524,7 +524,7 @@ namespace penztardotnet
 
                 wkdcx.bizonylat.Add(b);
             }
-            if (uj == 1)
+            if (uj == (short)MuvFajta.Modi)
             {
                 // Only the row with a's id is changed. If none matches, nothing is updated and
                 // true is still returned.
@@ -551,7 +551,7 @@ namespace penztardotnet
             // This save gives the new entity b its generated bizonylatid, which the insert branch
             // below reads.
             wkdcx.SaveChanges();
-            if (uj == 0)
+            if (uj == (short)MuvFajta.New)
             {
                 // The unique identifier is built from the generated id, e.g. id 1234 gives
                 // "AdatKapu1234". So it can only be set after the first save and needs a second

@@ -189,7 +189,7 @@ namespace penztardotnet
             // uj 0 inserts a copy. Null numbers become 0, empty s30, s45, s50, s90, s95 and pbiz
             // become null, s35 and s40 are trimmed, and a missing devrovnev becomes "huf". A uj
             // other than 0 or 1 changes nothing but still reaches SaveChanges.
-            if (uj == 0)
+            if (uj == (short)MuvFajta.New)
             {
                 ujsor.idoszak_azonosito = forras.idoszak_azonosito;
                 ujsor.konyvtip = forras.konyvtip;
@@ -240,7 +240,7 @@ namespace penztardotnet
                 ujsor.kereszt = 1;
                 wkdcx.kontirsavr.Add(ujsor);
             }
-            if (uj == 1)
+            if (uj == (short)MuvFajta.Modi)
             {
                 // uj 1 rewrites every log row with the same kulcs, and adds nothing if none
                 // exists. Unlike the insert, most values are copied as they are, so nulls and
@@ -301,7 +301,7 @@ namespace penztardotnet
             // insert is present by then. Storing it on the source row lets a later call with uj 1
             // find this log row by the same kulcs. This method does not itself save that change to
             // the source row.
-            if (uj == 0)
+            if (uj == (short)MuvFajta.New)
                 forras.kulcs = ujsor.kulcs;
             // Always returns true; failures reach the caller only as exceptions from SaveChanges.
             return true;

@@ -32,11 +32,11 @@ namespace penztardotnet
                 // before any mode uses it.
                 adat.fbontleiras = string.IsNullOrEmpty(adat.fbontleiras) ? null : adat.fbontleiras.Trim();
                 Int16 result = 0;
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     wkdc.felbonttipkhp.Add(adat);
                 }
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     var felbke = wkdc.felbonttipkhp.Where(t => t.felbonttipid == adat.felbonttipid);
                     foreach (var item in felbke)
@@ -46,7 +46,7 @@ namespace penztardotnet
                         item.felbaktiv = adat.felbaktiv;
                     }
                 }
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     // Which column of felbontas_kont holds the reference depends on kind: 0 uses
                     // m01, 1 uses kh_kod, any other kind uses kv_kod. Take(1) keeps the usage
@@ -66,7 +66,7 @@ namespace penztardotnet
                     }
                 }
                 wkdc.SaveChanges();
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                     return Convert.ToInt32(result);
                 else
                     return adat.felbonttipid;

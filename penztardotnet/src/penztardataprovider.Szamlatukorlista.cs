@@ -32,7 +32,7 @@ namespace penztardotnet
 
                 // The PDF column widths add up to the 100 table width either way: 1 + 29 + 60 + 10
                 // with the balance column, or 1 + 29 + 70 + 0 without it.
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
                     pdflistafejlecekkitolt(_dc, ref PDFReport, par, convertstr);
                     par.pdffilename = PDFReport.fname;
@@ -67,7 +67,7 @@ namespace penztardotnet
                 csvgen.Listakod = par.listakod;
                 // The CSV header row is written before any data row, and its columns follow the
                 // same order as the data cells written later.
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     par.pdffilename = csvgen.filename;
                     short csvcellcounter = 1;
@@ -112,7 +112,7 @@ namespace penztardotnet
                             Dispatcher uiDispatcher = Application.Current.MainWindow.Dispatcher;
                             uiDispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
-                                if (par.output == 0)
+                                if (par.output == Printout.PDF)
                                 {
                                     par.pdffilename = PDFReport.fname;
                                     PDFReport.Ujsorkezd(0);
@@ -124,7 +124,7 @@ namespace penztardotnet
                                     }
                                     PDFReport.Ujsorvege();
                                 }
-                                if (par.output == 1)
+                                if (par.output == Printout.CSV)
                                 {
                                     short csvcellcounter = 1;
                                     csvgen.Cellamodi(csvcellcounter++, observable[index].f01, csvCellState.texString);
@@ -151,7 +151,7 @@ namespace penztardotnet
                 },
                 new ProgressDialogSettings(true, true, false));
                 // The PDF is closed with a full-width rule and finalised before it is saved.
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
                     PDFReport.Vonalrajzol(0, 100);
                     PDFReport.Veglegesit();
@@ -159,7 +159,7 @@ namespace penztardotnet
                     byte[] oBytes = new byte[1];
                     PDFReport.pdfSave(ref oBytes);
                 }
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     csvgen.Save();
                 }
