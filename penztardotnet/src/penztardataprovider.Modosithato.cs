@@ -24,10 +24,10 @@ namespace penztardotnet
                 {
                     // Tools parameter pontosan azt mondja meg, hogy a kérés kontirsav-ra (igen) vagy
                     // kontirsavr-re (nem) vonatkozik.
-                    var xx = from p in kontirdb.kontirsav
+                    var kapcsoltsorok = from p in kontirdb.kontirsav
                                  where p.sorazonosito == kadat.kulcs
                                  select p;
-                    foreach (var p in xx)
+                    foreach (var p in kapcsoltsorok)
                     {
                         // Keresés aktuális könyvelésben fix programkododóval
                         // programkod KONTIR adatbazis:kontirsav
@@ -36,10 +36,10 @@ namespace penztardotnet
                 }
                 else
                 {
-                    var xx = from p in kontirdb.kontirsavr
+                    var kapcsoltsorok = from p in kontirdb.kontirsavr
                                  where p.sorazonosito == kadat.kulcs
                                  select p;
-                    foreach (var p in xx)
+                    foreach (var p in kapcsoltsorok)
                     {
                         // Keresés aktuális könyvelésben fix programkododóval
                         // programkod KONTIR adatbazis:kontirsavr
@@ -82,33 +82,33 @@ namespace penztardotnet
         // Visszaadja az utolsó könyvelési dátumot az adott időszakban
         public DateTime UtolsoKonyvelesidatum(int iid)
         {
-            DateTime sikeres = DateTime.Today;
+            DateTime utolsodatum = DateTime.Today;
 
             using (kontir_elsoEntities kontirdb = new kontir_elsoEntities(this.ConnString))
             {
                 // Utolsó könyvelés dátuma aktuális időszakban
-                var xxx = kontirdb.kontirsav.Where(o => o.idoszak_azonosito == (iid));
+                var sorok = kontirdb.kontirsav.Where(o => o.idoszak_azonosito == (iid));
                 // With no rows in the period Max gives null, and today's date is returned instead.
-                DateTime? pl = xxx.Select(o => o.s05).Max();
-                if (pl == null) sikeres = DateTime.Today; else sikeres = Convert.ToDateTime(pl);
+                DateTime? maxdatum = sorok.Select(o => o.s05).Max();
+                if (maxdatum == null) utolsodatum = DateTime.Today; else utolsodatum = Convert.ToDateTime(maxdatum);
                }
-            return sikeres;
+            return utolsodatum;
         }
 
         public DateTime ElsoKonyvelesidatum(int iid = 0) // Entitásoképzés: period_azonosito-val ÉS NÉLKÜL!
         {
-            DateTime sikeres = DateTime.Today;
+            DateTime elsodatum = DateTime.Today;
 
             using (kontir_elsoEntities kontirdb = new kontir_elsoEntities(this.ConnString))
             {
                 // An iid of 0 takes every period; any other value limits the search to that
                 // period.
-                var xxx = kontirdb.kontirsav.Where(o => (iid != 0) ? (int)o.idoszak_azonosito == iid : true);
+                var sorok = kontirdb.kontirsav.Where(o => (iid != 0) ? (int)o.idoszak_azonosito == iid : true);
                 // With no matching rows Min gives null, and today's date is returned instead.
-                DateTime? pl = xxx.Select(o => o.s05).Min();
-                if (pl == null) sikeres = DateTime.Today; else sikeres = Convert.ToDateTime(pl);
+                DateTime? mindatum = sorok.Select(o => o.s05).Min();
+                if (mindatum == null) elsodatum = DateTime.Today; else elsodatum = Convert.ToDateTime(mindatum);
                 }
-            return sikeres;
+            return elsodatum;
         }
 
         public bool Modosithato(kontirsav kadat, ref string err)
@@ -124,17 +124,17 @@ namespace penztardotnet
                 if ((strproc.Eleme_e((int)kadat.konyvtip, new int[] { 1, 2 }) == true) && (strproc.Penztarvagybank_e(kadat.s27, "FORINT", kadat.idoszak_azonosito, "") == true))
                 {
                     // Forintosítás
-                    var xxx =
+                    var forintositasok =
                      from p in kontirdb.kontirsav
                      where p.idoszak_azonosito == kadat.idoszak_azonosito
                         && p.s27 == kadat.s27
                         && p.programkod == 500
                      select p;
-                    DateTime x = Convert.ToDateTime(
-                        (from p in xxx select p.s05).Max());
+                    DateTime utolsoforintositas = Convert.ToDateTime(
+                        (from p in forintositasok select p.s05).Max());
                     // Unlike the check above, a code-500 entry on the same date as this one also
                     // blocks the change.
-                    if (x >= kadat.s05)
+                    if (utolsoforintositas >= kadat.s05)
                     {
                         retv = false;
                         err = err + "Nem lehet módosítani, mert más bizonylatban már szerepel és utána van rögzítve."
