@@ -59,29 +59,29 @@ namespace penztardotnet
 				{
 					wkdcx.Database.Connection.Open();
 					dbContextTransaction = wkdcx.Database.BeginTransaction();
-					IEnumerable<XElement> source = from f in xElement.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55446))
+					IEnumerable<XElement> tablak = from f in xElement.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55446))
 	                    select f;
 					string tablanev = string.Empty;
 					string query = string.Empty;
-					foreach (XElement item in source)
+					foreach (XElement tabla in tablak)
 					{
-						tablanev = item.Attribute(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55522)).Value.ToLower();
+						tablanev = tabla.Attribute(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55522)).Value.ToLower();
 						if (!(tablanev == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87674)))
 						{
 							continue;
 						}
 						wkdcx.Database.ExecuteSqlCommand(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87694));
 						query = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55574) + tablanev + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55172);
-						IEnumerable<XElement> source2 = from f in item.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55460))
+						IEnumerable<XElement> sorok = from f in tabla.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55460))
 		                    select f;
-						foreach (XElement sor in source2)
+						foreach (XElement sor in sorok)
 						{
 							string mezok = string.Empty;
 							string ertekek = string.Empty;
 							string parancs = string.Empty;
-							IEnumerable<XElement> source3 = from g in sor.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55476))
+							IEnumerable<XElement> mezoelemek = from g in sor.Elements(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55476))
 			                    select g;
-							foreach (XElement mezo in source3)
+							foreach (XElement mezo in mezoelemek)
 							{
 								string mezonev = mezo.Attribute(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(55658)).Value;
 								string ertek = mezo.Value;
@@ -124,11 +124,11 @@ namespace penztardotnet
 		public List<akkpb> GetAllAkk(short iid, short tipus)
 		{
 			kontir_elsoEntities wkdcx = new kontir_elsoEntities(ConnString);
-			IQueryable<akkpb> source2 = from x in wkdcx.akkpb
+			IQueryable<akkpb> lekerdezes = from x in wkdcx.akkpb
 	            where x.idoszak_azonosito == iid && x.tipus == tipus
 	            orderby x.akkpbid
 	            select x;
-			return source2.ToList();
+			return lekerdezes.ToList();
 		}
 
 		public akkpb EgyAkkadatKiolvas(kontir_elsoEntities _wkdc, int iid, short tipus, string akkpbid)
@@ -168,12 +168,12 @@ namespace penztardotnet
 				}
 				if (newormodi == (short)MuvFajta.Torol)
 				{
-					IQueryable<akkpb> source3 = from x in wkdc.akkpb
+					IQueryable<akkpb> torlendok = from x in wkdc.akkpb
 		                where x.idoszak_azonosito == adat.idoszak_azonosito && x.tipus == adat.tipus && x.akkpbid == adat.akkpbid
 		                select x;
-					foreach (akkpb item2 in source3)
+					foreach (akkpb torlendo in torlendok)
 					{
-						wkdc.akkpb.Remove(item2);
+						wkdc.akkpb.Remove(torlendo);
 					}
 				}
 				wkdc.SaveChanges();
@@ -187,9 +187,9 @@ namespace penztardotnet
 
 		public string AkkpbListasqlosszeallit(Listaparams par)
 		{
-			string text = string.Empty;
-			text += fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87810);
-			return text + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87938);
+			string sqlstr = string.Empty;
+			sqlstr += fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87810);
+			return sqlstr + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87938);
 		}
 	}
 }
