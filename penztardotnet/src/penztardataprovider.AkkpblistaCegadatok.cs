@@ -146,7 +146,7 @@ namespace penztardotnet
 
                 string sqlcommand = AkkpbListasqlosszeallit(par);
 
-                bool b1 = true;
+                bool fejlec = true;
 
                 // The two values fill the built query's positional parameters in this order. All
                 // rows are read into memory before the progress dialog opens.
@@ -340,8 +340,8 @@ namespace penztardotnet
                                     }
                                     // The row is drawn from the template as soon as it is filled,
                                     // before the next row overwrites its cells.
-                                    PDFReport.TablazatSorRajzol(ii, b1);
-                                    b1 = false;
+                                    PDFReport.TablazatSorRajzol(ii, fejlec);
+                                    fejlec = false;
                                 }
                                 j++;
                                 setBarTitle("Listáz " + j + "/" + jx);

@@ -27,14 +27,14 @@ namespace penztardotnet
                 bool bbreak = false;
                 kontir_elsoEntities _dc = new kontir_elsoEntities(ConnString);
                 int rogzitoid = Convert.ToInt32(prgvar.Aktuseradat.kruserid);
-                string convertstr = GetIdoszakParam((int)par.idoszak_azonosito);
+                string idoszak_tol_ig = GetIdoszakParam((int)par.idoszak_azonosito);
                 TPDFReport PDFReport = new TPDFReport(strproc.PdfDllPath(), false);
 
                 // The PDF column widths add up to the 100 table width either way: 1 + 29 + 60 + 10
                 // with the balance column, or 1 + 29 + 70 + 0 without it.
                 if (par.output == Printout.PDF)
                 {
-                    pdflistafejlecekkitolt(_dc, ref PDFReport, par, convertstr);
+                    pdflistafejlecekkitolt(_dc, ref PDFReport, par, idoszak_tol_ig);
                     par.pdffilename = PDFReport.fname;
                     int betumeret = 0;
                     // Page type 0 gets the smaller 8-point font and any other type gets 9.
