@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using penztardotnet.ProgressDialog;
 using System.Windows;
 using System.Data.Entity;
@@ -18,7 +17,6 @@ namespace penztardotnet
         /// Builds the account balance list as a PDF (output 0) or a CSV (output 1). par.tipus picks
         /// one of three column layouts: 0–1, 2–3 and 4. Any exception makes it return false.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Akkpblista(ref Listaparams parx)
         {
             bool result = true;
@@ -31,7 +29,7 @@ namespace penztardotnet
                 string idoszak_tol_ig = GetIdoszakParam((int)par.idoszak_azonosito); 
                 TPDFReport  PDFReport; 
                 PDFReport = new TPDFReport(strproc.PdfDllPath(), false);
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
                     // The headers are filled here once, and again for every currency group further
                     // down.
@@ -108,7 +106,7 @@ namespace penztardotnet
                 }
                 var csv = new csvcreate();
                 csv.Listakod = par.listakod;
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     par.pdffilename = csv.filename;
 
@@ -148,7 +146,7 @@ namespace penztardotnet
 
                 string sqlcommand = AkkpbListasqlosszeallit(par);
 
-                bool b1 = true;
+                bool fejlec = true;
 
                 // The two values fill the built query's positional parameters in this order. All
                 // rows are read into memory before the progress dialog opens.
@@ -198,7 +196,7 @@ namespace penztardotnet
                                             // For tipus 0 and 1 with listpen_ossz 0 or 1, this
                                             // ordering is set only for PDF output, so CSV rows
                                             // keep the order of the query.
-                                            if (par.output == 0)
+                                            if (par.output == Printout.PDF)
                                             {
                                                 // Keys are joined text with no separator, so rows
                                                 // sort by the combined string. For example,
@@ -210,7 +208,7 @@ namespace penztardotnet
                                             }
                                             break;
                                         case 1:
-                                            if (par.output == 0)
+                                            if (par.output == Printout.PDF)
                                                 res3 = result2.OrderByNatural((x) => x.azonosito);
                                             break;
                                         case 2:
@@ -248,7 +246,7 @@ namespace penztardotnet
                                     }
                                     break;
                             }
-                            if (par.output == 1)
+                            if (par.output == Printout.CSV)
                             {
                                 foreach (var item in res3)
                                 {
@@ -283,7 +281,7 @@ namespace penztardotnet
                                     csv.Write(false);
                                 }
                             }
-                            if (par.output == 0)
+                            if (par.output == Printout.PDF)
                             {
                                 pdflistafejlecekkitolt(_wkdc, ref PDFReport, par, idoszak_tol_ig);
                             }
@@ -298,7 +296,7 @@ namespace penztardotnet
                                     bbreak = true;
                                     return;
                                 }
-                                if (par.output == 0)
+                                if (par.output == Printout.PDF)
                                 {
                                     switch (par.tipus)
                                     {
@@ -342,8 +340,8 @@ namespace penztardotnet
                                     }
                                     // The row is drawn from the template as soon as it is filled,
                                     // before the next row overwrites its cells.
-                                    PDFReport.TablazatSorRajzol(ii, b1);
-                                    b1 = false;
+                                    PDFReport.TablazatSorRajzol(ii, fejlec);
+                                    fejlec = false;
                                 }
                                 j++;
                                 setBarTitle("Listáz " + j + "/" + jx);
@@ -351,7 +349,7 @@ namespace penztardotnet
                         }
                     }, new ProgressDialogSettings(true, true, false));
 
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
                     PDFReport.Vonalrajzol(0, 100);
                     PDFReport.Veglegesit();
@@ -360,7 +358,7 @@ namespace penztardotnet
                     byte[] dummy = new byte[1];
                     PDFReport.pdfSave(ref dummy);
                 }
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     csv.Save();
                 }
@@ -374,7 +372,6 @@ namespace penztardotnet
         }
         #endregion
         #region GetCegadatok
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetCegadatok()
         {
             // Every krceg row is read and the last one's profile wins. Since no order is given,
@@ -392,7 +389,6 @@ namespace penztardotnet
         /// <summary>
         /// Same rule as above, read through the caller's context.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetCegadatok(kontir_elsoEntities _wkdc)
         {
             string profile = "";
@@ -404,7 +400,6 @@ namespace penztardotnet
 
             return profile;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SaveCegParam(string profile)
         {
             try
@@ -423,7 +418,6 @@ namespace penztardotnet
                 return false;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SaveCegParam( kontir_elsoEntities _wkdc, string profile)
         {
             try
@@ -444,7 +438,6 @@ namespace penztardotnet
         #endregion
 
         #region GetAllBizonylatKivalasztashoz
-        [MethodImpl (MethodImplOptions.NoInlining) ]
         public List<bizonylatdisplay> GetAllBizonylatKivalasztashoz(int partnerid, string bszam, int bizonylatid)
         {
             List<bizonylatdisplay> result= new List<bizonylatdisplay>();
@@ -492,7 +485,6 @@ namespace penztardotnet
         #endregion
         // módosítása levő, illetve újonnan létrhozott bizonylat módosítása az adatbázisban
         #region penztar
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool BizonylatUjModi(kontir_elsoEntities wkdcx, bizonylat a,short uj) 
         {
             // uj 0 inserts a copy of a, and uj 1 updates the row with a's bizonylatid. Any other
@@ -504,7 +496,7 @@ namespace penztardotnet
             a.esedekesseg_kelte = a.esedekesseg_kelte == null ? null : a.esedekesseg_kelte == DateTime.MinValue ? null : a.esedekesseg_kelte;
             bizonylat b = new bizonylat();
             // copy bizonylat
-            if (uj == 0)
+            if (uj == (short)MuvFajta.New)
             {
                 // rogzdat and the unique identifier are set only on insert. The update branch
                 // leaves both as stored.
@@ -532,7 +524,7 @@ namespace penztardotnet
 
                 wkdcx.bizonylat.Add(b);
             }
-            if (uj == 1)
+            if (uj == (short)MuvFajta.Modi)
             {
                 // Only the row with a's id is changed. If none matches, nothing is updated and
                 // true is still returned.
@@ -559,7 +551,7 @@ namespace penztardotnet
             // This save gives the new entity b its generated bizonylatid, which the insert branch
             // below reads.
             wkdcx.SaveChanges();
-            if (uj == 0)
+            if (uj == (short)MuvFajta.New)
             {
                 // The unique identifier is built from the generated id, e.g. id 1234 gives
                 // "AdatKapu1234". So it can only be set after the first save and needs a second

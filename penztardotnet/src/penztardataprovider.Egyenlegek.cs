@@ -13,7 +13,6 @@ namespace penztardotnet
     #region Plus plussok
     public partial class penztardataprovider
     {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void PBEgyenlegszamol_rogzitobol(PBEgyenleg egyi, int iid, string fsz)
         {
             string sql;
@@ -36,7 +35,6 @@ namespace penztardotnet
                 egyi.K += itm.GetValueOrDefault();
             }
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void RogzitettEgyenlegszamol_rogzitobol(PBEgyenleg egyi, short konyvtip, int bizonylatid)
         {
             short tipus;
@@ -111,7 +109,6 @@ namespace penztardotnet
                 return;
             }
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void RogzitettEgyenlegszamol(PBEgyenleg egyi, short konyvtip, int bizonylatid)
         {
             short tipus;
@@ -183,7 +180,6 @@ namespace penztardotnet
         /// <param name="a"></param>
         /// <param name="uj">0 : új elemet vesz fel a kontirsavr-ba; 1 : módosít az adott kulcson</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool KontirsavrUjmodi(kontir_elsoEntities wkdcx, kontirsav a, short uj)
         {
             kontirsav forras;
@@ -193,7 +189,7 @@ namespace penztardotnet
             // uj 0 inserts a copy. Null numbers become 0, empty s30, s45, s50, s90, s95 and pbiz
             // become null, s35 and s40 are trimmed, and a missing devrovnev becomes "huf". A uj
             // other than 0 or 1 changes nothing but still reaches SaveChanges.
-            if (uj == 0)
+            if (uj == (short)MuvFajta.New)
             {
                 ujsor.idoszak_azonosito = forras.idoszak_azonosito;
                 ujsor.konyvtip = forras.konyvtip;
@@ -244,7 +240,7 @@ namespace penztardotnet
                 ujsor.kereszt = 1;
                 wkdcx.kontirsavr.Add(ujsor);
             }
-            if (uj == 1)
+            if (uj == (short)MuvFajta.Modi)
             {
                 // uj 1 rewrites every log row with the same kulcs, and adds nothing if none
                 // exists. Unlike the insert, most values are copied as they are, so nulls and
@@ -305,7 +301,7 @@ namespace penztardotnet
             // insert is present by then. Storing it on the source row lets a later call with uj 1
             // find this log row by the same kulcs. This method does not itself save that change to
             // the source row.
-            if (uj == 0)
+            if (uj == (short)MuvFajta.New)
                 forras.kulcs = ujsor.kulcs;
             // Always returns true; failures reach the caller only as exceptions from SaveChanges.
             return true;
@@ -316,7 +312,6 @@ namespace penztardotnet
         /// <param name="wkdcx"></param>
         /// <param name="a"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool KontirsavrUjmodiFromBizonylat(kontir_elsoEntities wkdcx, bizonylat a)
         {
             bizonylat biz;
@@ -382,7 +377,6 @@ namespace penztardotnet
         /// <param name="wkdcx"></param>
         /// <param name="a"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool KontirsavUjmodiFromBizonylat(kontir_elsoEntities wkdcx, bizonylat a)
         {
             bizonylat biz;
@@ -448,7 +442,6 @@ namespace penztardotnet
         /// <param name="a"></param>
         /// <param name="bizonylatid_new"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool Kontirsavrmodibizonylatid(kontir_elsoEntities wkdcx, kontirsav a, int bizonylatid_new)
         {
             kontirsav forras;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Win32;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using penztardotnet;
 using penztardotnet.ProgressDialog;
@@ -18,7 +17,6 @@ namespace penztardotnet
         /// Builds the chart-of-accounts list for a period as PDF (output 0) or CSV (output 1).
         /// Returns false when the user cancels the progress dialog or any exception is thrown.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Szamlatukorlista(ref Listaparams parx)
         {
 #pragma warning disable IDE0059 // Unnecessary assignment of a value
@@ -29,14 +27,14 @@ namespace penztardotnet
                 bool bbreak = false;
                 kontir_elsoEntities _dc = new kontir_elsoEntities(ConnString);
                 int rogzitoid = Convert.ToInt32(prgvar.Aktuseradat.kruserid);
-                string convertstr = GetIdoszakParam((int)par.idoszak_azonosito);
+                string idoszak_tol_ig = GetIdoszakParam((int)par.idoszak_azonosito);
                 TPDFReport PDFReport = new TPDFReport(strproc.PdfDllPath(), false);
 
                 // The PDF column widths add up to the 100 table width either way: 1 + 29 + 60 + 10
                 // with the balance column, or 1 + 29 + 70 + 0 without it.
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
-                    pdflistafejlecekkitolt(_dc, ref PDFReport, par, convertstr);
+                    pdflistafejlecekkitolt(_dc, ref PDFReport, par, idoszak_tol_ig);
                     par.pdffilename = PDFReport.fname;
                     int betumeret = 0;
                     // Page type 0 gets the smaller 8-point font and any other type gets 9.
@@ -69,7 +67,7 @@ namespace penztardotnet
                 csvgen.Listakod = par.listakod;
                 // The CSV header row is written before any data row, and its columns follow the
                 // same order as the data cells written later.
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     par.pdffilename = csvgen.filename;
                     short csvcellcounter = 1;
@@ -89,7 +87,7 @@ namespace penztardotnet
                 // index from the dispatcher callbacks.
                 var observable = new System.Collections.ObjectModel.ObservableCollection<szamlatukor>(adat);
                 int jx = observable.Count();
-                ProgressDialogResult asas = ProgressDialog.ProgressDialog.Execute(Application.Current.MainWindow,
+                ProgressDialogResult eredmeny = ProgressDialog.ProgressDialog.Execute(Application.Current.MainWindow,
                 "Lista generálása folyamatban...",
                 (bw, e) =>
                 {
@@ -114,7 +112,7 @@ namespace penztardotnet
                             Dispatcher uiDispatcher = Application.Current.MainWindow.Dispatcher;
                             uiDispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
-                                if (par.output == 0)
+                                if (par.output == Printout.PDF)
                                 {
                                     par.pdffilename = PDFReport.fname;
                                     PDFReport.Ujsorkezd(0);
@@ -126,7 +124,7 @@ namespace penztardotnet
                                     }
                                     PDFReport.Ujsorvege();
                                 }
-                                if (par.output == 1)
+                                if (par.output == Printout.CSV)
                                 {
                                     short csvcellcounter = 1;
                                     csvgen.Cellamodi(csvcellcounter++, observable[index].f01, csvCellState.texString);
@@ -144,8 +142,7 @@ namespace penztardotnet
                                 // 99.995, which is reported as 99.
                                 double rate = (1.0 + index) / (0.01 + jx);
                                 rate = rate * 100.0;
-                                var percentage = rate;
-                                bw.ReportProgress((int)percentage);
+                                bw.ReportProgress((int)rate);
                                 System.Threading.Thread.Sleep(40);
                             }));
                         }
@@ -154,7 +151,7 @@ namespace penztardotnet
                 },
                 new ProgressDialogSettings(true, true, false));
                 // The PDF is closed with a full-width rule and finalised before it is saved.
-                if (par.output == 0)
+                if (par.output == Printout.PDF)
                 {
                     PDFReport.Vonalrajzol(0, 100);
                     PDFReport.Veglegesit();
@@ -162,7 +159,7 @@ namespace penztardotnet
                     byte[] oBytes = new byte[1];
                     PDFReport.pdfSave(ref oBytes);
                 }
-                if (par.output == 1)
+                if (par.output == Printout.CSV)
                 {
                     csvgen.Save();
                 }
@@ -182,7 +179,6 @@ namespace penztardotnet
         /// period. The list comes from the two ledger numbers configured for each kind, ordered by
         /// account number.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<szamlatukor> PenztarBankszamlaszamok(int iid, bool penztar = true)
         {
             List<szamlatukor> backlist = new List<szamlatukor>();
@@ -226,7 +222,6 @@ namespace penztardotnet
         /// <summary>
         /// Foreign-currency variant. It uses only the B cash-desk or D bank ledger number.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<szamlatukor> DevizaPenztarBankszamlaszamok(int iid, bool penztar = true)
         {
             List<szamlatukor> backlist = new List<szamlatukor>();
@@ -262,7 +257,6 @@ namespace penztardotnet
             return backlist;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<szamlatukor> AFAszamlaszamok(int iid)
         {
             string kerdarab = String.Empty;
@@ -281,7 +275,6 @@ namespace penztardotnet
         /// <summary>
         /// adott fokonyvi szamra van e kifosonyvi sor
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool FokonyviszamExistesnemosszesito(kontir_elsoEntities _wkdc, int iid, string f01)
         {
             // A null context falls back to the shared wkdc.
@@ -299,7 +292,6 @@ namespace penztardotnet
         /// <summary>
         /// osszes fokonyvitorzs kiolvasasa a fokonyvi szamok alapjan
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<fokonyvitorzsertek> GettAllFokonyvitorzsertek(kontir_elsoEntities wkdcx, int iid)
         {
             // Reads every ledger master row of a period together with the names of its level
