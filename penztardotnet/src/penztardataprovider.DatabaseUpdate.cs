@@ -17,7 +17,6 @@ namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DatabaseUpdate()
         {
             Mouse.OverrideCursor = Cursors.Wait;
@@ -51,7 +50,6 @@ namespace penztardotnet
             // every exception, so the wait cursor is always cleared.
             Mouse.OverrideCursor = null;
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<HivDisplay> GetAllBizonylatOsszerendeleshez(int partnerid, string bsz)
         {
             using (kontir_elsoEntities context = new kontir_elsoEntities(prgvar.EFConnectionString))
@@ -104,7 +102,6 @@ namespace penztardotnet
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<HivDisplay> GetAllBizonylatOsszerendeleshez65m(int partnerid, string bsz)
         {
             using (kontir_elsoEntities context = new kontir_elsoEntities(prgvar.EFConnectionString))

@@ -4,13 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool felbontasUjModi(kontir_elsoEntities _wkdc, felbontasdisplay adat, short newormodi, bool tools)
         {
             // A null context falls back to the shared wkdc.
@@ -118,7 +116,6 @@ namespace penztardotnet
             return ret;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public double EddigFelbontott(kontir_elsoEntities _wkdc, int kulcs, short tip, int f_id, string devrovnev, bool tools)
         {
             kontir_elsoEntities wkdclocal = _wkdc ?? wkdc;
@@ -165,7 +162,6 @@ namespace penztardotnet
             return (ret);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int FileDownLoadService(short tipus, int ev, ref string tpath, DateTime? d2)
         {
             try
@@ -224,7 +220,6 @@ namespace penztardotnet
             return teljes.StartsWith(elotag, StringComparison.OrdinalIgnoreCase) && teljes.Length > elotag.Length;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime FrissitInfoService(short tipus, int ev, ref string leiras, int lkod = 0)
         {
             // MinValue means the call failed or the service returned a nonzero Status.
@@ -260,7 +255,6 @@ namespace penztardotnet
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<cimlet> GetAllCimlet(string devrovnev)
         {
             using (kontir_elsoEntities local = new kontir_elsoEntities(ConnString))

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<HivDisplay> GetAllBizonylatOsszerendeleshezOsszerendelt(int partnerid, string bsz)
         {
             // ToList must run inside this using block, because the query cannot be enumerated
@@ -41,7 +39,6 @@ namespace penztardotnet
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool UjOsszerendeles(kapcsf adat)
         {
             try

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Entity;
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet
 {
@@ -11,7 +10,6 @@ namespace penztardotnet
         //#####################################################################################################################
         //#########################-----------PENZTÁRBETÖLTŐ*-----------------###################################################
         //#####################################################################################################################
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<penztarbetolt> GetAllpenztarbetolt(string devrovnev, int hppenztarid, short tip)
         {
             // Loads the rows that can be brought into the cash book. tip 1 lists cash vouchers
@@ -134,7 +132,6 @@ namespace penztardotnet
         /// splits. The result is the AND of every step, so one failed step gives false while later
         /// steps still run. Any exception returns false.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool FiokuritAndBetoltVisszavesz(int id, penztarfejdisplay newadat)
         {
             try
@@ -215,7 +212,6 @@ namespace penztardotnet
         /// Creates a cash entry and a single line item from an invoice row returned by
         /// GetAllpenztarbetolt.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool FiokuritAndBetoltKalmar(penztarbetolt akt, penztarfejdisplay newadat)
         {
             try

@@ -2,14 +2,12 @@ using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Teteleslista(ref Listaparams parx)
         {
             try
