@@ -52,7 +52,7 @@ namespace penztardotnet
                         // The first column widens with the account number's length to indent
                         // deeper accounts. For example, a length of 3 gives 2*2+1 = 5, and the
                         // second column gets 30-5 = 25, so the two widths always add up to 30.
-                        PDFReport.r[1].szelesseg[0] = (int)(2 * (i.f01.Length - 1) + 1);
+                        PDFReport.r[1].szelesseg[0] = 2 * (i.f01.Length - 1) + 1;
                         PDFReport.r[1].szelesseg[1] = (int)(30 - PDFReport.r[1].szelesseg[0]);
                         PDFReport.r[1].adat[1] = i.f01;
                         PDFReport.r[1].adat[2] = par.magyar ? i.f02 : i.idegen;

@@ -318,7 +318,7 @@ namespace penztardotnet
                         PDFReport.r[3].adat[2] = (String.Format(prgvar.numformat, cimlet.certek * cimlet.darab)) + " " + par.devrovnev;
                         // Only counted denominations go into the sum. When cimletkell is false,
                         // wossz2 stays 0 and the total cell shows the "nem kérte" text instead.
-                        wossz2 += (decimal)(cimlet.certek * cimlet.darab);
+                        wossz2 += cimlet.certek * cimlet.darab;
                     }
                     else
                     {

@@ -135,7 +135,7 @@ namespace penztardotnet
                             if (item3.fdat != null && item3.fdat > egDatum)
                                 egDatum = item3.fdat ?? DateTime.MinValue;
                             result &= KontirsavUjmodi(wkd, item3, 0);
-                            result &= Hasznalttatesz(wkd, (kontirsav)item3);
+                            result &= Hasznalttatesz(wkd, item3);
                             foreach (felbontasdisplay item4 in item3.felbontasok)
                             {
                                 // Breakdown rows share the key of their posting, so the posting
@@ -255,7 +255,7 @@ namespace penztardotnet
                 adat.s05 = (dbnaptari == 0 ? item.edatum : Fej.bdatum);
                 // A posting with kulcs 0 is inserted, any other is updated.
                 result &= KontirsavUjmodi(wkd, adat, (short)(adat.kulcs == 0 ? 0 : 1));                
-                result &= Hasznalttatesz(wkd, (kontirsav)adat);
+                result &= Hasznalttatesz(wkd, adat);
                 wkd.SaveChanges();
                 if (result)
                     tran.Commit();

@@ -12,7 +12,7 @@ namespace penztardotnet
             PBEgyenleg ret = new PBEgyenleg();
             using (kontir_elsoEntities ke = new kontir_elsoEntities(ConnString))
             {
-                foreach (nyitohp nyh in ke.nyitohp.Where(a => a.idoszak_azonosito == (int)iid && a.hppenztarid == pid))
+                foreach (nyitohp nyh in ke.nyitohp.Where(a => a.idoszak_azonosito == iid && a.hppenztarid == pid))
                 {
                     ret.T += nyh.nyito_ertek ?? 0;
                 }
@@ -20,7 +20,7 @@ namespace penztardotnet
                 // Only non-cancelled receipts (kiorbe 1, storno 0) count toward T, together with
                 // the opening amounts already added above.
                 var rc = from pft in ke.penztarfej
-                         where pft.idoszak_azonosito == (int)iid
+                         where pft.idoszak_azonosito == iid
                          && pft.hppenztarid == pid
                          && pft.kiorbe == 1 && pft.storno == 0
                          group pft by new { pft.devrovnev } into pftg
@@ -39,7 +39,7 @@ namespace penztardotnet
                 }
 
                 var rc2 = from pft in ke.penztarfej
-                          where pft.idoszak_azonosito == (int)iid
+                          where pft.idoszak_azonosito == iid
                           && pft.hppenztarid == pid
                           && pft.kiorbe == 0 && pft.storno == 0
                           group pft by new { pft.devrovnev } into pftg

@@ -85,7 +85,7 @@ namespace penztardotnet {
 
                 // Grouping on a constant gives one row at most, and none when nothing matches.
                 foreach (var y in nyitokk)
-                    eg.T = eg.T + Convert.ToDecimal((object)y.nyito);
+                    eg.T = eg.T + Convert.ToDecimal(y.nyito);
 
             }
 

@@ -18,7 +18,7 @@ namespace penztardotnet
                 var Listaparams = parx;
                 var _wkdc = new kontir_elsoEntities(ConnString);
                 int aktuid = Convert.ToInt32(prgvar.Aktuseradat.kruserid);
-                var maxdate = GetIdoszakParam((int)Listaparams.idoszak_azonosito);
+                var maxdate = GetIdoszakParam(Listaparams.idoszak_azonosito);
 
                 var PDFReport = new dotnetcommon.TPDFReport(strproc.PdfDllPath(), false);
                 var csv = new penztardotnet.csvcreate();
