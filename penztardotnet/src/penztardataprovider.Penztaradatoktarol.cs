@@ -103,45 +103,45 @@ namespace penztardotnet
                         if (bizonylat.bizonylatid == 0)
                             result = false;
                     }
-                    penztartetel item2 = new penztartetel();
-                    item2.arfolyam = ptetel.arfolyam;
-                    item2.bizonylatid = bizonylat.bizonylatid;
-                    item2.brutto_osszesen = ptetel.brutto_osszesen;
-                    item2.brutto_osszesen_ft = ptetel.brutto_osszesen_ft;
-                    item2.ebszam = ptetel.ebszam;
-                    item2.edatum = ptetel.edatum;
-                    item2.megnevezes = (String.IsNullOrEmpty(ptetel.megnevezes) ? null : ptetel.megnevezes);
-                    item2.mgj = (String.IsNullOrEmpty(ptetel.mgj) ? null : ptetel.mgj);
-                    item2.partnerid = ptetel.partnerid;
-                    item2.penztarfejid = item.penztarfejid;
-                    item2.sorszam = (String.IsNullOrEmpty(ptetel.sorszam) ? null : ptetel.sorszam);
-                    wkd.penztartetel.Add(item2);
+                    penztartetel itemtetel = new penztartetel();
+                    itemtetel.arfolyam = ptetel.arfolyam;
+                    itemtetel.bizonylatid = bizonylat.bizonylatid;
+                    itemtetel.brutto_osszesen = ptetel.brutto_osszesen;
+                    itemtetel.brutto_osszesen_ft = ptetel.brutto_osszesen_ft;
+                    itemtetel.ebszam = ptetel.ebszam;
+                    itemtetel.edatum = ptetel.edatum;
+                    itemtetel.megnevezes = (String.IsNullOrEmpty(ptetel.megnevezes) ? null : ptetel.megnevezes);
+                    itemtetel.mgj = (String.IsNullOrEmpty(ptetel.mgj) ? null : ptetel.mgj);
+                    itemtetel.partnerid = ptetel.partnerid;
+                    itemtetel.penztarfejid = item.penztarfejid;
+                    itemtetel.sorszam = (String.IsNullOrEmpty(ptetel.sorszam) ? null : ptetel.sorszam);
+                    wkd.penztartetel.Add(itemtetel);
                     // Saved per item so hptetelid is known and can be written back to the caller's
                     // item.
                     wkd.SaveChanges();
-                    ptetel.hptetelid = item2.hptetelid;
+                    ptetel.hptetelid = itemtetel.hptetelid;
                     if (adat.felad == 1)
                     {
                         DateTime egDatum = DateTime.MinValue;
-                        foreach (kontirsavdisplay item3 in ptetel.kontirozasok)
+                        foreach (kontirsavdisplay itemkontir in ptetel.kontirozasok)
                         {
-                            item3.bizonylatid = bizonylat.bizonylatid;
-                            item3.fiokkod = 1;
-                            item3.pbiz = adat.bszamstr;
-                            item3.valos = 1;
+                            itemkontir.bizonylatid = bizonylat.bizonylatid;
+                            itemkontir.fiokkod = 1;
+                            itemkontir.pbiz = adat.bszamstr;
+                            itemkontir.valos = 1;
                             // Tracks the latest non-null fdat among the item's postings; it is
                             // recorded as the original fulfilment date only if at least one
                             // posting had one.
-                            if (item3.fdat != null && item3.fdat > egDatum)
-                                egDatum = item3.fdat ?? DateTime.MinValue;
-                            result &= KontirsavUjmodi(wkd, item3, 0);
-                            result &= Hasznalttatesz(wkd, item3);
-                            foreach (felbontasdisplay item4 in item3.felbontasok)
+                            if (itemkontir.fdat != null && itemkontir.fdat > egDatum)
+                                egDatum = itemkontir.fdat ?? DateTime.MinValue;
+                            result &= KontirsavUjmodi(wkd, itemkontir, 0);
+                            result &= Hasznalttatesz(wkd, itemkontir);
+                            foreach (felbontasdisplay itemfelbontas in itemkontir.felbontasok)
                             {
                                 // Breakdown rows share the key of their posting, so the posting
                                 // must be saved first to fill kulcs.
-                                item4.kulcs = item3.kulcs;
-                                result &= felbontasUjModi(wkd, item4, 0, true);
+                                itemfelbontas.kulcs = itemkontir.kulcs;
+                                result &= felbontasUjModi(wkd, itemfelbontas, 0, true);
                             }
                         }
                         if (egDatum != DateTime.MinValue)
