@@ -31,8 +31,8 @@ namespace penztardotnet
                 // The count covers every entry in the resource set, and scripts are looked up as
                 // SQLCommand1 up to that count in ascending order. A new script therefore needs
                 // the next free number.
-                int num = resourceSet.Cast<object>().Count<object>();
-                for (int i = 1; i <= num; i++)
+                int darab = resourceSet.Cast<object>().Count<object>();
+                for (int i = 1; i <= darab; i++)
                 {
                     sqlCommand = Resources.ResourceManager.GetString("SQLCommand" + i.ToString());
                     // The SMO connection's ExecuteNonQuery accepts scripts split into batches with

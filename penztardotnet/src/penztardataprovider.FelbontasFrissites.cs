@@ -257,9 +257,9 @@ namespace penztardotnet
 
         public List<cimlet> GetAllCimlet(string devrovnev)
         {
-            using (kontir_elsoEntities local = new kontir_elsoEntities(ConnString))
+            using (kontir_elsoEntities wkdcx = new kontir_elsoEntities(ConnString))
             {
-                var q = from c in local.cimlet where c.devrovnev == devrovnev select c;
+                var q = from c in wkdcx.cimlet where c.devrovnev == devrovnev select c;
 
                 // ToList runs inside the using, so the query completes before the context is
                 // disposed. Results are in ascending certek order.

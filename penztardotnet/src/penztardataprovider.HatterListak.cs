@@ -35,18 +35,18 @@ namespace penztardotnet
             {
                 BackgroundWorker bw = (BackgroundWorker)s;
                 int a = 0;
-                // An empty collection leaves b null and skips the loop. Substring(0, 1) needs every
+                // An empty collection leaves elsokar null and skips the loop. Substring(0, 1) needs every
                 // f01 to hold at least one character.
-                string b = observable.FirstOrDefault()?.f01.Substring(0, 1);
+                string elsokar = observable.FirstOrDefault()?.f01.Substring(0, 1);
                 foreach(szamlatukor i in observable)
                 {
                     if(par.output == 0)
                     {
                         // A new page starts whenever the first character of the account number
                         // changes, so each leading digit group begins on its own page.
-                        if(i.f01.Substring(0, 1) != b)
+                        if(i.f01.Substring(0, 1) != elsokar)
                         {
-                            b = i.f01.Substring(0, 1);
+                            elsokar = i.f01.Substring(0, 1);
                             PDFReport.Ujoldal();
                         }
                         // The first column widens with the account number's length to indent

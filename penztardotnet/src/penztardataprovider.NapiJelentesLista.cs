@@ -361,8 +361,8 @@ namespace penztardotnet
 			ProgressDialog.ProgressDialog.Execute(null, string.Empty, (bw, we) =>
 			{
 				int a = 0;
-				// b marks the first item line of the current voucher in the CSV output.
-				bool b = false;
+				// elsotetel marks the first item line of the current voucher in the CSV output.
+				bool elsotetel = false;
 				foreach (Teteleslistaadat d in observable)
 				{
 					if (par.output == 0)
@@ -401,7 +401,7 @@ namespace penztardotnet
 					}
 					else
 					{
-						b = true;
+						elsotetel = true;
 						var penztarfejlist = GetallPenztartetel(_wkdc, d.penztarfejid);
 						foreach (penztarteteldisplay ax in penztarfejlist)
 						{
@@ -409,14 +409,14 @@ namespace penztardotnet
 							// Voucher fields appear only on the first item line, and later lines
 							// get five empty cells. A voucher with no items writes no CSV line at
 							// all.
-							if (b)
+							if (elsotetel)
 							{
 								csv.Cellamodi(oszi++, d.bdatum.ToShortDateString(), csvCellState.texString);
 								csv.Cellamodi(oszi++, d.bszamstr, csvCellState.texString);
 								csv.Cellamodi(oszi++, d.partnernev, csvCellState.texString);
 								csv.Cellamodi(oszi++, (d.storno == 1 ? StringProcess.StringResource(107346) : string.Empty), csvCellState.texString);//"(TÖRÖLT TÉTEL!)"
 								csv.Cellamodi(oszi++, d.brutto);
-								b = false;
+								elsotetel = false;
 							}
 							else
 							{

@@ -232,16 +232,16 @@ namespace penztardotnet
                 {
                     // Income rounding minus expense rounding, for example 3 - 5 = -2, which prints
                     // as a 2 expense result; a result of exactly zero prints no line at all.
-                    decimal kerekitesegyperc = (par.bevetkerekossz - par.kiadkerekossz);
+                    decimal kerekiteseredmeny = (par.bevetkerekossz - par.kiadkerekossz);
 
-                    if (kerekitesegyperc > 0)
+                    if (kerekiteseredmeny > 0)
                     {
-                        PDFReport.r[2].adat[0] = "Napi kerekítési eredménye (bevétel):"; PDFReport.r[2].adat[1] = String.Format(prgvar.numformat, kerekitesegyperc);
+                        PDFReport.r[2].adat[0] = "Napi kerekítési eredménye (bevétel):"; PDFReport.r[2].adat[1] = String.Format(prgvar.numformat, kerekiteseredmeny);
                         PDFReport.TablazatSorRajzol(2, false);
                     }
-                    if (kerekitesegyperc < 0)
+                    if (kerekiteseredmeny < 0)
                     {
-                        PDFReport.r[2].adat[0] = "Napi kerekítési eredménye (kiadás):"; PDFReport.r[2].adat[1] = String.Format(prgvar.numformat, Math.Abs(kerekitesegyperc));
+                        PDFReport.r[2].adat[0] = "Napi kerekítési eredménye (kiadás):"; PDFReport.r[2].adat[1] = String.Format(prgvar.numformat, Math.Abs(kerekiteseredmeny));
                         PDFReport.TablazatSorRajzol(2, false);
                     }
                 }
@@ -299,7 +299,7 @@ namespace penztardotnet
                 PDFReport.TablazatSorRajzol(3, false);
 
 
-                decimal wossz2 = 0;
+                decimal cimletosszeg = 0;
                 foreach (cimletdisplay cimlet in par.cimletek)
                 {
                     PDFReport.r[3].adat[0] = cimlet.cnev;
@@ -317,8 +317,8 @@ namespace penztardotnet
                     {
                         PDFReport.r[3].adat[2] = (String.Format(prgvar.numformat, cimlet.certek * cimlet.darab)) + " " + par.devrovnev;
                         // Only counted denominations go into the sum. When cimletkell is false,
-                        // wossz2 stays 0 and the total cell shows the "nem kérte" text instead.
-                        wossz2 += cimlet.certek * cimlet.darab;
+                        // cimletosszeg stays 0 and the total cell shows the "nem kérte" text instead.
+                        cimletosszeg += cimlet.certek * cimlet.darab;
                     }
                     else
                     {
@@ -334,7 +334,7 @@ namespace penztardotnet
 
                 if (par.cimletkell)
                 {
-                    PDFReport.r[3].adat[2] = (String.Format(prgvar.numformat, wossz2)) + " " + par.devrovnev;
+                    PDFReport.r[3].adat[2] = (String.Format(prgvar.numformat, cimletosszeg)) + " " + par.devrovnev;
                 }
                 else
                 {

@@ -75,11 +75,11 @@ namespace penztardotnet {
                               select new {
                                   // The debit side (s25) is positive and the credit side (s27) is
                                   // negative. Rows that match no case give null, which Sum skips.
-                                  Column1 = (f.konyvtip == 5 && f.s25 == fsz && devrovnev=="HUF") ? f.s60 : (f.konyvtip == 5 && f.s27 == fsz && devrovnev=="HUF") ? -f.s60 : (f.konyvtip == 1 && f.s20 == "8" && devrovnev=="HUF") ? f.s60 : (f.konyvtip == 1 && f.s20 == "84" && devrovnev=="HUF") ? -f.s60 : (f.konyvtip == 5 && f.s25 == fsz && devrovnev != "HUF") ? f.devertek : (f.konyvtip == 5 && f.s27 == fsz && devrovnev != "HUF") ? -f.devertek : (f.konyvtip == 1 && f.s20 == "8" && devrovnev !="HUF") ? f.devertek : (f.konyvtip == 1 && f.s20 == "84" && devrovnev != "HUF") ? -f.devertek : (decimal?)null,
+                                  ertek = (f.konyvtip == 5 && f.s25 == fsz && devrovnev=="HUF") ? f.s60 : (f.konyvtip == 5 && f.s27 == fsz && devrovnev=="HUF") ? -f.s60 : (f.konyvtip == 1 && f.s20 == "8" && devrovnev=="HUF") ? f.s60 : (f.konyvtip == 1 && f.s20 == "84" && devrovnev=="HUF") ? -f.s60 : (f.konyvtip == 5 && f.s25 == fsz && devrovnev != "HUF") ? f.devertek : (f.konyvtip == 5 && f.s27 == fsz && devrovnev != "HUF") ? -f.devertek : (f.konyvtip == 1 && f.s20 == "8" && devrovnev !="HUF") ? f.devertek : (f.konyvtip == 1 && f.s20 == "84" && devrovnev != "HUF") ? -f.devertek : (decimal?)null,
                                   Dummy = "x"
                               } into sor
                               group sor by new { sor.Dummy } into grp
-                              select new { nyito = grp.Sum(p => p.Column1) };
+                              select new { nyito = grp.Sum(p => p.ertek) };
 
 
 
