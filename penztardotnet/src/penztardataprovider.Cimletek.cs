@@ -34,12 +34,12 @@ namespace penztardotnet
                 // An empty name is stored as null, so empty and missing names look the same in the
                 // table.
                 adat.cnev = string.IsNullOrEmpty(adat.cnev) ? null : adat.cnev;
-                if (newormodi == 0)
+                if (newormodi == (short)MuvFajta.New)
                 {
                     wkdc.cimlet.Add(adat);
                 }
 
-                if (newormodi == 1)
+                if (newormodi == (short)MuvFajta.Modi)
                 {
                     // Rows are matched on devrovnev plus certek, so every row with that pair is
                     // updated, not only one.
@@ -51,7 +51,7 @@ namespace penztardotnet
                     }
                 }
 
-                if (newormodi == 2)
+                if (newormodi == (short)MuvFajta.Torol)
                 {
                     foreach (var x in wkdc.cimlet.Where(x => x.devrovnev == adat.devrovnev && x.certek == adat.certek))
                     {

@@ -29,12 +29,12 @@ namespace penztardotnet
                     uj.kv_kod = adat.kv_kod;
                     uj.m01 = adat.m01;
                     uj.bizonylatid = adat.bizonylatid;
-                    if (newormodi == 0)
+                    if (newormodi == (short)MuvFajta.New)
                     {
                         wkdclocal.felbontas_kont.Add(uj);
                     }
 
-                    if (newormodi == 1)
+                    if (newormodi == (short)MuvFajta.Modi)
                     {
                         var q = from c in wkdclocal.felbontas_kont where c.f_id == adat.f_id select c;
                         foreach (felbontas_kont mod in q)
@@ -49,7 +49,7 @@ namespace penztardotnet
                         }
                     }
 
-                    if (newormodi == 2)
+                    if (newormodi == (short)MuvFajta.Torol)
                     {
                         var q = from c in wkdclocal.felbontas_kont where c.f_id == adat.f_id select c;
                         foreach (felbontas_kont törlő in q)
@@ -60,7 +60,7 @@ namespace penztardotnet
 
                     wkdclocal.SaveChanges();
                     // Copies the inserted row's key back to the caller after the save.
-                    if (newormodi == 0) adat.f_id = uj.f_id;
+                    if (newormodi == (short)MuvFajta.New) adat.f_id = uj.f_id;
                 }
                 else
                 {
@@ -73,12 +73,12 @@ namespace penztardotnet
                     uj.kulcs = adat.kulcs;
                     uj.kv_kod = adat.kv_kod;
                     uj.m01 = adat.m01;
-                    if (newormodi == 0)
+                    if (newormodi == (short)MuvFajta.New)
                     {
                         wkdclocal.felbontasr.Add(uj);
                     }
 
-                    if (newormodi == 1)
+                    if (newormodi == (short)MuvFajta.Modi)
                     {
                         var q = from c in wkdclocal.felbontasr where c.f_id == adat.f_id select c;
                         foreach (felbontasr mod in q)
@@ -93,7 +93,7 @@ namespace penztardotnet
                         }
                     }
 
-                    if (newormodi == 2)
+                    if (newormodi == (short)MuvFajta.Torol)
                     {
                         var q = from c in wkdclocal.felbontasr where c.f_id == adat.f_id select c;
                         foreach (felbontasr törlő in q)
@@ -103,7 +103,7 @@ namespace penztardotnet
                     }
 
                     wkdclocal.SaveChanges();
-                    if (newormodi == 0) adat.f_id = uj.f_id;
+                    if (newormodi == (short)MuvFajta.New) adat.f_id = uj.f_id;
                 }
 
             }
