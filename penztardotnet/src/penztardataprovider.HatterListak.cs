@@ -40,7 +40,7 @@ namespace penztardotnet
                 string elsokar = observable.FirstOrDefault()?.f01.Substring(0, 1);
                 foreach(szamlatukor i in observable)
                 {
-                    if(par.output == 0)
+                    if(par.output == Printout.PDF)
                     {
                         // A new page starts whenever the first character of the account number
                         // changes, so each leading digit group begins on its own page.
@@ -61,7 +61,7 @@ namespace penztardotnet
                         PDFReport.TablazatSorRajzol(1, b1);
                         b1 = false;
                     }
-                    if(par.output == 1)
+                    if(par.output == Printout.CSV)
                     {
                         {
                             // CSV cells are numbered from 1. tek advances once per cell, so the
@@ -126,7 +126,7 @@ namespace penztardotnet
                 // vege still runs.
                 foreach(akkpb i in observable)
                 {
-                    if(par.output == 0)
+                    if(par.output == Printout.PDF)
                     {
                         // Column order depends on par.tipus. Values outside 0–4 assign no cell,
                         // but the row is still drawn with whatever r[1].adat already holds.
@@ -161,7 +161,7 @@ namespace penztardotnet
                         PDFReport.TablazatSorRajzol(1, b1);
                         b1 = false;
                     }
-                    if(par.output == 1)
+                    if(par.output == Printout.CSV)
                     {
                         {
                             short tek = 1;

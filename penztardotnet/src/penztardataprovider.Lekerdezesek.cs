@@ -118,7 +118,7 @@ namespace penztardotnet
         static void vege(int output)
         {
             brWorker = null;
-            if (output == 1)
+            if (output == Printout.CSV)
                 prgvar.CsvView(new csvcreate().filename);
         }
 

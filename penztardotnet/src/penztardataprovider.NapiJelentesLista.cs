@@ -30,7 +30,7 @@ namespace penztardotnet
 			TPDFReport PDFReport = new TPDFReport();
 			bool b1 = true;
 			string altparam = string.Empty;
-			if (par.output == 0)
+			if (par.output == Printout.PDF)
 			{
 				altparam = GetLogika(par.logikaid);
 				// The date filter is only parsed when the user has not chosen the "all" option. If
@@ -61,7 +61,7 @@ namespace penztardotnet
 			ProgressDialog.ProgressDialog.Execute(null, string.Empty, (bw, we) =>
 			{
 				int a = 0;
-				if (par.output == 0)
+				if (par.output == Printout.PDF)
 				{
 					if (par.reszletes)
 					{
@@ -317,7 +317,7 @@ namespace penztardotnet
 					csv.Save();
 				}
 			});
-			if (par.output == 0) NapiJelentesMent(par, PDFReport);
+			if (par.output == Printout.PDF) NapiJelentesMent(par, PDFReport);
 		}
 
 		/// <summary>
@@ -330,7 +330,7 @@ namespace penztardotnet
 			bool b1 = true;
 			short oszi = 1;
 			csvcreate csv = null;
-			if (par.output == 0)
+			if (par.output == Printout.PDF)
 			{
 				if (!PDFReport.LoadDefSetting(par.listakod, false, 0, "")) throw new NincsPDFBeallitasHiba(1);
 
@@ -365,7 +365,7 @@ namespace penztardotnet
 				bool elsotetel = false;
 				foreach (Teteleslistaadat d in observable)
 				{
-					if (par.output == 0)
+					if (par.output == Printout.PDF)
 					{
 						for (int y = 0; y < PDFReport.r[1].oszlopokszama; y++) PDFReport.r[1].adat[y] = string.Empty;
 						PDFReport.r[1].adat[0] = d.bdatum.ToShortDateString();
@@ -449,7 +449,7 @@ namespace penztardotnet
 					}
 				}
 			});
-			if (par.output == 0) NapiJelentesMent(par, PDFReport); else csv.Save();
+			if (par.output == Printout.PDF) NapiJelentesMent(par, PDFReport); else csv.Save();
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace penztardotnet
                 // CSV column positions start at 1 and increase with each cell written.
                 short oszi = 1;
 
-                if (Listaparams.output == 0)
+                if (Listaparams.output == Printout.PDF)
                 {
                     pdflistafejlecekkitolt(_wkdc, ref PDFReport, Listaparams, maxdate);
 
@@ -185,7 +185,7 @@ namespace penztardotnet
                             break;
                         }
 
-                        if (Listaparams.output == 0)
+                        if (Listaparams.output == Printout.PDF)
                         {
                             // Every cell is cleared before the row is filled, so no value from the
                             // previous record carries over into an empty column.
@@ -229,7 +229,7 @@ namespace penztardotnet
                     }
                 }), new ProgressDialog.ProgressDialogSettings(true, true, false));
 
-                if (Listaparams.output == 0)
+                if (Listaparams.output == Printout.PDF)
                 {
                     PDFReport.Vonalrajzol(0, 100);
                     PDFReport.Veglegesit();
