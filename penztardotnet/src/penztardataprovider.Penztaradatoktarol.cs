@@ -97,7 +97,7 @@ namespace penztardotnet
                         bizonylat.partnerid = ptetel.partnerid;
                         bizonylat.sorszam = (String.IsNullOrEmpty(ptetel.sorszam) ? null : ptetel.sorszam);
                         bizonylat.teljesites_datuma = ptetel.edatum;
-                        result &= BizonylatUjModi(wkd, bizonylat, 0);
+                        result &= BizonylatUjModi(wkd, bizonylat, (short)MuvFajta.New);
                         // A zero id after the call means no document was created, so the whole
                         // save is rolled back at the end.
                         if (bizonylat.bizonylatid == 0)
@@ -134,14 +134,14 @@ namespace penztardotnet
                             // posting had one.
                             if (itemkontir.fdat != null && itemkontir.fdat > egDatum)
                                 egDatum = itemkontir.fdat ?? DateTime.MinValue;
-                            result &= KontirsavUjmodi(wkd, itemkontir, 0);
+                            result &= KontirsavUjmodi(wkd, itemkontir, (short)MuvFajta.New);
                             result &= Hasznalttatesz(wkd, itemkontir);
                             foreach (felbontasdisplay itemfelbontas in itemkontir.felbontasok)
                             {
                                 // Breakdown rows share the key of their posting, so the posting
                                 // must be saved first to fill kulcs.
                                 itemfelbontas.kulcs = itemkontir.kulcs;
-                                result &= felbontasUjModi(wkd, itemfelbontas, 0, true);
+                                result &= felbontasUjModi(wkd, itemfelbontas, (short)MuvFajta.New, true);
                             }
                         }
                         if (egDatum != DateTime.MinValue)
@@ -237,7 +237,7 @@ namespace penztardotnet
                     bizonylat.kruserid = prgvar.Aktuseradat.kruserid;
                     bizonylat.sorszam = (String.IsNullOrEmpty(item.sorszam) ? null : item.sorszam);
                     bizonylat.teljesites_datuma = item.edatum;
-                    result &= BizonylatUjModi(wkd, bizonylat, 0);
+                    result &= BizonylatUjModi(wkd, bizonylat, (short)MuvFajta.New);
                     if (bizonylat.bizonylatid == 0)
                         result = false;
                     adat.bizonylatid = bizonylat.bizonylatid;
@@ -254,7 +254,7 @@ namespace penztardotnet
                 // s05 gets the same date rule as the document date.
                 adat.s05 = (dbnaptari == 0 ? item.edatum : Fej.bdatum);
                 // A posting with kulcs 0 is inserted, any other is updated.
-                result &= KontirsavUjmodi(wkd, adat, (short)(adat.kulcs == 0 ? 0 : 1));                
+                result &= KontirsavUjmodi(wkd, adat, (short)(adat.kulcs == 0 ? MuvFajta.New : MuvFajta.Modi));                
                 result &= Hasznalttatesz(wkd, adat);
                 wkd.SaveChanges();
                 if (result)

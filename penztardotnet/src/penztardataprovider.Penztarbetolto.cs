@@ -186,14 +186,14 @@ namespace penztardotnet
                             itemkontir.s05 = DateTime.Today;
                             itemkontir.s20 = "Penztar";
                             itemkontir.s35 = item.ebszam;
-                            kellebetoltes &= KontirsavrUjmodi(wkdcx, itemkontir, 0);
+                            kellebetoltes &= KontirsavrUjmodi(wkdcx, itemkontir, (short)MuvFajta.New);
 
                             foreach (var itemfelbontas in itemkontir.felbontasok)
                             {
                                 // Each split takes the posting's kulcs after KontirsavrUjmodi has
                                 // run, so it attaches to the posting saved last.
                                 itemfelbontas.kulcs = itemkontir.kulcs;
-                                kellebetoltes &= felbontasUjModi(wkdcx, itemfelbontas, 0, false);
+                                kellebetoltes &= felbontasUjModi(wkdcx, itemfelbontas, (short)MuvFajta.New, false);
                             }
 
                         }
