@@ -48,8 +48,7 @@ namespace penztardotnet
                     var query = from x in ent.kapcsf where x.partnerid == adat.partnerid && x.s35 == adat.s35 && x.s35_1==adat.s35_1 select x;
                     // A query failure also returns false, so callers cannot tell an error from a
                     // missing link.
-                    int tomb = query.Count();
-                    return tomb > 0;
+                    return query.Count() > 0;
                 }
             }
             catch
