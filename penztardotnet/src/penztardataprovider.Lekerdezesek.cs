@@ -112,7 +112,7 @@ namespace penztardotnet
         }
 
         /// <summary>
-        /// End of a background list (.42): the finished worker is dropped and the CSV it wrote
+        /// End of a background list: the finished worker is dropped and the CSV it wrote
         /// (a csvcreate with no list code) is opened; its PDF report is never saved.
         /// </summary>
         static void vege(int output)
