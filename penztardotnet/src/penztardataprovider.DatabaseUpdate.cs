@@ -17,7 +17,6 @@ namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DatabaseUpdate()
         {
             Mouse.OverrideCursor = Cursors.Wait;
@@ -32,8 +31,8 @@ namespace penztardotnet
                 // The count covers every entry in the resource set, and scripts are looked up as
                 // SQLCommand1 up to that count in ascending order. A new script therefore needs
                 // the next free number.
-                int num = resourceSet.Cast<object>().Count<object>();
-                for (int i = 1; i <= num; i++)
+                int darab = resourceSet.Cast<object>().Count<object>();
+                for (int i = 1; i <= darab; i++)
                 {
                     sqlCommand = Resources.ResourceManager.GetString("SQLCommand" + i.ToString());
                     // The SMO connection's ExecuteNonQuery accepts scripts split into batches with
@@ -51,7 +50,6 @@ namespace penztardotnet
             // every exception, so the wait cursor is always cleared.
             Mouse.OverrideCursor = null;
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<HivDisplay> GetAllBizonylatOsszerendeleshez(int partnerid, string bsz)
         {
             using (kontir_elsoEntities context = new kontir_elsoEntities(prgvar.EFConnectionString))
@@ -104,7 +102,6 @@ namespace penztardotnet
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public List<HivDisplay> GetAllBizonylatOsszerendeleshez65m(int partnerid, string bsz)
         {
             using (kontir_elsoEntities context = new kontir_elsoEntities(prgvar.EFConnectionString))

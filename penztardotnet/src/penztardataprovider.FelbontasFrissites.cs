@@ -4,13 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool felbontasUjModi(kontir_elsoEntities _wkdc, felbontasdisplay adat, short newormodi, bool tools)
         {
             // A null context falls back to the shared wkdc.
@@ -31,12 +29,12 @@ namespace penztardotnet
                     uj.kv_kod = adat.kv_kod;
                     uj.m01 = adat.m01;
                     uj.bizonylatid = adat.bizonylatid;
-                    if (newormodi == 0)
+                    if (newormodi == (short)MuvFajta.New)
                     {
                         wkdclocal.felbontas_kont.Add(uj);
                     }
 
-                    if (newormodi == 1)
+                    if (newormodi == (short)MuvFajta.Modi)
                     {
                         var q = from c in wkdclocal.felbontas_kont where c.f_id == adat.f_id select c;
                         foreach (felbontas_kont mod in q)
@@ -51,7 +49,7 @@ namespace penztardotnet
                         }
                     }
 
-                    if (newormodi == 2)
+                    if (newormodi == (short)MuvFajta.Torol)
                     {
                         var q = from c in wkdclocal.felbontas_kont where c.f_id == adat.f_id select c;
                         foreach (felbontas_kont törlő in q)
@@ -62,7 +60,7 @@ namespace penztardotnet
 
                     wkdclocal.SaveChanges();
                     // Copies the inserted row's key back to the caller after the save.
-                    if (newormodi == 0) adat.f_id = uj.f_id;
+                    if (newormodi == (short)MuvFajta.New) adat.f_id = uj.f_id;
                 }
                 else
                 {
@@ -75,12 +73,12 @@ namespace penztardotnet
                     uj.kulcs = adat.kulcs;
                     uj.kv_kod = adat.kv_kod;
                     uj.m01 = adat.m01;
-                    if (newormodi == 0)
+                    if (newormodi == (short)MuvFajta.New)
                     {
                         wkdclocal.felbontasr.Add(uj);
                     }
 
-                    if (newormodi == 1)
+                    if (newormodi == (short)MuvFajta.Modi)
                     {
                         var q = from c in wkdclocal.felbontasr where c.f_id == adat.f_id select c;
                         foreach (felbontasr mod in q)
@@ -95,7 +93,7 @@ namespace penztardotnet
                         }
                     }
 
-                    if (newormodi == 2)
+                    if (newormodi == (short)MuvFajta.Torol)
                     {
                         var q = from c in wkdclocal.felbontasr where c.f_id == adat.f_id select c;
                         foreach (felbontasr törlő in q)
@@ -105,7 +103,7 @@ namespace penztardotnet
                     }
 
                     wkdclocal.SaveChanges();
-                    if (newormodi == 0) adat.f_id = uj.f_id;
+                    if (newormodi == (short)MuvFajta.New) adat.f_id = uj.f_id;
                 }
 
             }
@@ -118,7 +116,6 @@ namespace penztardotnet
             return ret;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public double EddigFelbontott(kontir_elsoEntities _wkdc, int kulcs, short tip, int f_id, string devrovnev, bool tools)
         {
             kontir_elsoEntities wkdclocal = _wkdc ?? wkdc;
@@ -165,7 +162,6 @@ namespace penztardotnet
             return (ret);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int FileDownLoadService(short tipus, int ev, ref string tpath, DateTime? d2)
         {
             try
@@ -224,7 +220,6 @@ namespace penztardotnet
             return teljes.StartsWith(elotag, StringComparison.OrdinalIgnoreCase) && teljes.Length > elotag.Length;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime FrissitInfoService(short tipus, int ev, ref string leiras, int lkod = 0)
         {
             // MinValue means the call failed or the service returned a nonzero Status.
@@ -260,12 +255,11 @@ namespace penztardotnet
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<cimlet> GetAllCimlet(string devrovnev)
         {
-            using (kontir_elsoEntities local = new kontir_elsoEntities(ConnString))
+            using (kontir_elsoEntities wkdcx = new kontir_elsoEntities(ConnString))
             {
-                var q = from c in local.cimlet where c.devrovnev == devrovnev select c;
+                var q = from c in wkdcx.cimlet where c.devrovnev == devrovnev select c;
 
                 // ToList runs inside the using, so the query completes before the context is
                 // disposed. Results are in ascending certek order.

@@ -35,24 +35,24 @@ namespace penztardotnet
             {
                 BackgroundWorker bw = (BackgroundWorker)s;
                 int a = 0;
-                // An empty collection leaves b null and skips the loop. Substring(0, 1) needs every
+                // An empty collection leaves elsokar null and skips the loop. Substring(0, 1) needs every
                 // f01 to hold at least one character.
-                string b = observable.FirstOrDefault()?.f01.Substring(0, 1);
+                string elsokar = observable.FirstOrDefault()?.f01.Substring(0, 1);
                 foreach(szamlatukor i in observable)
                 {
-                    if(par.output == 0)
+                    if(par.output == Printout.PDF)
                     {
                         // A new page starts whenever the first character of the account number
                         // changes, so each leading digit group begins on its own page.
-                        if(i.f01.Substring(0, 1) != b)
+                        if(i.f01.Substring(0, 1) != elsokar)
                         {
-                            b = i.f01.Substring(0, 1);
+                            elsokar = i.f01.Substring(0, 1);
                             PDFReport.Ujoldal();
                         }
                         // The first column widens with the account number's length to indent
                         // deeper accounts. For example, a length of 3 gives 2*2+1 = 5, and the
                         // second column gets 30-5 = 25, so the two widths always add up to 30.
-                        PDFReport.r[1].szelesseg[0] = (int)(2 * (i.f01.Length - 1) + 1);
+                        PDFReport.r[1].szelesseg[0] = 2 * (i.f01.Length - 1) + 1;
                         PDFReport.r[1].szelesseg[1] = (int)(30 - PDFReport.r[1].szelesseg[0]);
                         PDFReport.r[1].adat[1] = i.f01;
                         PDFReport.r[1].adat[2] = par.magyar ? i.f02 : i.idegen;
@@ -61,7 +61,7 @@ namespace penztardotnet
                         PDFReport.TablazatSorRajzol(1, b1);
                         b1 = false;
                     }
-                    if(par.output == 1)
+                    if(par.output == Printout.CSV)
                     {
                         {
                             // CSV cells are numbered from 1. tek advances once per cell, so the
@@ -126,7 +126,7 @@ namespace penztardotnet
                 // vege still runs.
                 foreach(akkpb i in observable)
                 {
-                    if(par.output == 0)
+                    if(par.output == Printout.PDF)
                     {
                         // Column order depends on par.tipus. Values outside 0–4 assign no cell,
                         // but the row is still drawn with whatever r[1].adat already holds.
@@ -161,7 +161,7 @@ namespace penztardotnet
                         PDFReport.TablazatSorRajzol(1, b1);
                         b1 = false;
                     }
-                    if(par.output == 1)
+                    if(par.output == Printout.CSV)
                     {
                         {
                             short tek = 1;

@@ -30,7 +30,7 @@ namespace penztardotnet
 			TPDFReport PDFReport = new TPDFReport();
 			bool b1 = true;
 			string altparam = string.Empty;
-			if (par.output == 0)
+			if (par.output == Printout.PDF)
 			{
 				altparam = GetLogika(par.logikaid);
 				// The date filter is only parsed when the user has not chosen the "all" option. If
@@ -61,7 +61,7 @@ namespace penztardotnet
 			ProgressDialog.ProgressDialog.Execute(null, string.Empty, (bw, we) =>
 			{
 				int a = 0;
-				if (par.output == 0)
+				if (par.output == Printout.PDF)
 				{
 					if (par.reszletes)
 					{
@@ -317,7 +317,7 @@ namespace penztardotnet
 					csv.Save();
 				}
 			});
-			if (par.output == 0) NapiJelentesMent(par, PDFReport);
+			if (par.output == Printout.PDF) NapiJelentesMent(par, PDFReport);
 		}
 
 		/// <summary>
@@ -330,7 +330,7 @@ namespace penztardotnet
 			bool b1 = true;
 			short oszi = 1;
 			csvcreate csv = null;
-			if (par.output == 0)
+			if (par.output == Printout.PDF)
 			{
 				if (!PDFReport.LoadDefSetting(par.listakod, false, 0, "")) throw new NincsPDFBeallitasHiba(1);
 
@@ -361,11 +361,11 @@ namespace penztardotnet
 			ProgressDialog.ProgressDialog.Execute(null, string.Empty, (bw, we) =>
 			{
 				int a = 0;
-				// b marks the first item line of the current voucher in the CSV output.
-				bool b = false;
+				// elsotetel marks the first item line of the current voucher in the CSV output.
+				bool elsotetel = false;
 				foreach (Teteleslistaadat d in observable)
 				{
-					if (par.output == 0)
+					if (par.output == Printout.PDF)
 					{
 						for (int y = 0; y < PDFReport.r[1].oszlopokszama; y++) PDFReport.r[1].adat[y] = string.Empty;
 						PDFReport.r[1].adat[0] = d.bdatum.ToShortDateString();
@@ -401,7 +401,7 @@ namespace penztardotnet
 					}
 					else
 					{
-						b = true;
+						elsotetel = true;
 						var penztarfejlist = GetallPenztartetel(_wkdc, d.penztarfejid);
 						foreach (penztarteteldisplay ax in penztarfejlist)
 						{
@@ -409,14 +409,14 @@ namespace penztardotnet
 							// Voucher fields appear only on the first item line, and later lines
 							// get five empty cells. A voucher with no items writes no CSV line at
 							// all.
-							if (b)
+							if (elsotetel)
 							{
 								csv.Cellamodi(oszi++, d.bdatum.ToShortDateString(), csvCellState.texString);
 								csv.Cellamodi(oszi++, d.bszamstr, csvCellState.texString);
 								csv.Cellamodi(oszi++, d.partnernev, csvCellState.texString);
 								csv.Cellamodi(oszi++, (d.storno == 1 ? StringProcess.StringResource(107346) : string.Empty), csvCellState.texString);//"(TÖRÖLT TÉTEL!)"
 								csv.Cellamodi(oszi++, d.brutto);
-								b = false;
+								elsotetel = false;
 							}
 							else
 							{
@@ -449,7 +449,7 @@ namespace penztardotnet
 					}
 				}
 			});
-			if (par.output == 0) NapiJelentesMent(par, PDFReport); else csv.Save();
+			if (par.output == Printout.PDF) NapiJelentesMent(par, PDFReport); else csv.Save();
 		}
 	}
 }

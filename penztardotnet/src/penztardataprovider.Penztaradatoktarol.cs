@@ -97,51 +97,51 @@ namespace penztardotnet
                         bizonylat.partnerid = ptetel.partnerid;
                         bizonylat.sorszam = (String.IsNullOrEmpty(ptetel.sorszam) ? null : ptetel.sorszam);
                         bizonylat.teljesites_datuma = ptetel.edatum;
-                        result &= BizonylatUjModi(wkd, bizonylat, 0);
+                        result &= BizonylatUjModi(wkd, bizonylat, (short)MuvFajta.New);
                         // A zero id after the call means no document was created, so the whole
                         // save is rolled back at the end.
                         if (bizonylat.bizonylatid == 0)
                             result = false;
                     }
-                    penztartetel item2 = new penztartetel();
-                    item2.arfolyam = ptetel.arfolyam;
-                    item2.bizonylatid = bizonylat.bizonylatid;
-                    item2.brutto_osszesen = ptetel.brutto_osszesen;
-                    item2.brutto_osszesen_ft = ptetel.brutto_osszesen_ft;
-                    item2.ebszam = ptetel.ebszam;
-                    item2.edatum = ptetel.edatum;
-                    item2.megnevezes = (String.IsNullOrEmpty(ptetel.megnevezes) ? null : ptetel.megnevezes);
-                    item2.mgj = (String.IsNullOrEmpty(ptetel.mgj) ? null : ptetel.mgj);
-                    item2.partnerid = ptetel.partnerid;
-                    item2.penztarfejid = item.penztarfejid;
-                    item2.sorszam = (String.IsNullOrEmpty(ptetel.sorszam) ? null : ptetel.sorszam);
-                    wkd.penztartetel.Add(item2);
+                    penztartetel itemtetel = new penztartetel();
+                    itemtetel.arfolyam = ptetel.arfolyam;
+                    itemtetel.bizonylatid = bizonylat.bizonylatid;
+                    itemtetel.brutto_osszesen = ptetel.brutto_osszesen;
+                    itemtetel.brutto_osszesen_ft = ptetel.brutto_osszesen_ft;
+                    itemtetel.ebszam = ptetel.ebszam;
+                    itemtetel.edatum = ptetel.edatum;
+                    itemtetel.megnevezes = (String.IsNullOrEmpty(ptetel.megnevezes) ? null : ptetel.megnevezes);
+                    itemtetel.mgj = (String.IsNullOrEmpty(ptetel.mgj) ? null : ptetel.mgj);
+                    itemtetel.partnerid = ptetel.partnerid;
+                    itemtetel.penztarfejid = item.penztarfejid;
+                    itemtetel.sorszam = (String.IsNullOrEmpty(ptetel.sorszam) ? null : ptetel.sorszam);
+                    wkd.penztartetel.Add(itemtetel);
                     // Saved per item so hptetelid is known and can be written back to the caller's
                     // item.
                     wkd.SaveChanges();
-                    ptetel.hptetelid = item2.hptetelid;
+                    ptetel.hptetelid = itemtetel.hptetelid;
                     if (adat.felad == 1)
                     {
                         DateTime egDatum = DateTime.MinValue;
-                        foreach (kontirsavdisplay item3 in ptetel.kontirozasok)
+                        foreach (kontirsavdisplay itemkontir in ptetel.kontirozasok)
                         {
-                            item3.bizonylatid = bizonylat.bizonylatid;
-                            item3.fiokkod = 1;
-                            item3.pbiz = adat.bszamstr;
-                            item3.valos = 1;
+                            itemkontir.bizonylatid = bizonylat.bizonylatid;
+                            itemkontir.fiokkod = 1;
+                            itemkontir.pbiz = adat.bszamstr;
+                            itemkontir.valos = 1;
                             // Tracks the latest non-null fdat among the item's postings; it is
                             // recorded as the original fulfilment date only if at least one
                             // posting had one.
-                            if (item3.fdat != null && item3.fdat > egDatum)
-                                egDatum = item3.fdat ?? DateTime.MinValue;
-                            result &= KontirsavUjmodi(wkd, item3, 0);
-                            result &= Hasznalttatesz(wkd, (kontirsav)item3);
-                            foreach (felbontasdisplay item4 in item3.felbontasok)
+                            if (itemkontir.fdat != null && itemkontir.fdat > egDatum)
+                                egDatum = itemkontir.fdat ?? DateTime.MinValue;
+                            result &= KontirsavUjmodi(wkd, itemkontir, (short)MuvFajta.New);
+                            result &= Hasznalttatesz(wkd, itemkontir);
+                            foreach (felbontasdisplay itemfelbontas in itemkontir.felbontasok)
                             {
                                 // Breakdown rows share the key of their posting, so the posting
                                 // must be saved first to fill kulcs.
-                                item4.kulcs = item3.kulcs;
-                                result &= felbontasUjModi(wkd, item4, 0, true);
+                                itemfelbontas.kulcs = itemkontir.kulcs;
+                                result &= felbontasUjModi(wkd, itemfelbontas, (short)MuvFajta.New, true);
                             }
                         }
                         if (egDatum != DateTime.MinValue)
@@ -237,7 +237,7 @@ namespace penztardotnet
                     bizonylat.kruserid = prgvar.Aktuseradat.kruserid;
                     bizonylat.sorszam = (String.IsNullOrEmpty(item.sorszam) ? null : item.sorszam);
                     bizonylat.teljesites_datuma = item.edatum;
-                    result &= BizonylatUjModi(wkd, bizonylat, 0);
+                    result &= BizonylatUjModi(wkd, bizonylat, (short)MuvFajta.New);
                     if (bizonylat.bizonylatid == 0)
                         result = false;
                     adat.bizonylatid = bizonylat.bizonylatid;
@@ -254,8 +254,8 @@ namespace penztardotnet
                 // s05 gets the same date rule as the document date.
                 adat.s05 = (dbnaptari == 0 ? item.edatum : Fej.bdatum);
                 // A posting with kulcs 0 is inserted, any other is updated.
-                result &= KontirsavUjmodi(wkd, adat, (short)(adat.kulcs == 0 ? 0 : 1));                
-                result &= Hasznalttatesz(wkd, (kontirsav)adat);
+                result &= KontirsavUjmodi(wkd, adat, (short)(adat.kulcs == 0 ? MuvFajta.New : MuvFajta.Modi));                
+                result &= Hasznalttatesz(wkd, adat);
                 wkd.SaveChanges();
                 if (result)
                     tran.Commit();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Entity;
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet
 {
@@ -11,7 +10,6 @@ namespace penztardotnet
         //#####################################################################################################################
         //#########################-----------PENZTÁRBETÖLTŐ*-----------------###################################################
         //#####################################################################################################################
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<penztarbetolt> GetAllpenztarbetolt(string devrovnev, int hppenztarid, short tip)
         {
             // Loads the rows that can be brought into the cash book. tip 1 lists cash vouchers
@@ -134,7 +132,6 @@ namespace penztardotnet
         /// splits. The result is the AND of every step, so one failed step gives false while later
         /// steps still run. Any exception returns false.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool FiokuritAndBetoltVisszavesz(int id, penztarfejdisplay newadat)
         {
             try
@@ -189,14 +186,14 @@ namespace penztardotnet
                             itemkontir.s05 = DateTime.Today;
                             itemkontir.s20 = "Penztar";
                             itemkontir.s35 = item.ebszam;
-                            kellebetoltes &= KontirsavrUjmodi(wkdcx, itemkontir, 0);
+                            kellebetoltes &= KontirsavrUjmodi(wkdcx, itemkontir, (short)MuvFajta.New);
 
                             foreach (var itemfelbontas in itemkontir.felbontasok)
                             {
                                 // Each split takes the posting's kulcs after KontirsavrUjmodi has
                                 // run, so it attaches to the posting saved last.
                                 itemfelbontas.kulcs = itemkontir.kulcs;
-                                kellebetoltes &= felbontasUjModi(wkdcx, itemfelbontas, 0, false);
+                                kellebetoltes &= felbontasUjModi(wkdcx, itemfelbontas, (short)MuvFajta.New, false);
                             }
 
                         }
@@ -215,7 +212,6 @@ namespace penztardotnet
         /// Creates a cash entry and a single line item from an invoice row returned by
         /// GetAllpenztarbetolt.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool FiokuritAndBetoltKalmar(penztarbetolt akt, penztarfejdisplay newadat)
         {
             try

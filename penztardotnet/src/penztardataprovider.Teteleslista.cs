@@ -2,14 +2,12 @@ using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace penztardotnet
 {
     public partial class penztardataprovider
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Teteleslista(ref Listaparams parx)
         {
             try
@@ -20,14 +18,14 @@ namespace penztardotnet
                 var Listaparams = parx;
                 var _wkdc = new kontir_elsoEntities(ConnString);
                 int aktuid = Convert.ToInt32(prgvar.Aktuseradat.kruserid);
-                var maxdate = GetIdoszakParam((int)Listaparams.idoszak_azonosito);
+                var maxdate = GetIdoszakParam(Listaparams.idoszak_azonosito);
 
                 var PDFReport = new dotnetcommon.TPDFReport(strproc.PdfDllPath(), false);
                 var csv = new penztardotnet.csvcreate();
                 // CSV column positions start at 1 and increase with each cell written.
                 short oszi = 1;
 
-                if (Listaparams.output == 0)
+                if (Listaparams.output == Printout.PDF)
                 {
                     pdflistafejlecekkitolt(_wkdc, ref PDFReport, Listaparams, maxdate);
 
@@ -187,7 +185,7 @@ namespace penztardotnet
                             break;
                         }
 
-                        if (Listaparams.output == 0)
+                        if (Listaparams.output == Printout.PDF)
                         {
                             // Every cell is cleared before the row is filled, so no value from the
                             // previous record carries over into an empty column.
@@ -231,7 +229,7 @@ namespace penztardotnet
                     }
                 }), new ProgressDialog.ProgressDialogSettings(true, true, false));
 
-                if (Listaparams.output == 0)
+                if (Listaparams.output == Printout.PDF)
                 {
                     PDFReport.Vonalrajzol(0, 100);
                     PDFReport.Veglegesit();
