@@ -57,7 +57,7 @@ namespace TextBox
                     akkpbafa = s30.Text,
                     gyujto_kod = gyujtokod?.Text,
                     akkpbmegj = megjegyzes.Text
-                }, 0))
+                }, (short)MuvFajta.New))
                 Getalltukor();
             base.OnKeyDown(e);
         }

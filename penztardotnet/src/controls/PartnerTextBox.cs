@@ -68,7 +68,7 @@ namespace TextBox
                 PartnerModiAdat adat = dbclient.GetPartnerModiAdat(0);
                 adat.p.nev1 = nev;
                 adat.p.megjelenik = 1;
-                int id = dbclient.PartnerMuv(null, adat, 0);
+                int id = dbclient.PartnerMuv(null, adat, (short)MuvFajta.New);
                 if (id > 0)
                 {
                     tukor.Add(new PartnerDisplay { nev = nev, partnerid = id });

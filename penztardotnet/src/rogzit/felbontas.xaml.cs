@@ -101,7 +101,7 @@ namespace penztardotnet.rogzit
                 if (kodok[d] != 0 && Math.Round(dbclient.EddigFelbontott(null, kulcs, d, aktfid, deviza ? devrovnev : "HUF", tools) + foertek.Value, 2) > Math.Round(maxertek, 2))
                     err = "A felbontás meghaladja a felbontható összeget (" + string.Format(prgvar.numformat, maxertek) + ")!";
             bool ok = err == string.Empty && dbclient.EgySorFelbontasaCheck(kadat, sor, ref err, tools);
-            if (ok && !dbclient.felbontasUjModi(null, sor, (short)(aktfid == 0 ? 0 : 1), tools))
+            if (ok && !dbclient.felbontasUjModi(null, sor, (short)(aktfid == 0 ? MuvFajta.New : MuvFajta.Modi), tools))
             {
                 ok = false;
                 err = "Adatbázis hiba! Nem sikerült a felbontás rögzítése!";
@@ -118,7 +118,7 @@ namespace penztardotnet.rogzit
         {
             if (!(dgItems.SelectedItem is felbontasdisplay f)) return;
             if (MessageBox.Show(this, "Biztosan törli a felbontást?", "Felbontás", MessageBoxButton.OKCancel) != MessageBoxResult.OK) return;
-            if (!dbclient.felbontasUjModi(null, f, 2, tools))
+            if (!dbclient.felbontasUjModi(null, f, (short)MuvFajta.Torol, tools))
                 MessageBox.Show(this, "Adatbázis hiba! Nem sikerült a felbontás törlése!");
             Frissit();
         }

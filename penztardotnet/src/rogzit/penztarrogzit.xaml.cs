@@ -1210,7 +1210,7 @@ namespace penztardotnet.rogzit
             }
             // kulcs 0 means a new posting (mode 0). Any other kulcs modifies an existing one (mode
             // 1).
-            if (!dbclient.KontirsavrUjmodi(dbclient.wkdc, adat, adat.kulcs == 0 ? (Int16)0 : (Int16)1))
+            if (!dbclient.KontirsavrUjmodi(dbclient.wkdc, adat, (Int16)(adat.kulcs == 0 ? MuvFajta.New : MuvFajta.Modi)))
             {
                 MessageBox.Show("Adatbázis hiba! Nem sikerült a tétel rögzítése!");
                 return;
