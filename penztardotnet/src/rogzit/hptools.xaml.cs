@@ -517,7 +517,7 @@ namespace penztardotnet.rogzit
             dsp.s25 = penztars25.Text;
             // The reference number (s40) is kept only when the ledger account is a customer
             // account; otherwise it is cleared below.
-            bool k = strproc.Vevovagyszallito_e(dsp.s25, "vevo", iid, "");
+            bool vevoszallito_e = strproc.Vevovagyszallito_e(dsp.s25, "vevo", iid, "");
             dsp.s27 = aktp.szamlaszam;
             dsp.s30 = penztars30.Text;
             dsp.s35 = badat.ebszam;
@@ -542,7 +542,7 @@ namespace penztardotnet.rogzit
                 dsp.partnerid = 0;
                 dsp.s50 = badat.megnevezes;
             }
-            dsp.s40 = k ? penztars40.Text : null;
+            dsp.s40 = vevoszallito_e ? penztars40.Text : null;
             // The EGY marker is set only when a reference number is present.
             dsp.hivjell = !string.IsNullOrEmpty(dsp.s40) ? "EGY" : null;
             dsp.sorszam = badat.sorszam;
@@ -710,10 +710,10 @@ namespace penztardotnet.rogzit
                 aktbizonylatid = dsp.hptetelid;
                 aktkulcs = rekord.kulcs;
                 //ujra kell tolteni a táblákat
-                kontirstate az = State;
+                kontirstate elozostate = State;
                 State = kontirstate.koNorm;
                 Gridfeltolt();
-                State = az;
+                State = elozostate;
                 //felbontas rakerdezes ha kell
                 if (felbontaskell && (bool)cbfelbontaskell.IsChecked) Felbontasindit(true, rekord);
                 //bizonylatonkenti kontirozottsag ellenorzese
@@ -989,15 +989,15 @@ namespace penztardotnet.rogzit
             arfolyam af = new arfolyam();
             if (State == kontirstate.koNorm || State == kontirstate.koKontIns || State == kontirstate.koKontModi)
             {
-                bool k = !string.IsNullOrEmpty(adat.s25) ?
+                bool vevoszallito_e = !string.IsNullOrEmpty(adat.s25) ?
                     strproc.Vevovagyszallito_e(adat.s25, "vevo", iid, string.Empty) : false;
                 penztars40.partnerid = badat.partnerid.GetValueOrDefault();
                 penztars40.fsz = adat.s25;
-                penztars40.IsEnabled = badat.partnerid.GetValueOrDefault() != 0 && k;
+                penztars40.IsEnabled = badat.partnerid.GetValueOrDefault() != 0 && vevoszallito_e;
                 penztars40.devizabiz = Devpenztar_e;
                 penztars40.iid = iid;
                 // A customer account takes a reference number instead of a VAT account.
-                penztars30.IsEnabled = !k;
+                penztars30.IsEnabled = !vevoszallito_e;
 
                 penztaragy.IsEnabled = afagyujtokell && !string.IsNullOrEmpty(adat.s30);
                 // Only VAT types that are already valid on the voucher date are offered.

@@ -532,7 +532,7 @@ namespace penztardotnet.rogzit
             };
             // "v" asks whether s25 is a customer or supplier account. Only then is a reference
             // (s40) kept with the posting.
-            Boolean penztarvan_e = strproc.Vevovagyszallito_e(adat.s25, "v", iid, "");
+            Boolean vevoszallito_e = strproc.Vevovagyszallito_e(adat.s25, "v", iid, "");
             adat.s27 = prgvar.defpenztar.szamlaszam;
             adat.s30 = penztars30.Text;
             adat.s35 = badat.ebszam;
@@ -557,7 +557,7 @@ namespace penztardotnet.rogzit
                 adat.partnerid = 0;
                 adat.s50 = badat.megnevezes;
             }
-            adat.s40 = penztarvan_e ? penztars40.Text : null;
+            adat.s40 = vevoszallito_e ? penztars40.Text : null;
             // The hivjell "D" is set only when a reference is present.
             adat.hivjell = !string.IsNullOrEmpty(adat.s40) ? "D" : null;
             adat.sorszam = badat.sorszam;
@@ -879,18 +879,18 @@ namespace penztardotnet.rogzit
             arfolyam arf = new arfolyam();
             if (State == kontirstate.koNorm || State == kontirstate.koKontIns || State == kontirstate.koKontModi)
             {
-                Boolean penztarvan_e = (!string.IsNullOrEmpty(sav.s25) && strproc.Vevovagyszallito_e(sav.s25, "v", iid, ""));
+                Boolean vevoszallito_e = (!string.IsNullOrEmpty(sav.s25) && strproc.Vevovagyszallito_e(sav.s25, "v", iid, ""));
                 penztars40.partnerid = badat.partnerid.GetValueOrDefault();
                 penztars40.fsz = sav.s25;
 #pragma warning disable 612, 618
                 // A reference can be chosen only for a customer or supplier account with a partner
                 // set on the item.
-                penztars40.IsEnabled = badat.partnerid.GetValueOrDefault() != 0 && penztarvan_e;
+                penztars40.IsEnabled = badat.partnerid.GetValueOrDefault() != 0 && vevoszallito_e;
 #pragma warning restore 612, 618
                 penztars40.devizabiz = Devpenztar_e;
                 penztars40.iid = iid;
                 // Customer and supplier accounts take no VAT account.
-                penztars30.IsEnabled = !penztarvan_e;
+                penztars30.IsEnabled = !vevoszallito_e;
                 penztaragy.IsEnabled = afagyujtokell && !string.IsNullOrEmpty(sav.s30);
                 // Only VAT rates already in force on the item date are offered.
                 penztars55.tukor = afak.Where(x => x.ervkezd <= badat.edatum).ToList();
@@ -1327,7 +1327,7 @@ namespace penztardotnet.rogzit
 
         private void Felbontasindit(Boolean rogzit, kontirsavdisplay kadat)
         {
-            felbontas DB = new felbontas
+            felbontas fb = new felbontas
             {
                 Owner = this,
                 tools = false,
@@ -1348,54 +1348,54 @@ namespace penztardotnet.rogzit
                     if (strproc.Penztarvagybank_e(kadat.s27, "ÉRT", iid, ""))
                     {
                         if ((felbontasnetto) && !string.IsNullOrEmpty(kadat.s30))
-                            DB.maxertek = Convert.ToDouble(kadat.devnetto);
+                            fb.maxertek = Convert.ToDouble(kadat.devnetto);
                         if ((felbontasnetto) && string.IsNullOrEmpty(kadat.s30))
-                            DB.maxertek = Convert.ToDouble(kadat.devertek);
+                            fb.maxertek = Convert.ToDouble(kadat.devertek);
                         if (!felbontasnetto)
-                            DB.maxertek = Convert.ToDouble(kadat.devertek);
+                            fb.maxertek = Convert.ToDouble(kadat.devertek);
                         if (kadat.s20 == "K")
                         {
-                            DB.arfolyam = Convert.ToDouble(kadat.arfolyam);
-                            DB.kellszamolni = true;
+                            fb.arfolyam = Convert.ToDouble(kadat.arfolyam);
+                            fb.kellszamolni = true;
                         }
                         // The currency comes from the per-account parameter HP_BANKSZLA_ followed
                         // by the account number. It is empty when that parameter is missing.
-                        DB.devrovnev = strproc.FindStringParam(Hpparam, "HP_BANKSZLA_" + kadat.s27, string.Empty);
+                        fb.devrovnev = strproc.FindStringParam(Hpparam, "HP_BANKSZLA_" + kadat.s27, string.Empty);
                     }
                     else
                     {
                         if ((felbontasnetto) && !string.IsNullOrEmpty(kadat.s30))
-                            DB.maxertek = Convert.ToDouble(kadat.s65);
+                            fb.maxertek = Convert.ToDouble(kadat.s65);
                         if ((felbontasnetto) && string.IsNullOrEmpty(kadat.s30))
-                            DB.maxertek = Convert.ToDouble(kadat.s60);
+                            fb.maxertek = Convert.ToDouble(kadat.s60);
                         if (!felbontasnetto)
-                            DB.maxertek = Convert.ToDouble(kadat.s60);
+                            fb.maxertek = Convert.ToDouble(kadat.s60);
                     }
                     break;
                 case 2:
                     if (strproc.Penztarvagybank_e(kadat.s27, "KBK", iid, ""))
                     {
                         if ((felbontasnetto) && !string.IsNullOrEmpty(kadat.s30))
-                            DB.maxertek = Convert.ToDouble(kadat.devnetto);
+                            fb.maxertek = Convert.ToDouble(kadat.devnetto);
                         if ((felbontasnetto) && string.IsNullOrEmpty(kadat.s30))
-                            DB.maxertek = Convert.ToDouble(kadat.devertek);
+                            fb.maxertek = Convert.ToDouble(kadat.devertek);
                         if (!felbontasnetto)
-                            DB.maxertek = Convert.ToDouble(kadat.devertek);
+                            fb.maxertek = Convert.ToDouble(kadat.devertek);
                         if (kadat.s20 == "K")
                         {
-                            DB.arfolyam = Convert.ToDouble(kadat.arfolyam);
-                            DB.kellszamolni = true;
+                            fb.arfolyam = Convert.ToDouble(kadat.arfolyam);
+                            fb.kellszamolni = true;
                         }
-                        DB.devrovnev = strproc.FindStringParam(Hpparam, "HP_BANKSZLA_" + kadat.s27, string.Empty);
+                        fb.devrovnev = strproc.FindStringParam(Hpparam, "HP_BANKSZLA_" + kadat.s27, string.Empty);
                     }
                     else
                     {
                         if ((felbontasnetto) && !string.IsNullOrEmpty(kadat.s30))
-                            DB.maxertek = Convert.ToDouble(kadat.s65);
+                            fb.maxertek = Convert.ToDouble(kadat.s65);
                         if ((felbontasnetto) && string.IsNullOrEmpty(kadat.s30))
-                            DB.maxertek = Convert.ToDouble(kadat.s60);
+                            fb.maxertek = Convert.ToDouble(kadat.s60);
                         if (!felbontasnetto)
-                            DB.maxertek = Convert.ToDouble(kadat.s60);
+                            fb.maxertek = Convert.ToDouble(kadat.s60);
                     }
                     break;
                 // Other book types always use forint amounts.
@@ -1405,14 +1405,14 @@ namespace penztardotnet.rogzit
                 case 6:
                 case 7:
                     if ((felbontasnetto) && !string.IsNullOrEmpty(kadat.s30))
-                        DB.maxertek = Convert.ToDouble(kadat.s65);
+                        fb.maxertek = Convert.ToDouble(kadat.s65);
                     if ((felbontasnetto) && string.IsNullOrEmpty(kadat.s30))
-                        DB.maxertek = Convert.ToDouble(kadat.s60);
+                        fb.maxertek = Convert.ToDouble(kadat.s60);
                     if (!felbontasnetto)
-                        DB.maxertek = Convert.ToDouble(kadat.s60);
+                        fb.maxertek = Convert.ToDouble(kadat.s60);
                     break;
             }
-            DB.ShowDialog();
+            fb.ShowDialog();
         }
 
         private void btsave_Click(object sender, RoutedEventArgs e)
