@@ -472,7 +472,7 @@ namespace penztardotnet.rogzit
                 partnerid = partneridtetel.LastPartner,
                 megnevezes = megnev.Text,
                 mgj = megjegyzestetel.Text,
-                brutto_osszesen = Convert.ToDecimal(osszeg1.Value.mker(Devpenztar_e ? (UInt16)2 : (UInt16)0)),
+                brutto_osszesen = Convert.ToDecimal(osszeg1.Value.mker(Devpenztar_e ? 2 : 0)),
                 arfolyam = Convert.ToDecimal(penztararfolyam.LastArfolyam)
             };
             if (Devpenztar_e)
@@ -578,7 +578,7 @@ namespace penztardotnet.rogzit
                     adat.afagyujt = penztaragy.Text;
                     adat.afadat = badat.edatum;
                     adat.s55 = Convert.ToDecimal(penztars55.LastAfa);
-                    adat.afatipid = Convert.ToInt32(penztars55.LastAfatipid);
+                    adat.afatipid = penztars55.LastAfatipid;
                     adat.devnetto = Convert.ToDecimal(penztars65.Value);
                     adat.devafa = Convert.ToDecimal(penztars70.Value);
                     if (bevetel)
@@ -620,7 +620,7 @@ namespace penztardotnet.rogzit
                     adat.afagyujt = penztaragy.Text;
                     adat.afadat = badat.edatum;
                     adat.s55 = Convert.ToDecimal(penztars55.LastAfa);
-                    adat.afatipid = Convert.ToInt32(penztars55.LastAfatipid);
+                    adat.afatipid = penztars55.LastAfatipid;
                     adat.s65 = Convert.ToDecimal(penztars65.Value);
                     adat.s70 = Convert.ToDecimal(penztars70.Value);
                 }
