@@ -138,7 +138,7 @@ namespace penztardotnet.rogzit
 
             penztars25._textbox.TextChanged += fokonyviszam_textbox_TextChanged;
 
-            this.PreviewKeyDown += penztarrogzit_PreviewKeyDown;
+            this.PreviewKeyDown += hptools_PreviewKeyDown;
 
             akkpenztar.focuscontrol = penztars45;
             akkpenztar.s25 = penztars25;
@@ -628,7 +628,7 @@ namespace penztardotnet.rogzit
         }
         private void AktKontirsavesorkeres(int kulcs)
         {
-            penztarteteldisplay bsz = dgItemsbiz.SelectedItem as penztarteteldisplay;
+            penztarteteldisplay tetel = dgItemsbiz.SelectedItem as penztarteteldisplay;
             if (dgItemssave.ItemsSource != null && (dgItemssave.ItemsSource as List<kontirsavdisplay>).Count > 0)
             {
                 if (kulcs != 0)
@@ -660,7 +660,7 @@ namespace penztardotnet.rogzit
                 // No posting lines: the key is reset and the form is cleared, but the item's
                 // bizonylatid is kept so a new line can still be linked to it.
                 aktkulcs = 0;
-                KontirsaveControlba(new kontirsavdisplay(), bsz != null ? bsz : new penztarteteldisplay());
+                KontirsaveControlba(new kontirsavdisplay(), tetel != null ? tetel : new penztarteteldisplay());
             }
         }
         private void btstnew_Click(object sender, RoutedEventArgs e)
@@ -883,7 +883,7 @@ namespace penztardotnet.rogzit
         }
         private void dgItemssave_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            penztarteteldisplay bsz = dgItemsbiz.SelectedItem as penztarteteldisplay;
+            penztarteteldisplay tetel = dgItemsbiz.SelectedItem as penztarteteldisplay;
             kontirsavdisplay dsp = dgItemssave.SelectedItem as kontirsavdisplay;
             if (dsp == null)
             {
@@ -893,7 +893,7 @@ namespace penztardotnet.rogzit
             {
                 aktkulcs = dsp.kulcs;
             }
-            KontirsaveControlba(dsp == null ? new kontirsavdisplay() : dsp, bsz == null ? new penztarteteldisplay() : bsz);
+            KontirsaveControlba(dsp == null ? new kontirsavdisplay() : dsp, tetel == null ? new penztarteteldisplay() : tetel);
         }
         private void Statechanged()
         {
@@ -1090,7 +1090,7 @@ namespace penztardotnet.rogzit
                 if (u.GetType() == typeof(TextBox.SzamlaszamTextBox)) (u as TextBox.SzamlaszamTextBox).popup1.IsOpen = false;
             }
         }
-        private void penztarrogzit_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void hptools_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             //mentes, bizonylatonkenti, bizonylatonkenti modositas, egybefuggo kont, kont.modi. eseten
             if (e.Key == Key.Escape)
