@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 
 
-using System.Runtime.CompilerServices;
 namespace penztardotnet.tools
 {
     public partial class imageview : Window

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet.torzsek
 {

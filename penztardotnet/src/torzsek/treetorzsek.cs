@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using System.Runtime.CompilerServices;
 
 namespace penztardotnet.torzsek
 {
