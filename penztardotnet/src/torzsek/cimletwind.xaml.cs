@@ -24,9 +24,9 @@ namespace penztardotnet.torzsek
             newoermodi = 0;
             // Required to initialize variables
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(fokonyvitorzs_Loaded);
+            this.Loaded += new RoutedEventHandler(cimletwind_Loaded);
         }
-        void fokonyvitorzs_Loaded(object sender, RoutedEventArgs e)
+        void cimletwind_Loaded(object sender, RoutedEventArgs e)
         {
             List<devizatip> dtL = dbclient.GetAllDevizatip();
             devizatip dt = new devizatip();
@@ -101,7 +101,7 @@ namespace penztardotnet.torzsek
             popup.devrovnev = aktd.devrovnev;
             popup.Owner = Application.Current.MainWindow;
             popup.ShowDialog();
-            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnFizmodDialogClosed(popup);
+            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnCimletDialogClosed(popup);
         }
         private void btn_modi_Click(object sender, RoutedEventArgs e)
         {
@@ -124,14 +124,14 @@ namespace penztardotnet.torzsek
             // here. Changing it would make the update miss its row.
             popup.certek.IsEnabled = false;
             popup.ShowDialog();
-            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnFizmodDialogClosed(popup);
+            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnCimletDialogClosed(popup);
 
         }
         /// <summary>
         /// Builds a new record from the dialog fields and sends it to the database using the mode
         /// stored in newoermodi, so only the dialog's result reaches the database.
         /// </summary>
-        private void OnFizmodDialogClosed(Object sender)
+        private void OnCimletDialogClosed(Object sender)
         {
             cimletpopup senderwind = sender as cimletpopup;
 

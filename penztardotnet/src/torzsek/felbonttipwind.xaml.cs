@@ -44,9 +44,9 @@ namespace penztardotnet.torzsek
             newoermodi = 0;
             // Required to initialize variables
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(fokonyvitorzs_Loaded);
+            this.Loaded += new RoutedEventHandler(felbonttipwind_Loaded);
         }
-        void fokonyvitorzs_Loaded(object sender, RoutedEventArgs e)
+        void felbonttipwind_Loaded(object sender, RoutedEventArgs e)
         {
             this.dgItems.ItemsSource = null;
             // Reloads the full list for this Tipus with no filter. Called with null arguments
@@ -197,7 +197,7 @@ namespace penztardotnet.torzsek
             popup.cbaktip.IsChecked = true;
             popup.Owner = Application.Current.MainWindow;
             popup.ShowDialog();
-            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnFizmodDialogClosed(popup);
+            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnProjektDialogClosed(popup);
         }
         private void btn_modi_Click(object sender, RoutedEventArgs e)
         {
@@ -212,9 +212,9 @@ namespace penztardotnet.torzsek
             popup.cbaktip.IsChecked = Convert.ToInt32(dsp.felbaktiv) == 1;
             popup.Owner = Application.Current.MainWindow;
             popup.ShowDialog();
-            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnFizmodDialogClosed(popup);
+            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnProjektDialogClosed(popup);
         }
-        private void OnFizmodDialogClosed(Object sender)
+        private void OnProjektDialogClosed(Object sender)
         {
             ProjektPopup senderwind = sender as ProjektPopup;
             felbonttipkhp dsp = new felbonttipkhp();
@@ -241,7 +241,7 @@ namespace penztardotnet.torzsek
                     return;
                 }
                 felbonttipkhpid = newoermodi == 2 ? 0 : Result;
-                this.fokonyvitorzs_Loaded(null, null);
+                this.felbonttipwind_Loaded(null, null);
 
             }
             else
@@ -281,9 +281,9 @@ namespace penztardotnet.torzsek
             // Controls stay disabled until the completion handler runs, and it turns them back on
             // whatever the result.
             strproc.Controlsenable(false, LayoutRoot);
-            dbclient_AFAlistaCompleted(dbclient.felbonttipkhplista(ref par));
+            dbclient_felbonttiplistaCompleted(dbclient.felbonttipkhplista(ref par));
         }
-        private void dbclient_AFAlistaCompleted(Boolean Result)
+        private void dbclient_felbonttiplistaCompleted(Boolean Result)
         {
             Mouse.OverrideCursor = null;
             strproc.Controlsenable(true, LayoutRoot);

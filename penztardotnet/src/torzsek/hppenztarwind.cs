@@ -19,14 +19,14 @@ namespace penztardotnet.torzsek
             hppenztarid = 0;
             InitializeComponent();
             // Runs on every load of the control and again after each successful save.
-            this.Loaded += fokonyvitorzs_Loaded;
+            this.Loaded += hppenztarwind_Loaded;
         }
 
         /// <summary>
         /// Reloads the grid and reselects the cash desk last edited, or the first row when none was
         /// edited yet. Also called with null sender and args after a save.
         /// </summary>
-        private void fokonyvitorzs_Loaded(object sender, RoutedEventArgs e)
+        private void hppenztarwind_Loaded(object sender, RoutedEventArgs e)
         {
             // Clearing first makes the grid rebind even if the provider returns the same list
             // instance, since setting the same reference raises no change.
@@ -96,28 +96,28 @@ namespace penztardotnet.torzsek
             // Remembered even when the dialog is cancelled, so the next reload reselects this row.
             hppenztarid = akt.hppenztarid;
             if (dl.DialogResult.HasValue && dl.DialogResult.Value)
-                OnFizmodDialogClosed(dl);
+                OnHppenztarDialogClosed(dl);
         }
-        private void OnFizmodDialogClosed(object sender)
+        private void OnHppenztarDialogClosed(object sender)
         {
-            hppenztarpopup fizmoddl = sender as hppenztarpopup;
+            hppenztarpopup penztardl = sender as hppenztarpopup;
             hppenztar mod = new hppenztar();
-            mod.betujel = fizmoddl.betujel.Text;
-            mod.devrovnev = (fizmoddl.devrovnev.SelectedItem as devizatip).devrovnev;
+            mod.betujel = penztardl.betujel.Text;
+            mod.devrovnev = (penztardl.devrovnev.SelectedItem as devizatip).devrovnev;
             // Checked stores 1; unchecked or indeterminate (null) stores 0.
-            mod.hasznalt_penztar = Convert.ToInt16(fizmoddl.hasznalt_penztar.IsChecked);
-            mod.hppenztarid = fizmoddl.hppenztarid;
-            mod.penztarnev = fizmoddl.penztarnev.Text;
-            mod.szamlaszam = fizmoddl.szamlaszam.Text;
-            mod.telephelycim = fizmoddl.telephelycim.Text;
+            mod.hasznalt_penztar = Convert.ToInt16(penztardl.hasznalt_penztar.IsChecked);
+            mod.hppenztarid = penztardl.hppenztarid;
+            mod.penztarnev = penztardl.penztarnev.Text;
+            mod.szamlaszam = penztardl.szamlaszam.Text;
+            mod.telephelycim = penztardl.telephelycim.Text;
             // A true result reloads the grid; false shows the database error.
-            dbclient_cimletMuvCompleted(dbclient.Hppenztarmuv(mod));
+            dbclient_hppenztarMuvCompleted(dbclient.Hppenztarmuv(mod));
         }
-        private void dbclient_cimletMuvCompleted(bool Result)
+        private void dbclient_hppenztarMuvCompleted(bool Result)
         {
             if (Result)
                 {
-                fokonyvitorzs_Loaded(null, null);
+                hppenztarwind_Loaded(null, null);
             }
             else
             {
@@ -128,7 +128,7 @@ namespace penztardotnet.torzsek
         /// Bound to btn_nyit. Edits the opening balance of the selected cash desk for the active
         /// period.
         /// </summary>
-        private void btn_del_Click(object sender, RoutedEventArgs e)
+        private void btn_nyit_Click(object sender, RoutedEventArgs e)
         {
             hppenztar akt = dgItems.SelectedItem as hppenztar;
             if (akt == null)
