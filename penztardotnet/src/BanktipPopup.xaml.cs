@@ -25,19 +25,19 @@ namespace penztardotnet
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            if (tb_devrovnev.IsEnabled)
+            if (tb_rnev.IsEnabled)
             {
-                tb_devrovnev.Focus();
+                tb_rnev.Focus();
             }
             else
             {
-                tb_devnev.Focus();
+                tb_banknev.Focus();
             }
         }
 
         /// <summary>
         /// Every missing field adds its message to one box, but focus goes to the first missing
-        /// field in order. With both names empty, two lines are shown and tb_devrovnev gets focus.
+        /// field in order. With both names empty, two lines are shown and tb_rnev gets focus.
         /// </summary>
         private void btOk_Click(object sender, RoutedEventArgs e)
         {
@@ -48,21 +48,21 @@ namespace penztardotnet
             if (btn == btOk)
             {
                 //Megjelenítő név
-                tb_devrovnev.Text = tb_devrovnev.Text.ToUpper();
+                tb_rnev.Text = tb_rnev.Text.ToUpper();
                 // The display name is upper-cased in the box before the check, so the change stays
                 // visible even when validation fails. Whitespace-only text counts as missing, but
                 // the trim is not written back.
-                if (tb_devrovnev.Text.Trim() == string.Empty)
+                if (tb_rnev.Text.Trim() == string.Empty)
                 {
                     error = error + "Bankszámlaszám megjelenítő név hiányzik!" + Environment.NewLine;
                     // Only the first failing field is kept as the focus target.
-                    if (valid) { uiError = tb_devrovnev; }
+                    if (valid) { uiError = tb_rnev; }
                     valid = false;
                 }
-                if (tb_devnev.Text.Trim() == string.Empty)
+                if (tb_banknev.Text.Trim() == string.Empty)
                 {
                     error += "Bankszámlaszám megnevezése hiányzik!";
-                    if (valid) { uiError = tb_devnev; }
+                    if (valid) { uiError = tb_banknev; }
                     valid = false;
                 }
             }

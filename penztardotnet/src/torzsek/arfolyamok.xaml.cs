@@ -116,13 +116,13 @@ namespace penztardotnet.torzsek
                 popup.bankid = b.bankid;
                 popup.hasznalt = b.hasznalt;
                 // BanktipMuv does not change the display name.
-                popup.tb_devrovnev.Text = b.rnev;
-                popup.tb_devrovnev.IsEnabled = false;
-                popup.tb_devnev.Text = b.banknev;
+                popup.tb_rnev.Text = b.rnev;
+                popup.tb_rnev.IsEnabled = false;
+                popup.tb_banknev.Text = b.banknev;
             }
             popup.Owner = Application.Current.MainWindow;
             if (popup.ShowDialog() != true) return;
-            int id = dbclient.BanktipMuv(new bank { bankid = popup.bankid, rnev = popup.tb_devrovnev.Text.Trim(), banknev = popup.tb_devnev.Text.Trim(), hasznalt = popup.hasznalt }, (short)(b == null ? 0 : 1));
+            int id = dbclient.BanktipMuv(new bank { bankid = popup.bankid, rnev = popup.tb_rnev.Text.Trim(), banknev = popup.tb_banknev.Text.Trim(), hasznalt = popup.hasznalt }, (short)(b == null ? 0 : 1));
             if (id >= 0) Bankok(id);
             else MessageBox.Show("Hiba a bank műveletnél!");
         }
