@@ -45,11 +45,11 @@ namespace penztardotnet.muveletek
                 else
                 {
                     //belépünk a belső ágakba is
-                    foreach (TreeViewItem item2 in item.Items)
+                    foreach (TreeViewItem subitem in item.Items)
                     {
-                        if (item2.Name == itemname)
+                        if (subitem.Name == itemname)
                         {
-                            item2.IsSelected = true;
+                            subitem.IsSelected = true;
                             item.IsExpanded = true;
                         }
                     }
@@ -143,7 +143,7 @@ namespace penztardotnet.muveletek
         /// <summary>
         /// Reselects T003 when it is expanded, so expanding the node also shows its screen.
         /// </summary>
-        void T020_Expanded(object sender, RoutedEventArgs e)
+        void T003_Expanded(object sender, RoutedEventArgs e)
         {
             if (sender == T003) akttreeitem_keres("T003");
         }

@@ -26,9 +26,9 @@ namespace penztardotnet.muveletek
             dbclient = new penztardataprovider();
             aktpenztarfejid = 0;
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(nyomtat_Loaded);
+            this.Loaded += new RoutedEventHandler(sztorno_Loaded);
         }
-        private void nyomtat_Loaded(object sender, RoutedEventArgs e)
+        private void sztorno_Loaded(object sender, RoutedEventArgs e)
         {
             this.comboBoxidoszak.ItemsSource = prgvar.idoszakok;
             this.comboBoxidoszak.DisplayMemberPath = ConstList.idoszakmegjelenites;
@@ -93,16 +93,16 @@ namespace penztardotnet.muveletek
         /// </summary>
         private void dgItemsfej_load()
         {
-            hppenztar restxAktFej = this.comboBoxpenztarak.SelectedItem as hppenztar;
+            hppenztar aktpenztar = this.comboBoxpenztarak.SelectedItem as hppenztar;
             // Either box may be unselected during loading or while its list is empty; skip the
             // load then.
-            if (restxAktFej == null) return;
+            if (aktpenztar == null) return;
             idoszakwidthparams aktido = this.comboBoxidoszak.SelectedItem as idoszakwidthparams;
             if (aktido == null) return;
             // Clearing first makes the grid rebind even when the provider hands back the same list
             // instance.
             this.dgItemsfej.ItemsSource = null;
-            this.dgItemsfej.ItemsSource = dbclient.GetAllPenztarfej(restxAktFej.hppenztarid,aktido.idoszak_azonosito,
+            this.dgItemsfej.ItemsSource = dbclient.GetAllPenztarfej(aktpenztar.hppenztarid,aktido.idoszak_azonosito,
                 this.radioButton1.IsChecked == true ? (short)1 : (short)0);
             if ((this.dgItemsfej.ItemsSource as List<penztarfejdisplay_gridhez>).Count > 0)
             {
@@ -158,11 +158,11 @@ namespace penztardotnet.muveletek
                         return;
                     }
                     
-                     string teszbecsv = string.Empty;
+                     string hibaszoveg = string.Empty;
                     // The desk-specific reversal check runs only when Penztarvagybank_e holds for
                     // this desk; on refusal Sztornozhato fills the message text it shows.
-                    if (strproc.Penztarvagybank_e(akpenztar.szamlaszam, "Pénztár állapotellenőrzés",aktselal.idoszak_azonosito, "") && !this.dbclient.Sztornozhato(aktselal,ref teszbecsv)){
-                        MessageBox.Show(teszbecsv);
+                    if (strproc.Penztarvagybank_e(akpenztar.szamlaszam, "Pénztár állapotellenőrzés",aktselal.idoszak_azonosito, "") && !this.dbclient.Sztornozhato(aktselal,ref hibaszoveg)){
+                        MessageBox.Show(hibaszoveg);
                         return;
                     }
                     
