@@ -31,14 +31,14 @@ namespace penztardotnet.listak
          /// </summary>
          void akttreeitem_keres(string itemname)
          {
-             foreach (TreeViewItem i in this.treeView.Items)
+             foreach (TreeViewItem item in this.treeView.Items)
              {
-                 if (i.Name.ToString() == itemname) { i.IsSelected = true; i.IsExpanded = true; }
+                 if (item.Name == itemname) { item.IsSelected = true; item.IsExpanded = true; }
                  else
                  {
-                     foreach (TreeViewItem i2 in i.Items)
+                     foreach (TreeViewItem subitem in item.Items)
                      {
-                         if (i2.Name.ToString() == itemname) { i2.IsSelected = true;i.IsExpanded = true; }
+                         if (subitem.Name == itemname) { subitem.IsSelected = true;item.IsExpanded = true; }
                      }
                  }
              }

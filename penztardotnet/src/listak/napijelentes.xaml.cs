@@ -126,14 +126,14 @@ namespace penztardotnet.listak
         MessageBox.Show("Végdátum nem lehet üres!");
       else
       {
-        var za = dbclient.GetIdoszak(datetol);
+        var aktido = dbclient.GetIdoszak(datetol);
         // The period is looked up by the start date, and the end date must lie inside it. A period
         // with no end is treated as running until a year from today.
-        if (za.idoszak_kezdete > dateig || dateig > (za.idoszak_vege ?? DateTime.Today.AddYears(1)))
+        if (aktido.idoszak_kezdete > dateig || dateig > (aktido.idoszak_vege ?? DateTime.Today.AddYears(1)))
           MessageBox.Show("A főkönyvi időszak lezárt!");
         else
         {
-          par.idoszak_azonosito = za.idoszak_azonosito;
+          par.idoszak_azonosito = aktido.idoszak_azonosito;
           bool lekerdezesOk = false;
           // The wait cursor is restored when the block exits, even if the query throws.
           using (new StackedCursorOverride(Cursors.Wait))
