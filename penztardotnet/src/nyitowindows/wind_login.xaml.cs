@@ -22,8 +22,7 @@ namespace penztardotnet.nyitowindows
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             xml_parameterek xmlkezeles = new xml_parameterek();
-            string seged = xmlkezeles.Munkaallomas_Paramread(ConstList.Programkod, ConstList.paraname);
-            textBoxnev.Text = seged;
+            textBoxnev.Text = xmlkezeles.Munkaallomas_Paramread(ConstList.Programkod, ConstList.paraname);
             textBoxpass.Focus();
            
 
@@ -38,8 +37,7 @@ namespace penztardotnet.nyitowindows
         {
             Mouse.OverrideCursor = Cursors.Wait;
             penztardataprovider dbclient = new penztardataprovider();
-            bool result = dbclient.UserAdatKiolvasUj(textBoxnev.Text, textBoxpass.Password);
-            if (result)
+            if (dbclient.UserAdatKiolvasUj(textBoxnev.Text, textBoxpass.Password))
             {
                 // A successful lookup alone does not admit the user: a zero kruserid is refused
                 // with the message about users not permitted to sign in.

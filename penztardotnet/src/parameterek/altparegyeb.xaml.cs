@@ -86,8 +86,7 @@ namespace penztardotnet.parameterek
             ertekad();
             // The bank combo can be changed only when the period has this program code. Its value
             // is still loaded and saved either way.
-            bool e500asprgkod = dbclient.Van500asprogramkod(idoszak_azonosito);
-            kt_fifo_bank.IsEnabled = e500asprgkod;
+            kt_fifo_bank.IsEnabled = dbclient.Van500asprogramkod(idoszak_azonosito);
         }
 
         /// <summary>

@@ -270,9 +270,9 @@ namespace penztardotnet.torzsek
             // combo box indexes, so the order of items in the XAML matters.
             par.listakod = 103;
             par.output = Convert.ToInt16(this.cbListatip.SelectedIndex);
-            par.pdfoldaltip = Convert.ToInt32(this.cbOldaltip.SelectedIndex);
-            par.pdffont = Convert.ToInt32(this.betutipcombo.SelectedIndex);
-            par.pdffont = Convert.ToInt32(this.betutipcombo.SelectedIndex);
+            par.pdfoldaltip = this.cbOldaltip.SelectedIndex;
+            par.pdffont = this.betutipcombo.SelectedIndex;
+            par.pdffont = this.betutipcombo.SelectedIndex;
             par.tipus = Tipus;
         }
         private void btnLista_Click(object sender, RoutedEventArgs e)
