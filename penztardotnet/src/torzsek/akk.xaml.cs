@@ -38,11 +38,11 @@ namespace penztardotnet.torzsek
         }
 
         private void btn_uj_Click(object sender, RoutedEventArgs e) =>
-            Szerkeszt(new akkpb { idoszak_azonosito = prgvar.Aktidoszak_id, tipus = Tipus, akkpbkjell = "K" }, 0);
+            Szerkeszt(new akkpb { idoszak_azonosito = prgvar.Aktidoszak_id, tipus = Tipus, akkpbkjell = "K" }, (short)MuvFajta.New);
 
         private void btn_modi_Click(object sender, RoutedEventArgs e)
         {
-            if (dgItems.SelectedItem is akkpb a) Szerkeszt(a, 1);
+            if (dgItems.SelectedItem is akkpb a) Szerkeszt(a, (short)MuvFajta.Modi);
         }
 
         /// <summary>
@@ -51,8 +51,8 @@ namespace penztardotnet.torzsek
         /// </summary>
         void Szerkeszt(akkpb adat, short newormodi)
         {
-            var dl = new torzspopup(newormodi == 0 ? "Új kontírozási szabály" : "Kontírozási szabály módosítása");
-            dl.Szoveg("Kód", adat, "akkpbid", true).IsEnabled = newormodi == 0;
+            var dl = new torzspopup(newormodi == (short)MuvFajta.New ? "Új kontírozási szabály" : "Kontírozási szabály módosítása");
+            dl.Szoveg("Kód", adat, "akkpbid", true).IsEnabled = newormodi == (short)MuvFajta.New;
             dl.Szoveg("Megnevezés", adat, "akkpbmegnevezes");
             var kjell = dl.Mezo("Jelleg (K bevét, T kiadás)", new ComboBox { ItemsSource = new[] { "K", "T" }, SelectedItem = adat.akkpbkjell });
             dl.Szoveg("Ellenszámla", adat, "akkpbell");
@@ -62,7 +62,7 @@ namespace penztardotnet.torzsek
             dl.Szoveg("Megjegyzés", adat, "akkpbmegj");
             if (!dl.Megnyit()) return;
             adat.akkpbkjell = kjell.SelectedItem as string;
-            if (newormodi == 0 && dbclient.EgyAkkadatKiolvas(null, adat.idoszak_azonosito, Tipus, adat.akkpbid) != null)
+            if (newormodi == (short)MuvFajta.New && dbclient.EgyAkkadatKiolvas(null, adat.idoszak_azonosito, Tipus, adat.akkpbid) != null)
             {
                 MessageBox.Show("Ez a kód már létezik!");
                 return;
@@ -73,7 +73,7 @@ namespace penztardotnet.torzsek
         private void btn_del_Click(object sender, RoutedEventArgs e)
         {
             if (dgItems.SelectedItem is akkpb a && MessageBox.Show("Biztosan törli?", "Törlés", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                Kesz(dbclient.AkkpbMuv(a, 2), null);
+                Kesz(dbclient.AkkpbMuv(a, (short)MuvFajta.Torol), null);
         }
 
         void Kesz(bool ok, string akkpbid)

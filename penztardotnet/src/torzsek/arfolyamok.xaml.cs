@@ -88,7 +88,7 @@ namespace penztardotnet.torzsek
             devizatip uj = new devizatip { devrovnev = popup.tb_devrovnev.Text.Trim(), devnev = popup.tb_devnev.Text.Trim(), hasznalt = popup.hasznalt };
             if (dt == null && (cb_devtip.ItemsSource as List<devizatip>).Exists(x => x.devrovnev == uj.devrovnev))
                 MessageBox.Show("Ez a deviza már létezik!");
-            else if (dbclient.DevizatipMuv(uj, (short)(dt == null ? 0 : 1)))
+            else if (dbclient.DevizatipMuv(uj, (short)(dt == null ? MuvFajta.New : MuvFajta.Modi)))
                 Devizak(uj.devrovnev);
             else
                 MessageBox.Show("Hiba a deviza műveletnél!");
@@ -100,7 +100,7 @@ namespace penztardotnet.torzsek
             // Saving a posting flags its currency as used (Hasznalttatesz).
             if (Deviza.hasznalt == 1) MessageBox.Show("A deviza használatban van, nem törölhető!");
             else if (MessageBox.Show("Biztosan törli? Az árfolyamai is törlődnek.", "Törlés", MessageBoxButton.OKCancel) != MessageBoxResult.OK) return;
-            else if (dbclient.DevizatipMuv(Deviza, 2)) Devizak(null);
+            else if (dbclient.DevizatipMuv(Deviza, (short)MuvFajta.Torol)) Devizak(null);
             else MessageBox.Show("Hiba a deviza műveletnél!");
         }
 
@@ -122,7 +122,7 @@ namespace penztardotnet.torzsek
             }
             popup.Owner = Application.Current.MainWindow;
             if (popup.ShowDialog() != true) return;
-            int id = dbclient.BanktipMuv(new bank { bankid = popup.bankid, rnev = popup.tb_rnev.Text.Trim(), banknev = popup.tb_banknev.Text.Trim(), hasznalt = popup.hasznalt }, (short)(b == null ? 0 : 1));
+            int id = dbclient.BanktipMuv(new bank { bankid = popup.bankid, rnev = popup.tb_rnev.Text.Trim(), banknev = popup.tb_banknev.Text.Trim(), hasznalt = popup.hasznalt }, (short)(b == null ? MuvFajta.New : MuvFajta.Modi));
             if (id >= 0) Bankok(id);
             else MessageBox.Show("Hiba a bank műveletnél!");
         }
@@ -133,7 +133,7 @@ namespace penztardotnet.torzsek
             // Saving a posting flags its bank as used (Hasznalttatesz).
             if (Bank.hasznalt == 1) MessageBox.Show("A bank használatban van, nem törölhető!");
             else if (MessageBox.Show("Biztosan törli? Az árfolyamai is törlődnek.", "Törlés", MessageBoxButton.OKCancel) != MessageBoxResult.OK) return;
-            else if (dbclient.BanktipMuv(Bank, 2) == 0) Bankok(0);
+            else if (dbclient.BanktipMuv(Bank, (short)MuvFajta.Torol) == 0) Bankok(0);
             else MessageBox.Show("Hiba a bank műveletnél!");
         }
 

@@ -97,7 +97,7 @@ namespace penztardotnet.torzsek
 
             cimletpopup popup = new cimletpopup();
             popup.txtTitle.Text = "Új címlet " + aktd.devrovnev;
-            newoermodi = 0;
+            newoermodi = (short)MuvFajta.New;
             popup.devrovnev = aktd.devrovnev;
             popup.Owner = Application.Current.MainWindow;
             popup.ShowDialog();
@@ -113,7 +113,7 @@ namespace penztardotnet.torzsek
             popup.txtTitle.Text = "Címlet módosítás " + aktd.devrovnev;
             // 1 marks a modify, 0 an insert and 2 a delete. CimletMuv receives this code after the
             // dialog closes.
-            newoermodi = 1;
+            newoermodi = (short)MuvFajta.Modi;
             popup.devrovnev = aktd.devrovnev;
             popup.cnev.Text = dsp.cnev;
             popup.certek.Value = Convert.ToDouble(dsp.certek);
@@ -165,7 +165,7 @@ namespace penztardotnet.torzsek
 
             if (MessageBox.Show("Biztosan törli?", "Törlés", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
-                newoermodi = 2;
+                newoermodi = (short)MuvFajta.Torol;
                 certek = 0;
                 dbclient_cimletMuvCompleted(dbclient.CimletMuv(rekord, newoermodi));
             }

@@ -192,7 +192,7 @@ namespace penztardotnet.torzsek
         {
             ProjektPopup popup = new ProjektPopup();
             popup.txtTitle.Text = "Új felbonttipus: " + (Tipus == 0 ? "Projektek" : Tipus == 1 ? "Munkaszámok" : "Pénztarak") + "";
-            newoermodi = 0;
+            newoermodi = (short)MuvFajta.New;
             popup.felbonttipid = 0;
             popup.cbaktip.IsChecked = true;
             popup.Owner = Application.Current.MainWindow;
@@ -204,7 +204,7 @@ namespace penztardotnet.torzsek
             felbonttipkhp dsp = dgItems.SelectedItem as felbonttipkhp; if (dsp == null) return;
             ProjektPopup popup = new ProjektPopup();
             popup.txtTitle.Text = (Tipus == 0 ? "Projektek" : Tipus == 1 ? "Munkaszámok" : "Pénztarak") + " módosítása";
-            newoermodi = 1;
+            newoermodi = (short)MuvFajta.Modi;
             popup.felbonttipid = dsp.felbonttipid;
             popup.tb_nev.Text = dsp.fbontnev;
             popup.tb_megj.Text = dsp.fbontleiras;
@@ -235,12 +235,12 @@ namespace penztardotnet.torzsek
         {
             if (Result >= 0)
             {
-                if (newoermodi == 2 && Result == 0)
+                if (newoermodi == (short)MuvFajta.Torol && Result == 0)
                 {
                     MessageBox.Show("Ez a namű 1 vagy több tételen szerepel, ezért nem S itörölhető!");
                     return;
                 }
-                felbonttipkhpid = newoermodi == 2 ? 0 : Result;
+                felbonttipkhpid = newoermodi == (short)MuvFajta.Torol ? 0 : Result;
                 this.felbonttipwind_Loaded(null, null);
 
             }
@@ -259,7 +259,7 @@ namespace penztardotnet.torzsek
 
             if (MessageBox.Show("Biztosan törli?", "Törlés", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
-                newoermodi = 2;
+                newoermodi = (short)MuvFajta.Torol;
                 dbclient_projektekMuvCompleted(dbclient.FelbontastipkMuv(dsp, newoermodi));
             }
         }

@@ -36,11 +36,11 @@ namespace penztardotnet.torzsek
             btn_modi.IsEnabled = btn_del.IsEnabled = dgItems.SelectedItem != null;
         }
 
-        private void btn_uj_Click(object sender, RoutedEventArgs e) => Szerkeszt(new szamlatukor { idoszak_azonosito = prgvar.Aktidoszak_id }, 0);
+        private void btn_uj_Click(object sender, RoutedEventArgs e) => Szerkeszt(new szamlatukor { idoszak_azonosito = prgvar.Aktidoszak_id }, (short)MuvFajta.New);
 
         private void btn_modi_Click(object sender, RoutedEventArgs e)
         {
-            if (dgItems.SelectedItem is fokonyvitorzsdisplay dsp) Szerkeszt(dsp, 1);
+            if (dgItems.SelectedItem is fokonyvitorzsdisplay dsp) Szerkeszt(dsp, (short)MuvFajta.Modi);
         }
 
         /// <summary>
@@ -49,15 +49,15 @@ namespace penztardotnet.torzsek
         /// </summary>
         void Szerkeszt(szamlatukor adat, short newormodi)
         {
-            var dl = new torzspopup(newormodi == 0 ? "Új főkönyvi számla" : "Főkönyvi számla módosítása");
-            dl.Szoveg("Számlaszám", adat, "f01", true).IsEnabled = newormodi == 0;
+            var dl = new torzspopup(newormodi == (short)MuvFajta.New ? "Új főkönyvi számla" : "Főkönyvi számla módosítása");
+            dl.Szoveg("Számlaszám", adat, "f01", true).IsEnabled = newormodi == (short)MuvFajta.New;
             dl.Szoveg("Megnevezés", adat, "f02", true);
             dl.Szoveg("Idegen megnevezés", adat, "idegen");
             dl.Szoveg("Jelleg", adat, "f00");
             var zart = dl.Jelolo("Zárt egyenleg", adat.egyenleg == 1);
             if (!dl.Megnyit()) return;
             adat.egyenleg = (short)(zart.IsChecked == true ? 1 : 0);
-            if (newormodi == 0 && dbclient.EgySzamlatukoradatKiolvas(null, adat.idoszak_azonosito, adat.f01) != null)
+            if (newormodi == (short)MuvFajta.New && dbclient.EgySzamlatukoradatKiolvas(null, adat.idoszak_azonosito, adat.f01) != null)
             {
                 MessageBox.Show("Ez a számlaszám már létezik!");
                 return;
@@ -73,7 +73,7 @@ namespace penztardotnet.torzsek
             if (dsp.hasznalt == 1 || !dbclient.SzamlatukorTorolheto(dsp))
                 MessageBox.Show("A számla használatban van, nem törölhető!");
             else if (MessageBox.Show("Biztosan törli?", "Törlés", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                Kesz(dbclient.SzamlatukorMuv(dsp, 2), null);
+                Kesz(dbclient.SzamlatukorMuv(dsp, (short)MuvFajta.Torol), null);
         }
 
         void Kesz(bool ok, string f01)

@@ -84,7 +84,7 @@ namespace penztardotnet.torzsek
             p.megjelenik = (short)(megjelenik.IsChecked == true ? 1 : 0);
             int pcsid = (csoport.SelectedItem as pcsoptip).pcstipid;
             adat.pcstipid = pid == 0 ? pcsid : 0;
-            int id = dbclient.PartnerMuv(null, adat, (short)(pid == 0 ? 0 : 1));
+            int id = dbclient.PartnerMuv(null, adat, (short)(pid == 0 ? MuvFajta.New : MuvFajta.Modi));
             if (id > 0 && (pid == 0 || pcsid == 0 || dbclient.PartnerCsoportModi(id, pcsid, 1, 1)))
             {
                 partnerid = id;
@@ -98,7 +98,7 @@ namespace penztardotnet.torzsek
         {
             if (!(dgItems.SelectedItem is PartnerDisplay dsp)) return;
             if (MessageBox.Show("Biztosan törli?", "Törlés", MessageBoxButton.OKCancel) != MessageBoxResult.OK) return;
-            int res = dbclient.PartnerMuv(null, new PartnerModiAdat { p = new partner { partnerid = dsp.partnerid } }, 2);
+            int res = dbclient.PartnerMuv(null, new PartnerModiAdat { p = new partner { partnerid = dsp.partnerid } }, (short)MuvFajta.Torol);
             if (res == 1) Betolt();
             else MessageBox.Show(res == 0 ? "A partner használatban van, nem törölhető!" : "Hiba a partner műveletnél!");
         }

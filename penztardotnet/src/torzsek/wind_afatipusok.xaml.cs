@@ -47,16 +47,16 @@ namespace penztardotnet.torzsek
             btn_modi.IsEnabled = btn_del.IsEnabled = dgAfa.SelectedItem != null;
         }
 
-        private void btn_tuj_Click(object sender, RoutedEventArgs e) => TipusSzerkeszt(new afatipusok(), 0);
+        private void btn_tuj_Click(object sender, RoutedEventArgs e) => TipusSzerkeszt(new afatipusok(), (short)MuvFajta.New);
 
         private void btn_tmodi_Click(object sender, RoutedEventArgs e)
         {
-            if (dgTipus.SelectedItem is afatipusok t) TipusSzerkeszt(t, 1);
+            if (dgTipus.SelectedItem is afatipusok t) TipusSzerkeszt(t, (short)MuvFajta.Modi);
         }
 
         void TipusSzerkeszt(afatipusok adat, short newormodi)
         {
-            var dl = new torzspopup(newormodi == 0 ? "Új ÁFA típus" : "ÁFA típus módosítása");
+            var dl = new torzspopup(newormodi == (short)MuvFajta.New ? "Új ÁFA típus" : "ÁFA típus módosítása");
             dl.Szoveg("Megnevezés", adat, "afatipus_nev", true);
             if (dl.Megnyit()) TipusKesz(dbclient.AfatipusokMuv(adat, newormodi));
         }
@@ -67,7 +67,7 @@ namespace penztardotnet.torzsek
             if (t.hasznalt == 1 || dgAfa.Items.Count > 0)
                 MessageBox.Show("Az ÁFA típusnak kulcsa van vagy használatban van, nem törölhető!");
             else if (MessageBox.Show("Biztosan törli?", "Törlés", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                TipusKesz(dbclient.AfatipusokMuv(t, 2));
+                TipusKesz(dbclient.AfatipusokMuv(t, (short)MuvFajta.Torol));
         }
 
         void TipusKesz(int id)
@@ -83,17 +83,17 @@ namespace penztardotnet.torzsek
 
         private void btn_uj_Click(object sender, RoutedEventArgs e)
         {
-            if (dgTipus.SelectedItem is afatipusok t) AfaSzerkeszt(new afatip { afatipusid = t.afatipusid, ervkezd = DateTime.Today }, 0);
+            if (dgTipus.SelectedItem is afatipusok t) AfaSzerkeszt(new afatip { afatipusid = t.afatipusid, ervkezd = DateTime.Today }, (short)MuvFajta.New);
         }
 
         private void btn_modi_Click(object sender, RoutedEventArgs e)
         {
-            if (dgAfa.SelectedItem is afatip a) AfaSzerkeszt(a, 1);
+            if (dgAfa.SelectedItem is afatip a) AfaSzerkeszt(a, (short)MuvFajta.Modi);
         }
 
         void AfaSzerkeszt(afatip adat, short newormodi)
         {
-            var dl = new torzspopup(newormodi == 0 ? "Új ÁFA kulcs" : "ÁFA kulcs módosítása");
+            var dl = new torzspopup(newormodi == (short)MuvFajta.New ? "Új ÁFA kulcs" : "ÁFA kulcs módosítása");
             var afa = dl.Mezo("Kulcs %", new TextBox.NumericTextBox { Value = Convert.ToDouble(adat.afa) });
             dl.Szoveg("Név a bizonylaton", adat, "afabiznev", true);
             dl.Szoveg("Név a tételen", adat, "afatetnev");
@@ -111,7 +111,7 @@ namespace penztardotnet.torzsek
             if (a.hasznalt == 1)
                 MessageBox.Show("Az ÁFA kulcs könyvelési tételen szerepel, nem törölhető!");
             else if (MessageBox.Show("Biztosan törli?", "Törlés", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                AfaKesz(dbclient.AfaMuv(a, 2));
+                AfaKesz(dbclient.AfaMuv(a, (short)MuvFajta.Torol));
         }
 
         void AfaKesz(int id)
