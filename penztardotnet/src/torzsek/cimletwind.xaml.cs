@@ -49,7 +49,7 @@ namespace penztardotnet.torzsek
             btn_del.IsEnabled = dsp != null;
 
         }
-        private void cb_order_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        private void cb_devtip_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             devizatip aktd = cb_devtip.SelectedItem as devizatip;
             if (aktd == null) return;
@@ -151,7 +151,7 @@ namespace penztardotnet.torzsek
         {
             if (Result)
             {
-                this.cb_order_SelectionChanged(null, null);
+                this.cb_devtip_SelectionChanged(null, null);
             }
             else
             {

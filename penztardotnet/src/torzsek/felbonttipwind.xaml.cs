@@ -148,7 +148,7 @@ namespace penztardotnet.torzsek
         /// step 5 rows, arrows step one, and the result is clamped to the list bounds. Any other
         /// key reapplies the current index.
         /// </summary>
-        private void tb_name_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void tb_src_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             // Without a selection SelectedIndex would be -1, so the handler stops early.
             felbonttipkhp dsp = dgItems.SelectedItem as felbonttipkhp; if (dsp == null) return;
