@@ -152,11 +152,11 @@ namespace penztardotnet.muveletek
             {
                 // The range is passed as the raw text of the two boxes and is filtered by period
                 // only, not by cash desk or the flag.
-                System.Collections.Generic.List<penztarfejdisplay> penztarfejdisplay =
+                System.Collections.Generic.List<penztarfejdisplay> bizonylatok =
                   dbclient.GetAllPenztarBizonylatNyomtatashoz(bizonylat_szamatol.Text, bizonylat_szamaig.Text, aktidoszakwidth.idoszak_azonosito);
 
                 string path = string.Empty;
-                if (hpb.Allnyomtat(penztarfejdisplay, ref path))
+                if (hpb.Allnyomtat(bizonylatok, ref path))
                 {
                     // The wait cursor is cleared before the PDF viewer opens; the using block
                     // would only restore it afterwards.
