@@ -137,7 +137,7 @@ namespace penztardotnet.torzsek
             double nyit =dbclient.NyitoPenztarErtek(prgvar.Aktidoszak.idoszak_azonosito, akt.hppenztarid);
             hpnyitopopup d = new hpnyitopopup();
             d.inev.Text = res.hppenztar+ akt.penztarnev + res.azevidoszak+prgvar.Aktidoszak.idoszak_nev;
-            d.certek.Value = nyit;
+            d.nyitoertek.Value = nyit;
             d.Owner = Application.Current.MainWindow;
             d.ShowDialog();
             hppenztarid = akt.hppenztarid;
@@ -145,7 +145,7 @@ namespace penztardotnet.torzsek
             {
                 // Saved only on confirmation. The grid is not reloaded because it shows no
                 // balance.
-                if (!dbclient.NyitoPenztarModi(prgvar.Aktidoszak.idoszak_azonosito, akt.hppenztarid, d.certek.Value))
+                if (!dbclient.NyitoPenztarModi(prgvar.Aktidoszak.idoszak_azonosito, akt.hppenztarid, d.nyitoertek.Value))
                     MessageBox.Show(res.adatbaziskapcsolatihiba);
             }
 
