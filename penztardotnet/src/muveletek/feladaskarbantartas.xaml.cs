@@ -130,7 +130,7 @@ namespace penztardotnet.muveletek
                 }
             }
         }
-        private void btview_Click(object sender, RoutedEventArgs e)
+        private void btvissza_Click(object sender, RoutedEventArgs e)
         {
             penztarfejdisplay_gridhez feladottelem = dgItemsfej.SelectedItem as penztarfejdisplay_gridhez;
             if (feladottelem != null)
@@ -155,7 +155,7 @@ namespace penztardotnet.muveletek
                 }
             }
         }
-        private void btmview_Click(object sender, RoutedEventArgs e)
+        private void btdatumvissza_Click(object sender, RoutedEventArgs e)
         {
             penztarfejdisplay_gridhez feladottelem = dgItemsfej.SelectedItem as penztarfejdisplay_gridhez;
             if (feladottelem != null)

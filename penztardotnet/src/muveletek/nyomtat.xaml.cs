@@ -138,7 +138,7 @@ namespace penztardotnet.muveletek
         }
 
 
-        private void btview_Click(object sender, System.Windows.RoutedEventArgs e)
+        private void btnyomtat_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             penztarfejdisplay_gridhez aktrow = dgItemsfej.SelectedItem as penztarfejdisplay_gridhez;
             // Remembers the selected voucher so the reload after printing can reselect it.

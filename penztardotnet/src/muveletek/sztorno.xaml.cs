@@ -138,7 +138,7 @@ namespace penztardotnet.muveletek
         /// receipt refers to it, and the desk allows reversal; any failure shows a message and
         /// stops.
         /// </summary>
-        private void btview_Click(object sender, RoutedEventArgs e)
+        private void btsztorno_Click(object sender, RoutedEventArgs e)
         {
             penztarfejdisplay_gridhez aktselal = this.dgItemsfej.SelectedItem as penztarfejdisplay_gridhez;
             hppenztar akpenztar = this.comboBoxpenztarak.SelectedItem as hppenztar;
