@@ -24,9 +24,9 @@ namespace penztardotnet.torzsek
             newoermodi = 0;
             // Required to initialize variables
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(fokonyvitorzs_Loaded);
+            this.Loaded += new RoutedEventHandler(cimletwind_Loaded);
         }
-        void fokonyvitorzs_Loaded(object sender, RoutedEventArgs e)
+        void cimletwind_Loaded(object sender, RoutedEventArgs e)
         {
             List<devizatip> dtL = dbclient.GetAllDevizatip();
             devizatip dt = new devizatip();
@@ -49,7 +49,7 @@ namespace penztardotnet.torzsek
             btn_del.IsEnabled = dsp != null;
 
         }
-        private void cb_order_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        private void cb_devtip_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             devizatip aktd = cb_devtip.SelectedItem as devizatip;
             if (aktd == null) return;
@@ -97,11 +97,11 @@ namespace penztardotnet.torzsek
 
             cimletpopup popup = new cimletpopup();
             popup.txtTitle.Text = "Új címlet " + aktd.devrovnev;
-            newoermodi = 0;
+            newoermodi = (short)MuvFajta.New;
             popup.devrovnev = aktd.devrovnev;
             popup.Owner = Application.Current.MainWindow;
             popup.ShowDialog();
-            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnFizmodDialogClosed(popup);
+            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnCimletDialogClosed(popup);
         }
         private void btn_modi_Click(object sender, RoutedEventArgs e)
         {
@@ -113,7 +113,7 @@ namespace penztardotnet.torzsek
             popup.txtTitle.Text = "Címlet módosítás " + aktd.devrovnev;
             // 1 marks a modify, 0 an insert and 2 a delete. CimletMuv receives this code after the
             // dialog closes.
-            newoermodi = 1;
+            newoermodi = (short)MuvFajta.Modi;
             popup.devrovnev = aktd.devrovnev;
             popup.cnev.Text = dsp.cnev;
             popup.certek.Value = Convert.ToDouble(dsp.certek);
@@ -124,14 +124,14 @@ namespace penztardotnet.torzsek
             // here. Changing it would make the update miss its row.
             popup.certek.IsEnabled = false;
             popup.ShowDialog();
-            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnFizmodDialogClosed(popup);
+            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnCimletDialogClosed(popup);
 
         }
         /// <summary>
         /// Builds a new record from the dialog fields and sends it to the database using the mode
         /// stored in newoermodi, so only the dialog's result reaches the database.
         /// </summary>
-        private void OnFizmodDialogClosed(Object sender)
+        private void OnCimletDialogClosed(Object sender)
         {
             cimletpopup senderwind = sender as cimletpopup;
 
@@ -151,7 +151,7 @@ namespace penztardotnet.torzsek
         {
             if (Result)
             {
-                this.cb_order_SelectionChanged(null, null);
+                this.cb_devtip_SelectionChanged(null, null);
             }
             else
             {
@@ -165,7 +165,7 @@ namespace penztardotnet.torzsek
 
             if (MessageBox.Show("Biztosan törli?", "Törlés", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
-                newoermodi = 2;
+                newoermodi = (short)MuvFajta.Torol;
                 certek = 0;
                 dbclient_cimletMuvCompleted(dbclient.CimletMuv(rekord, newoermodi));
             }

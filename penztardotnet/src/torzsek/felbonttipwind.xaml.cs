@@ -44,9 +44,9 @@ namespace penztardotnet.torzsek
             newoermodi = 0;
             // Required to initialize variables
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(fokonyvitorzs_Loaded);
+            this.Loaded += new RoutedEventHandler(felbonttipwind_Loaded);
         }
-        void fokonyvitorzs_Loaded(object sender, RoutedEventArgs e)
+        void felbonttipwind_Loaded(object sender, RoutedEventArgs e)
         {
             this.dgItems.ItemsSource = null;
             // Reloads the full list for this Tipus with no filter. Called with null arguments
@@ -148,7 +148,7 @@ namespace penztardotnet.torzsek
         /// step 5 rows, arrows step one, and the result is clamped to the list bounds. Any other
         /// key reapplies the current index.
         /// </summary>
-        private void tb_name_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void tb_src_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             // Without a selection SelectedIndex would be -1, so the handler stops early.
             felbonttipkhp dsp = dgItems.SelectedItem as felbonttipkhp; if (dsp == null) return;
@@ -192,19 +192,19 @@ namespace penztardotnet.torzsek
         {
             ProjektPopup popup = new ProjektPopup();
             popup.txtTitle.Text = "Új felbonttipus: " + (Tipus == 0 ? "Projektek" : Tipus == 1 ? "Munkaszámok" : "Pénztarak") + "";
-            newoermodi = 0;
+            newoermodi = (short)MuvFajta.New;
             popup.felbonttipid = 0;
             popup.cbaktip.IsChecked = true;
             popup.Owner = Application.Current.MainWindow;
             popup.ShowDialog();
-            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnFizmodDialogClosed(popup);
+            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnProjektDialogClosed(popup);
         }
         private void btn_modi_Click(object sender, RoutedEventArgs e)
         {
             felbonttipkhp dsp = dgItems.SelectedItem as felbonttipkhp; if (dsp == null) return;
             ProjektPopup popup = new ProjektPopup();
             popup.txtTitle.Text = (Tipus == 0 ? "Projektek" : Tipus == 1 ? "Munkaszámok" : "Pénztarak") + " módosítása";
-            newoermodi = 1;
+            newoermodi = (short)MuvFajta.Modi;
             popup.felbonttipid = dsp.felbonttipid;
             popup.tb_nev.Text = dsp.fbontnev;
             popup.tb_megj.Text = dsp.fbontleiras;
@@ -212,9 +212,9 @@ namespace penztardotnet.torzsek
             popup.cbaktip.IsChecked = Convert.ToInt32(dsp.felbaktiv) == 1;
             popup.Owner = Application.Current.MainWindow;
             popup.ShowDialog();
-            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnFizmodDialogClosed(popup);
+            if (popup.DialogResult.HasValue && popup.DialogResult.Value) OnProjektDialogClosed(popup);
         }
-        private void OnFizmodDialogClosed(Object sender)
+        private void OnProjektDialogClosed(Object sender)
         {
             ProjektPopup senderwind = sender as ProjektPopup;
             felbonttipkhp dsp = new felbonttipkhp();
@@ -235,13 +235,13 @@ namespace penztardotnet.torzsek
         {
             if (Result >= 0)
             {
-                if (newoermodi == 2 && Result == 0)
+                if (newoermodi == (short)MuvFajta.Torol && Result == 0)
                 {
                     MessageBox.Show("Ez a namű 1 vagy több tételen szerepel, ezért nem S itörölhető!");
                     return;
                 }
-                felbonttipkhpid = newoermodi == 2 ? 0 : Result;
-                this.fokonyvitorzs_Loaded(null, null);
+                felbonttipkhpid = newoermodi == (short)MuvFajta.Torol ? 0 : Result;
+                this.felbonttipwind_Loaded(null, null);
 
             }
             else
@@ -259,7 +259,7 @@ namespace penztardotnet.torzsek
 
             if (MessageBox.Show("Biztosan törli?", "Törlés", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
-                newoermodi = 2;
+                newoermodi = (short)MuvFajta.Torol;
                 dbclient_projektekMuvCompleted(dbclient.FelbontastipkMuv(dsp, newoermodi));
             }
         }
@@ -270,9 +270,9 @@ namespace penztardotnet.torzsek
             // combo box indexes, so the order of items in the XAML matters.
             par.listakod = 103;
             par.output = Convert.ToInt16(this.cbListatip.SelectedIndex);
-            par.pdfoldaltip = Convert.ToInt32(this.cbOldaltip.SelectedIndex);
-            par.pdffont = Convert.ToInt32(this.betutipcombo.SelectedIndex);
-            par.pdffont = Convert.ToInt32(this.betutipcombo.SelectedIndex);
+            par.pdfoldaltip = this.cbOldaltip.SelectedIndex;
+            par.pdffont = this.betutipcombo.SelectedIndex;
+            par.pdffont = this.betutipcombo.SelectedIndex;
             par.tipus = Tipus;
         }
         private void btnLista_Click(object sender, RoutedEventArgs e)
@@ -281,9 +281,9 @@ namespace penztardotnet.torzsek
             // Controls stay disabled until the completion handler runs, and it turns them back on
             // whatever the result.
             strproc.Controlsenable(false, LayoutRoot);
-            dbclient_AFAlistaCompleted(dbclient.felbonttipkhplista(ref par));
+            dbclient_felbonttiplistaCompleted(dbclient.felbonttipkhplista(ref par));
         }
-        private void dbclient_AFAlistaCompleted(Boolean Result)
+        private void dbclient_felbonttiplistaCompleted(Boolean Result)
         {
             Mouse.OverrideCursor = null;
             strproc.Controlsenable(true, LayoutRoot);
