@@ -266,8 +266,7 @@ namespace penztardotnet
             }
             else
             {
-                double oss = PDFB.TablazatSorMaxHeight(1);
-                PDFB.Soremeles(oss);
+                PDFB.Soremeles(PDFB.TablazatSorMaxHeight(1));
             }
 
 
@@ -485,7 +484,7 @@ namespace penztardotnet
                     {
                         PDFB.r[6].adat[4] = string.Format(prgvar.numformat, r.brutto_osszesen);
                         PDFB.r[6].adat[5] = ba.devrovnev;
-                        osszeg += (decimal)r.brutto_osszesen;
+                        osszeg += r.brutto_osszesen;
                     }
                 }
                 else
@@ -508,7 +507,7 @@ namespace penztardotnet
                     {
                         PDFB.r[6].adat[5] = string.Format(prgvar.numformat, r.brutto_osszesen);
                         PDFB.r[6].adat[6] = ba.devrovnev;
-                        osszeg += (decimal)r.brutto_osszesen;
+                        osszeg += r.brutto_osszesen;
                     }
                 }
                 // Page breaks happen only while printing, so the measured tetmag is the height of
