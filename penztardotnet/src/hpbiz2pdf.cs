@@ -110,7 +110,7 @@ namespace penztardotnet
             // position. Their sum is the height of one full copy.
             double magassag = fejmag + tetmag + labmag;
             osszmag = magassag;
-            bool biznewpage2 = false;
+            bool tulmeretes = false;
             kezdoldal = PDFB.AktualisOldalszam;
             vegoldal = kezdoldal;
             osszoldal = 1;
@@ -118,7 +118,7 @@ namespace penztardotnet
             // one page. In that case every copy gets its own page sequence, and Tetprint breaks
             // its item table across pages.
             if (magassag > PDFB.PDF.PageHeight() - PDFB.Felsomargo - PDFB.Alsomargo)
-                biznewpage2 = true;
+                tulmeretes = true;
 
             // Page counters are reset whenever a copy starts on a fresh page. Tetprint increments
             // vegoldal and osszoldal on each break, so they must start from this copy's first
@@ -129,7 +129,7 @@ namespace penztardotnet
                 // they get one only when peldnewpage is set, and can share a page when it is not.
                 if (peldany!=1)
                 {
-                    if (biznewpage2)
+                    if (tulmeretes)
                     {
                         PDFB.Ujoldal();
                         PDFB.Position = POSSAVE;
@@ -146,7 +146,7 @@ namespace penztardotnet
                         }
                     }
                 }
-                else if (ba.bszam != 0 && biznewpage2)
+                else if (ba.bszam != 0 && tulmeretes)
                 {
                     PDFB.Ujoldal();
                     PDFB.Position = POSSAVE;
@@ -158,7 +158,7 @@ namespace penztardotnet
                 // If the whole copy no longer fits below the current position, it moves to a new
                 // page rather than splitting. This applies only to vouchers that fit on a single
                 // page; oversize ones are split by Tetprint instead.
-                if (PDFB.Position - osszmag < 0 && biznewpage2==false) {
+                if (PDFB.Position - osszmag < 0 && tulmeretes==false) {
                     PDFB.Ujoldal();
                     PDFB.Position = POSSAVE;
                 }
@@ -166,7 +166,7 @@ namespace penztardotnet
                 Tetprint(ba, peldany, true);
                 Labprint(ba, peldany, true);
                 // Only multi-page copies are finalized over their page range kezdoldal..vegoldal.
-                if (biznewpage2)
+                if (tulmeretes)
                     PDFB.HPBizVeglegesit(kezdoldal, vegoldal, 1, "", "hp");
 
             }
