@@ -55,29 +55,29 @@ namespace penztardotnet
 		{
 			if (xml)
 			{
-				XmlNode newChild = doc.CreateXmlDeclaration("1.0", "utf-8", null);
-				doc.AppendChild(newChild);
+				XmlNode deklaracio = doc.CreateXmlDeclaration("1.0", "utf-8", null);
+				doc.AppendChild(deklaracio);
 				konyveles = doc.CreateElement("konyveles");
-				XmlNode xmlNode = doc.CreateElement("szoftverAzonosito");
-				xmlNode.InnerText = prgvar.programnev;
-				konyveles.AppendChild(xmlNode);
-				XmlNode xmlNode2 = doc.CreateElement("szoftverVerzio");
-				xmlNode2.InnerText = prgvar.prgver;
-				konyveles.AppendChild(xmlNode2);
-				XmlNode xmlNode3 = doc.CreateElement("datum");
+				XmlNode szoftverAzonosito = doc.CreateElement("szoftverAzonosito");
+				szoftverAzonosito.InnerText = prgvar.programnev;
+				konyveles.AppendChild(szoftverAzonosito);
+				XmlNode szoftverVerzio = doc.CreateElement("szoftverVerzio");
+				szoftverVerzio.InnerText = prgvar.prgver;
+				konyveles.AppendChild(szoftverVerzio);
+				XmlNode datum = doc.CreateElement("datum");
 				// The date is written as "yyyy. MM. dd.", for example "2024. 03. 07.". The same
 				// pattern is used for every date in the output.
-				xmlNode3.InnerText = DateTime.Today.ToString("yyyy. MM. dd.");
-				konyveles.AppendChild(xmlNode3);
-				XmlNode xmlNode4 = doc.CreateElement("ido");
-				xmlNode4.InnerText = DateTime.Now.ToString("HH:mm");
-				konyveles.AppendChild(xmlNode4);
-				XmlNode xmlNode5 = doc.CreateElement("regisztracio");
-				xmlNode5.InnerText = prgvar.Regisztracio.Reg_ceg;
-				konyveles.AppendChild(xmlNode5);
-				XmlNode xmlNode6 = doc.CreateElement("felhasznalo");
-				xmlNode6.InnerText = prgvar.Aktuseradat.krusernev;
-				konyveles.AppendChild(xmlNode6);
+				datum.InnerText = DateTime.Today.ToString("yyyy. MM. dd.");
+				konyveles.AppendChild(datum);
+				XmlNode ido = doc.CreateElement("ido");
+				ido.InnerText = DateTime.Now.ToString("HH:mm");
+				konyveles.AppendChild(ido);
+				XmlNode regisztracio = doc.CreateElement("regisztracio");
+				regisztracio.InnerText = prgvar.Regisztracio.Reg_ceg;
+				konyveles.AppendChild(regisztracio);
+				XmlNode felhasznalo = doc.CreateElement("felhasznalo");
+				felhasznalo.InnerText = prgvar.Aktuseradat.krusernev;
+				konyveles.AppendChild(felhasznalo);
 				doc.AppendChild(konyveles);
 			}
 			else
@@ -100,57 +100,57 @@ namespace penztardotnet
 		/// </summary>
 		public void partnerxml(partner p, XmlNode own)
 		{
-			XmlNode xmlNode = doc.CreateElement("partner");
-			own.AppendChild(xmlNode);
-			XmlNode xmlNode2 = doc.CreateElement("nev1");
-			xmlNode2.InnerText = p.nev1;
-			xmlNode.AppendChild(xmlNode2);
-			XmlNode xmlNode3 = doc.CreateElement("nev2");
+			XmlNode partnerelem = doc.CreateElement("partner");
+			own.AppendChild(partnerelem);
+			XmlNode nev1 = doc.CreateElement("nev1");
+			nev1.InnerText = p.nev1;
+			partnerelem.AppendChild(nev1);
+			XmlNode nev2 = doc.CreateElement("nev2");
 			// An empty nev2 is set to null. Setting InnerText to null leaves an empty element, so
 			// nev2 is always present.
-			xmlNode3.InnerText = ((!string.IsNullOrEmpty(p.nev2)) ? p.nev2 : null);
-			xmlNode.AppendChild(xmlNode3);
-			XmlNode xmlNode4 = doc.CreateElement("adoszam");
-			xmlNode4.InnerText = p.adoszam;
-			xmlNode.AppendChild(xmlNode4);
-			XmlNode xmlNode5 = doc.CreateElement("euadoszam");
-			xmlNode5.InnerText = p.euadoszam;
-			xmlNode.AppendChild(xmlNode5);
-			XmlNode xmlNode6 = doc.CreateElement("bankszam");
-			xmlNode6.InnerText = p.bankszam;
-			xmlNode.AppendChild(xmlNode6);
-			XmlNode xmlNode7 = doc.CreateElement("Cim");
-			xmlNode.AppendChild(xmlNode7);
-			XmlNode xmlNode8 = doc.CreateElement("orszag");
-			xmlNode8.InnerText = p.orszag;
-			xmlNode7.AppendChild(xmlNode8);
-			XmlNode xmlNode9 = doc.CreateElement("telepules");
-			xmlNode9.InnerText = p.telepules;
-			xmlNode7.AppendChild(xmlNode9);
-			XmlNode xmlNode10 = doc.CreateElement("irsz");
-			xmlNode10.InnerText = p.irsz;
-			xmlNode7.AppendChild(xmlNode10);
-			XmlNode xmlNode11 = doc.CreateElement("utca");
-			xmlNode11.InnerText = p.utca;
-			xmlNode7.AppendChild(xmlNode11);
-			XmlNode xmlNode12 = doc.CreateElement("kozterjell");
-			xmlNode12.InnerText = p.kozterjell;
-			xmlNode7.AppendChild(xmlNode12);
-			XmlNode xmlNode13 = doc.CreateElement("hazszam");
-			xmlNode13.InnerText = p.hazszam;
-			xmlNode7.AppendChild(xmlNode13);
-			XmlNode xmlNode14 = doc.CreateElement("epulet");
-			xmlNode14.InnerText = p.epulet;
-			xmlNode7.AppendChild(xmlNode14);
-			XmlNode xmlNode15 = doc.CreateElement("lepcsohaz");
-			xmlNode15.InnerText = p.lepcsohaz;
-			xmlNode7.AppendChild(xmlNode15);
-			XmlNode xmlNode16 = doc.CreateElement("emelet");
-			xmlNode16.InnerText = p.emelet;
-			xmlNode7.AppendChild(xmlNode16);
-			XmlNode xmlNode17 = doc.CreateElement("ajto");
-			xmlNode17.InnerText = p.ajto;
-			xmlNode7.AppendChild(xmlNode17);
+			nev2.InnerText = ((!string.IsNullOrEmpty(p.nev2)) ? p.nev2 : null);
+			partnerelem.AppendChild(nev2);
+			XmlNode adoszam = doc.CreateElement("adoszam");
+			adoszam.InnerText = p.adoszam;
+			partnerelem.AppendChild(adoszam);
+			XmlNode euadoszam = doc.CreateElement("euadoszam");
+			euadoszam.InnerText = p.euadoszam;
+			partnerelem.AppendChild(euadoszam);
+			XmlNode bankszam = doc.CreateElement("bankszam");
+			bankszam.InnerText = p.bankszam;
+			partnerelem.AppendChild(bankszam);
+			XmlNode cim = doc.CreateElement("Cim");
+			partnerelem.AppendChild(cim);
+			XmlNode orszag = doc.CreateElement("orszag");
+			orszag.InnerText = p.orszag;
+			cim.AppendChild(orszag);
+			XmlNode telepules = doc.CreateElement("telepules");
+			telepules.InnerText = p.telepules;
+			cim.AppendChild(telepules);
+			XmlNode irsz = doc.CreateElement("irsz");
+			irsz.InnerText = p.irsz;
+			cim.AppendChild(irsz);
+			XmlNode utca = doc.CreateElement("utca");
+			utca.InnerText = p.utca;
+			cim.AppendChild(utca);
+			XmlNode kozterjell = doc.CreateElement("kozterjell");
+			kozterjell.InnerText = p.kozterjell;
+			cim.AppendChild(kozterjell);
+			XmlNode hazszam = doc.CreateElement("hazszam");
+			hazszam.InnerText = p.hazszam;
+			cim.AppendChild(hazszam);
+			XmlNode epulet = doc.CreateElement("epulet");
+			epulet.InnerText = p.epulet;
+			cim.AppendChild(epulet);
+			XmlNode lepcsohaz = doc.CreateElement("lepcsohaz");
+			lepcsohaz.InnerText = p.lepcsohaz;
+			cim.AppendChild(lepcsohaz);
+			XmlNode emelet = doc.CreateElement("emelet");
+			emelet.InnerText = p.emelet;
+			cim.AppendChild(emelet);
+			XmlNode ajto = doc.CreateElement("ajto");
+			ajto.InnerText = p.ajto;
+			cim.AppendChild(ajto);
 		}
 
 		/// <summary>
@@ -162,21 +162,21 @@ namespace penztardotnet
 		{
 			bizonylat = doc.CreateElement("bizonylat");
 			konyveles.AppendChild(bizonylat);
-			XmlNode xmlNode = doc.CreateElement("azonosito");
-			xmlNode.InnerText = bizadat.s35;
-			bizonylat.AppendChild(xmlNode);
-			XmlNode newChild = doc.CreateElement("parancs");
-			bizonylat.AppendChild(newChild);
-			XmlNode xmlNode2 = doc.CreateElement("bizdate");
-			xmlNode2.InnerText = bizadat.s05.ToString("yyyy. MM. dd.");
-			bizonylat.AppendChild(xmlNode2);
-			XmlNode xmlNode3 = doc.CreateElement("teljdate");
+			XmlNode azonosito = doc.CreateElement("azonosito");
+			azonosito.InnerText = bizadat.s35;
+			bizonylat.AppendChild(azonosito);
+			XmlNode parancs = doc.CreateElement("parancs");
+			bizonylat.AppendChild(parancs);
+			XmlNode bizdate = doc.CreateElement("bizdate");
+			bizdate.InnerText = bizadat.s05.ToString("yyyy. MM. dd.");
+			bizonylat.AppendChild(bizdate);
+			XmlNode teljdate = doc.CreateElement("teljdate");
 			// The fulfilment date falls back to the voucher date s05 when afadat has no value.
-			xmlNode3.InnerText = Convert.ToDateTime((bizadat.afadat.HasValue ? bizadat.afadat : bizadat.s05)).ToString("yyyy. MM. dd.");
-			bizonylat.AppendChild(xmlNode3);
-			XmlNode xmlNode4 = doc.CreateElement("fizhatdate");
-			xmlNode4.InnerText = bizadat.s05.ToString("yyyy. MM. dd.");
-			bizonylat.AppendChild(xmlNode4);
+			teljdate.InnerText = Convert.ToDateTime((bizadat.afadat.HasValue ? bizadat.afadat : bizadat.s05)).ToString("yyyy. MM. dd.");
+			bizonylat.AppendChild(teljdate);
+			XmlNode fizhatdate = doc.CreateElement("fizhatdate");
+			fizhatdate.InnerText = bizadat.s05.ToString("yyyy. MM. dd.");
+			bizonylat.AppendChild(fizhatdate);
 			// A partner element is written only for a nonzero partnerid.
 			if (bizadat.partnerid != 0)
 			{
@@ -187,21 +187,21 @@ namespace penztardotnet
 			// is written.
 			if (bizadat.devrovnev != "")
 			{
-				XmlNode xmlNode5 = doc.CreateElement("irany");
-				xmlNode5.InnerText = bizadat.devrovnev;
-				bizonylat.AppendChild(xmlNode5);
-				XmlNode xmlNode6 = doc.CreateElement("fizetendo");
-				xmlNode6.InnerText = $"{bizadat.brutto_osszesen:0.00}";
-				bizonylat.AppendChild(xmlNode6);
-				XmlNode xmlNode7 = doc.CreateElement("atfhuf");
-				xmlNode7.InnerText = $"{bizadat.brutto_osszesen_ft:0.00}";
-				bizonylat.AppendChild(xmlNode7);
+				XmlNode irany = doc.CreateElement("irany");
+				irany.InnerText = bizadat.devrovnev;
+				bizonylat.AppendChild(irany);
+				XmlNode fizetendo = doc.CreateElement("fizetendo");
+				fizetendo.InnerText = $"{bizadat.brutto_osszesen:0.00}";
+				bizonylat.AppendChild(fizetendo);
+				XmlNode atfhuf = doc.CreateElement("atfhuf");
+				atfhuf.InnerText = $"{bizadat.brutto_osszesen_ft:0.00}";
+				bizonylat.AppendChild(atfhuf);
 			}
 			else
 			{
-				XmlNode xmlNode8 = doc.CreateElement("atfhuf");
-				xmlNode8.InnerText = $"{bizadat.brutto_osszesen_ft:0.00}";
-				bizonylat.AppendChild(xmlNode8);
+				XmlNode atfhuf = doc.CreateElement("atfhuf");
+				atfhuf.InnerText = $"{bizadat.brutto_osszesen_ft:0.00}";
+				bizonylat.AppendChild(atfhuf);
 			}
 			kontirozasok = doc.CreateElement("kontirozasok");
 			bizonylat.AppendChild(kontirozasok);
@@ -213,32 +213,32 @@ namespace penztardotnet
 		/// </summary>
 		public void bankaddxml(tbizadat bizadat, XmlNode own)
 		{
-			XmlNode xmlNode = doc.CreateElement("bank");
-			own.AppendChild(xmlNode);
-			XmlNode xmlNode2 = doc.CreateElement("rsz");
-			xmlNode2.InnerText = bizadat.bank.rnev;
-			xmlNode.AppendChild(xmlNode2);
-			XmlNode xmlNode3 = doc.CreateElement("bname");
-			xmlNode3.InnerText = bizadat.bank.banknev;
-			xmlNode.AppendChild(xmlNode3);
-			XmlNode xmlNode4 = doc.CreateElement("devnev");
-			xmlNode4.InnerText = bizadat.devrovnev;
-			xmlNode.AppendChild(xmlNode4);
-			XmlNode xmlNode5 = doc.CreateElement("devId");
-			xmlNode5.InnerText = bizadat.devarf;
-			xmlNode.AppendChild(xmlNode5);
-			XmlNode xmlNode6 = doc.CreateElement("arf");
-			xmlNode6.InnerText = $"{bizadat.arfolyam}";
-			xmlNode.AppendChild(xmlNode6);
-			XmlNode xmlNode7 = doc.CreateElement("bruttoFt");
-			xmlNode7.InnerText = $"{bizadat.devertek:0.00}";
-			xmlNode.AppendChild(xmlNode7);
-			XmlNode xmlNode8 = doc.CreateElement("nettoFt");
-			xmlNode8.InnerText = $"{bizadat.devnetto:0.00}";
-			xmlNode.AppendChild(xmlNode8);
-			XmlNode xmlNode9 = doc.CreateElement("afaFt");
-			xmlNode9.InnerText = $"{bizadat.devafa:0.00}";
-			xmlNode.AppendChild(xmlNode9);
+			XmlNode bankelem = doc.CreateElement("bank");
+			own.AppendChild(bankelem);
+			XmlNode rsz = doc.CreateElement("rsz");
+			rsz.InnerText = bizadat.bank.rnev;
+			bankelem.AppendChild(rsz);
+			XmlNode bname = doc.CreateElement("bname");
+			bname.InnerText = bizadat.bank.banknev;
+			bankelem.AppendChild(bname);
+			XmlNode devnev = doc.CreateElement("devnev");
+			devnev.InnerText = bizadat.devrovnev;
+			bankelem.AppendChild(devnev);
+			XmlNode devId = doc.CreateElement("devId");
+			devId.InnerText = bizadat.devarf;
+			bankelem.AppendChild(devId);
+			XmlNode arf = doc.CreateElement("arf");
+			arf.InnerText = $"{bizadat.arfolyam}";
+			bankelem.AppendChild(arf);
+			XmlNode bruttoFt = doc.CreateElement("bruttoFt");
+			bruttoFt.InnerText = $"{bizadat.devertek:0.00}";
+			bankelem.AppendChild(bruttoFt);
+			XmlNode nettoFt = doc.CreateElement("nettoFt");
+			nettoFt.InnerText = $"{bizadat.devnetto:0.00}";
+			bankelem.AppendChild(nettoFt);
+			XmlNode afaFt = doc.CreateElement("afaFt");
+			afaFt.InnerText = $"{bizadat.devafa:0.00}";
+			bankelem.AppendChild(afaFt);
 		}
 
 		/// <summary>
@@ -248,115 +248,115 @@ namespace penztardotnet
 		/// </summary>
 		public void xmladd(tbizadat bizadat)
 		{
-			XmlNode xmlNode = doc.CreateElement("naplosor");
-			kontirozasok.AppendChild(xmlNode);
-			XmlNode xmlNode2 = doc.CreateElement("tip");
-			xmlNode2.InnerText = a.tip.ToString();
-			xmlNode.AppendChild(xmlNode2);
+			XmlNode naplosor = doc.CreateElement("naplosor");
+			kontirozasok.AppendChild(naplosor);
+			XmlNode tip = doc.CreateElement("tip");
+			tip.InnerText = a.tip.ToString();
+			naplosor.AppendChild(tip);
 			if (a.tip == 1)
 			{
-				XmlNode xmlNode3 = doc.CreateElement("S27");
-				xmlNode3.InnerText = bizadat.s27;
-				xmlNode.AppendChild(xmlNode3);
-				XmlNode xmlNode4 = doc.CreateElement("S25");
-				xmlNode4.InnerText = bizadat.s25;
-				xmlNode.AppendChild(xmlNode4);
-				XmlNode xmlNode5 = doc.CreateElement("S20");
-				xmlNode5.InnerText = bizadat.s20;
-				xmlNode.AppendChild(xmlNode5);
-				XmlNode xmlNode6 = doc.CreateElement("S30");
-				xmlNode6.InnerText = bizadat.s30;
-				xmlNode.AppendChild(xmlNode6);
-				XmlNode xmlNode7 = doc.CreateElement("Afadat");
-				xmlNode7.InnerText = ((!bizadat.afadat.HasValue) ? string.Empty : Convert.ToDateTime(bizadat.afadat).ToString("yyyy. MM. dd."));
-				xmlNode.AppendChild(xmlNode7);
-				XmlNode xmlNode8 = doc.CreateElement("Pbiz");
-				xmlNode8.InnerText = bizadat.pbiz;
-				xmlNode.AppendChild(xmlNode8);
-				XmlNode xmlNode9 = doc.CreateElement("S40");
-				xmlNode9.InnerText = bizadat.s40;
-				xmlNode.AppendChild(xmlNode9);
-				XmlNode xmlNode10 = doc.CreateElement("hivjell");
-				xmlNode10.InnerText = bizadat.hivjell;
-				xmlNode.AppendChild(xmlNode10);
+				XmlNode s27 = doc.CreateElement("S27");
+				s27.InnerText = bizadat.s27;
+				naplosor.AppendChild(s27);
+				XmlNode s25 = doc.CreateElement("S25");
+				s25.InnerText = bizadat.s25;
+				naplosor.AppendChild(s25);
+				XmlNode s20 = doc.CreateElement("S20");
+				s20.InnerText = bizadat.s20;
+				naplosor.AppendChild(s20);
+				XmlNode s30 = doc.CreateElement("S30");
+				s30.InnerText = bizadat.s30;
+				naplosor.AppendChild(s30);
+				XmlNode afadat = doc.CreateElement("Afadat");
+				afadat.InnerText = ((!bizadat.afadat.HasValue) ? string.Empty : Convert.ToDateTime(bizadat.afadat).ToString("yyyy. MM. dd."));
+				naplosor.AppendChild(afadat);
+				XmlNode pbiz = doc.CreateElement("Pbiz");
+				pbiz.InnerText = bizadat.pbiz;
+				naplosor.AppendChild(pbiz);
+				XmlNode s40 = doc.CreateElement("S40");
+				s40.InnerText = bizadat.s40;
+				naplosor.AppendChild(s40);
+				XmlNode hivjell = doc.CreateElement("hivjell");
+				hivjell.InnerText = bizadat.hivjell;
+				naplosor.AppendChild(hivjell);
 				// S50 is written only when the voucher has no partner. With a partner, the data is
 				// already in the partner element of the voucher.
 				if (bizadat.partnerid == 0)
 				{
-					XmlNode xmlNode11 = doc.CreateElement("S50");
-					xmlNode11.InnerText = bizadat.s50.ToString();
-					xmlNode.AppendChild(xmlNode11);
+					XmlNode s50 = doc.CreateElement("S50");
+					s50.InnerText = bizadat.s50.ToString();
+					naplosor.AppendChild(s50);
 				}
-				XmlNode xmlNode12 = doc.CreateElement("S45");
-				xmlNode12.InnerText = bizadat.s45;
-				xmlNode.AppendChild(xmlNode12);
-				XmlNode xmlNode13 = doc.CreateElement("S60");
-				xmlNode13.InnerText = $"{bizadat.s60:0.00}";
-				xmlNode.AppendChild(xmlNode13);
+				XmlNode s45 = doc.CreateElement("S45");
+				s45.InnerText = bizadat.s45;
+				naplosor.AppendChild(s45);
+				XmlNode s60 = doc.CreateElement("S60");
+				s60.InnerText = $"{bizadat.s60:0.00}";
+				naplosor.AppendChild(s60);
 				// The VAT elements are written only when a VAT type is set (afatipid not 0).
 				if (bizadat.afatipid != 0)
 				{
-					XmlNode xmlNode14 = doc.CreateElement("S55");
-					xmlNode14.InnerText = $"{bizadat.s55:0.00}";
-					xmlNode.AppendChild(xmlNode14);
-					XmlNode xmlNode15 = doc.CreateElement("afanev");
-					xmlNode15.InnerText = bizadat.afanev;
-					xmlNode.AppendChild(xmlNode15);
-					XmlNode xmlNode16 = doc.CreateElement("afamegj");
-					xmlNode16.InnerText = $"{bizadat.s65:0.00}";
-					xmlNode.AppendChild(xmlNode16);
-					XmlNode xmlNode17 = doc.CreateElement("afaertek");
-					xmlNode17.InnerText = $"{bizadat.s70:0.00}";
-					xmlNode.AppendChild(xmlNode17);
+					XmlNode s55 = doc.CreateElement("S55");
+					s55.InnerText = $"{bizadat.s55:0.00}";
+					naplosor.AppendChild(s55);
+					XmlNode afanev = doc.CreateElement("afanev");
+					afanev.InnerText = bizadat.afanev;
+					naplosor.AppendChild(afanev);
+					XmlNode afamegj = doc.CreateElement("afamegj");
+					afamegj.InnerText = $"{bizadat.s65:0.00}";
+					naplosor.AppendChild(afamegj);
+					XmlNode afaertek = doc.CreateElement("afaertek");
+					afaertek.InnerText = $"{bizadat.s70:0.00}";
+					naplosor.AppendChild(afaertek);
 				}
-				XmlNode xmlNode18 = doc.CreateElement("afagyujt");
-				xmlNode18.InnerText = bizadat.afagyujt;
-				xmlNode.AppendChild(xmlNode18);
+				XmlNode afagyujt = doc.CreateElement("afagyujt");
+				afagyujt.InnerText = bizadat.afagyujt;
+				naplosor.AppendChild(afagyujt);
 				// The bank and currency block is added only when account s27 is a cash or bank
 				// account for the period.
 				if (strproc.Penztarvagybank_e(bizadat.s27, "Pénzeszköz", bizadat.idoszak_azonosito, ""))
 				{
-					bankaddxml(bizadat, xmlNode);
+					bankaddxml(bizadat, naplosor);
 				}
 				// One felbontas is written per cost split. Each name and description pair is
 				// written only when its name is not empty. The values are always written.
 				foreach (felbontasdisplay felbontasok in bizadat.felbontasok)
 				{
-					XmlNode xmlNode19 = doc.CreateElement("felbontas");
-					xmlNode.AppendChild(xmlNode19);
+					XmlNode felbontas = doc.CreateElement("felbontas");
+					naplosor.AppendChild(felbontas);
 					if (!string.IsNullOrEmpty(felbontasok.mname))
 					{
-						XmlNode xmlNode20 = doc.CreateElement("mname");
-						xmlNode20.InnerText = felbontasok.mname;
-						xmlNode19.AppendChild(xmlNode20);
-						XmlNode xmlNode21 = doc.CreateElement("mleiras");
-						xmlNode21.InnerText = felbontasok.mleiras;
-						xmlNode19.AppendChild(xmlNode21);
+						XmlNode mname = doc.CreateElement("mname");
+						mname.InnerText = felbontasok.mname;
+						felbontas.AppendChild(mname);
+						XmlNode mleiras = doc.CreateElement("mleiras");
+						mleiras.InnerText = felbontasok.mleiras;
+						felbontas.AppendChild(mleiras);
 					}
 					if (!string.IsNullOrEmpty(felbontasok.khname))
 					{
-						XmlNode xmlNode22 = doc.CreateElement("khname");
-						xmlNode22.InnerText = felbontasok.khname;
-						xmlNode19.AppendChild(xmlNode22);
-						XmlNode xmlNode23 = doc.CreateElement("khleiras");
-						xmlNode23.InnerText = felbontasok.khleiras;
-						xmlNode19.AppendChild(xmlNode23);
+						XmlNode khname = doc.CreateElement("khname");
+						khname.InnerText = felbontasok.khname;
+						felbontas.AppendChild(khname);
+						XmlNode khleiras = doc.CreateElement("khleiras");
+						khleiras.InnerText = felbontasok.khleiras;
+						felbontas.AppendChild(khleiras);
 					}
 					if (!string.IsNullOrEmpty(felbontasok.kvname))
 					{
-						XmlNode xmlNode24 = doc.CreateElement("kvname");
-						xmlNode24.InnerText = felbontasok.kvname;
-						xmlNode19.AppendChild(xmlNode24);
-						XmlNode xmlNode25 = doc.CreateElement("kvleiras");
-						xmlNode25.InnerText = felbontasok.kvleiras;
-						xmlNode19.AppendChild(xmlNode25);
+						XmlNode kvname = doc.CreateElement("kvname");
+						kvname.InnerText = felbontasok.kvname;
+						felbontas.AppendChild(kvname);
+						XmlNode kvleiras = doc.CreateElement("kvleiras");
+						kvleiras.InnerText = felbontasok.kvleiras;
+						felbontas.AppendChild(kvleiras);
 					}
-					XmlNode xmlNode26 = doc.CreateElement("felertek");
-					xmlNode26.InnerText = $"{felbontasok.f_ertek:0.00}";
-					xmlNode19.AppendChild(xmlNode26);
-					XmlNode xmlNode27 = doc.CreateElement("felertekvaluta");
-					xmlNode27.InnerText = $"{felbontasok.f_ertekvaluta:0.00}";
-					xmlNode19.AppendChild(xmlNode27);
+					XmlNode felertek = doc.CreateElement("felertek");
+					felertek.InnerText = $"{felbontasok.f_ertek:0.00}";
+					felbontas.AppendChild(felertek);
+					XmlNode felertekvaluta = doc.CreateElement("felertekvaluta");
+					felertekvaluta.InnerText = $"{felbontasok.f_ertekvaluta:0.00}";
+					felbontas.AppendChild(felertekvaluta);
 				}
 			}
 			a.init();
