@@ -1,4 +1,4 @@
-// Stand-ins for the hidden-string look-ups of the first commit (fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln,
+// Stand-ins for the hidden-string look-ups (fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln,
 // StringProcess.StringResource, Module1.ExpLang, TLang.L). The strings they stand for are not in
 // the source and are not decoded here: each returns an empty string. Only
 // StringProcess.StrToDatetime does real work (a date parse).

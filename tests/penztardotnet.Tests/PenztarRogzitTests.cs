@@ -106,7 +106,7 @@ namespace penztardotnet.Tests
             Tetel(p, true, 1000);
             Tetel(p, true, 500);
             var (fej, jo, err) = Fej(p, true);
-            // PenztaradatokCheck tells the home currency by a hidden string (stand-in ""), so it
+            // PenztaradatokCheck tells the home currency by a hidden string (here ""), so it
             // takes HUF for foreign and wants a rate on each item. It refuses, so the window stops here;
             // below is the save it would go on to.
             Assert.False(jo);
