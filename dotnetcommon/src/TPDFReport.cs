@@ -26,9 +26,6 @@ namespace dotnetcommon
         public double[] szelesseg = new double[Max];
         public int[] igazitas = new int[Max], cfontsstyle = new int[Max], cfejfontsstyle = new int[Max];
         public AlignType[] obj_align = new AlignType[Max];
-        /// <summary>Other names the list methods use for the data cells.</summary>
-        public string[] data => adat;
-        public string[] rekordszoveg => adat;
         internal int fejleclap;
     }
 
@@ -102,7 +99,6 @@ namespace dotnetcommon
             return listakod > 0;
         }
 
-        public TPDFReport PDF => this;
         /// <summary>A4; Oldaltipus 1 is landscape (fekvő).</summary>
         public double PageHeight() => Oldaltipus == 1 ? 210 : 297;
         double PageWidth => Oldaltipus == 1 ? 297 : 210;

@@ -117,7 +117,7 @@ namespace penztardotnet
             // A copy taller than the printable area (page height less both margins) cannot fit on
             // one page. In that case every copy gets its own page sequence, and Tetprint breaks
             // its item table across pages.
-            if (magassag > PDFB.PDF.PageHeight() - PDFB.Felsomargo - PDFB.Alsomargo)
+            if (magassag > PDFB.PageHeight() - PDFB.Felsomargo - PDFB.Alsomargo)
                 tulmeretes = true;
 
             // Page counters are reset whenever a copy starts on a fresh page. Tetprint increments

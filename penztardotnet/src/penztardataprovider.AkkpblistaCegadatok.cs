@@ -302,36 +302,36 @@ namespace penztardotnet
                                     {
                                         case 0:
                                         case 1:
-                                            PDFReport.r[ii].data[0] = item.azonosito.Trim();
-                                            PDFReport.r[ii].data[1] = item.invnumber;
-                                            PDFReport.r[ii].data[2] = item.partnev;
-                                            PDFReport.r[ii].data[3] = item.helyseg.Trim();
+                                            PDFReport.r[ii].adat[0] = item.azonosito.Trim();
+                                            PDFReport.r[ii].adat[1] = item.invnumber;
+                                            PDFReport.r[ii].adat[2] = item.partnev;
+                                            PDFReport.r[ii].adat[3] = item.helyseg.Trim();
                                             // "#,##0" rounds to whole units and uses the current
                                             // culture's group separator, e.g. 1234567.5 prints as
                                             // 1,234,568 under an English culture.
                                             // Convert.ToDecimal turns a null into 0.
-                                            PDFReport.r[ii].data[4] = Convert.ToDecimal(item.kezdeti).ToString("#,##0") + " " + item.devizanem;
-                                            PDFReport.r[ii].data[5] = Convert.ToDecimal(item.montotossz).ToString("#,##0") + " " + item.devizanem;
+                                            PDFReport.r[ii].adat[4] = Convert.ToDecimal(item.kezdeti).ToString("#,##0") + " " + item.devizanem;
+                                            PDFReport.r[ii].adat[5] = Convert.ToDecimal(item.montotossz).ToString("#,##0") + " " + item.devizanem;
                                             PDFReport.r[1].obj_align[5] = AlignType.JobbraCelba;
                                             break;
                                         case 2:
                                         case 3:
-                                            PDFReport.r[ii].data[0] = item.azonosito.Trim();
-                                            PDFReport.r[ii].data[1] = Convert.ToDecimal(item.montantossz2).ToString("#,##0");
-                                            PDFReport.r[ii].data[2] = Convert.ToDecimal(item.montantossz3).ToString("#,##0");
-                                            PDFReport.r[ii].data[3] = item.devizanem;
-                                            PDFReport.r[ii].data[4] = item.invnumber;
-                                            PDFReport.r[ii].data[5] = Convert.ToDecimal(item.kezdeti).ToString("#,##0") + " " + item.devizanem;
+                                            PDFReport.r[ii].adat[0] = item.azonosito.Trim();
+                                            PDFReport.r[ii].adat[1] = Convert.ToDecimal(item.montantossz2).ToString("#,##0");
+                                            PDFReport.r[ii].adat[2] = Convert.ToDecimal(item.montantossz3).ToString("#,##0");
+                                            PDFReport.r[ii].adat[3] = item.devizanem;
+                                            PDFReport.r[ii].adat[4] = item.invnumber;
+                                            PDFReport.r[ii].adat[5] = Convert.ToDecimal(item.kezdeti).ToString("#,##0") + " " + item.devizanem;
                                             PDFReport.r[1].obj_align[1] = AlignType.JobbraCelba;
                                             PDFReport.r[1].obj_align[2] = AlignType.JobbraCelba;
                                             PDFReport.r[1].obj_align[5] = AlignType.JobbraCelba;
                                             break;
                                         case 4:
-                                            PDFReport.r[ii].data[0] = item.azonosito.Trim();
-                                            PDFReport.r[ii].data[1] = Convert.ToDecimal(item.montantossz2).ToString("#,##0");
-                                            PDFReport.r[ii].data[2] = Convert.ToDecimal(item.montantossz3).ToString("#,##0");
-                                            PDFReport.r[ii].data[3] = Convert.ToDecimal(item.kezdeti).ToString("#,##0") + " " + item.devizanem;
-                                            PDFReport.r[ii].data[4] = Convert.ToDecimal(item.montotossz).ToString("#,##0") + " " + item.devizanem;
+                                            PDFReport.r[ii].adat[0] = item.azonosito.Trim();
+                                            PDFReport.r[ii].adat[1] = Convert.ToDecimal(item.montantossz2).ToString("#,##0");
+                                            PDFReport.r[ii].adat[2] = Convert.ToDecimal(item.montantossz3).ToString("#,##0");
+                                            PDFReport.r[ii].adat[3] = Convert.ToDecimal(item.kezdeti).ToString("#,##0") + " " + item.devizanem;
+                                            PDFReport.r[ii].adat[4] = Convert.ToDecimal(item.montotossz).ToString("#,##0") + " " + item.devizanem;
                                             PDFReport.r[1].obj_align[1] = AlignType.JobbraCelba;
                                             PDFReport.r[1].obj_align[2] = AlignType.JobbraCelba;
                                             PDFReport.r[1].obj_align[4] = AlignType.JobbraCelba;

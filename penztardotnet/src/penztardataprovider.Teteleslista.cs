@@ -192,7 +192,7 @@ namespace penztardotnet
                             ik = PDFReport.r[ppfej].szelesseg.Length;
 
                             for (int xj = 0; xj < ik; xj++)
-                                PDFReport.r[ppfej].rekordszoveg[xj] = "";
+                                PDFReport.r[ppfej].adat[xj] = "";
 
                             var item = observable[i];
                             // Receipts use number format 3 and payments format 2.
@@ -200,13 +200,13 @@ namespace penztardotnet
                                 tiptinf = 3;
                             else
                                 tiptinf = 2;
-                            PDFReport.r[ppfej].rekordszoveg[0] = item.bszamstr;
-                            PDFReport.r[ppfej].rekordszoveg[1] = item.bdatum.ToShortDateString();
-                            PDFReport.r[ppfej].rekordszoveg[2] = item.partnernev;
-                            PDFReport.r[ppfej].rekordszoveg[3] = strok.strzarojel(item.biztipus.ToString(), 2);
-                            PDFReport.r[ppfej].rekordszoveg[4] = strok.strzarojel(string.Format(strok.SzamformatumFor(tiptinf), item.brutto), strok.findszamcoltav(item.brutto));
-                            if (!PDFReport.devizanemcella(PDFReport.r[ppfej].rekordszoveg[4].Trim(), 2))
-                                PDFReport.r[ppfej].rekordszoveg[4] = strok.strzarojel(PDFReport.r[ppfej].rekordszoveg[4], strok.findszamcoltav(item.brutto));
+                            PDFReport.r[ppfej].adat[0] = item.bszamstr;
+                            PDFReport.r[ppfej].adat[1] = item.bdatum.ToShortDateString();
+                            PDFReport.r[ppfej].adat[2] = item.partnernev;
+                            PDFReport.r[ppfej].adat[3] = strok.strzarojel(item.biztipus.ToString(), 2);
+                            PDFReport.r[ppfej].adat[4] = strok.strzarojel(string.Format(strok.SzamformatumFor(tiptinf), item.brutto), strok.findszamcoltav(item.brutto));
+                            if (!PDFReport.devizanemcella(PDFReport.r[ppfej].adat[4].Trim(), 2))
+                                PDFReport.r[ppfej].adat[4] = strok.strzarojel(PDFReport.r[ppfej].adat[4], strok.findszamcoltav(item.brutto));
                             PDFReport.TablazatSorRajzol(ppfej, b1);
                             b1 = false;
                         }
