@@ -24,7 +24,7 @@ namespace penztardotnet
           idoszak_azonosito = prgvar.Aktidoszak_id;
 
         // Find returns null for an unknown period, and the hpparam reads below would then throw.
-        idoszakwidthparams idoszakparam = prgvar.idoszakok.Find((idoszakwidthparams x) => x.idoszak_id == idoszak_azonosito);
+        idoszakwidthparams idoszakparam = prgvar.idoszakok.Find((idoszakwidthparams x) => x.idoszak_azonosito == idoszak_azonosito);
 
         bool usehasznknyv = strproc.FindBooleanParam(idoszakparam.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97688), false);
         bool useels = strproc.FindBooleanParam(idoszakparam.hpparam, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97732), false);

@@ -52,7 +52,7 @@ namespace penztardotnet
         {
             // Both period bounds are inclusive. When no period contains the date, a new empty
             // instance is returned, never null.
-            idoszakwidthparams t0 = prgvar.idoszakok.Find(d1 => d1.kezddat <= d0 && (d1.zardat ?? DateTime.MaxValue) >= d0);
+            idoszakwidthparams t0 = prgvar.idoszakok.Find(d1 => d1.idoszak_kezdete <= d0 && (d1.idoszak_vege ?? DateTime.MaxValue) >= d0);
             if (t0 == null)
                 t0 = new idoszakwidthparams();
             return t0;

@@ -186,7 +186,7 @@ namespace penztardotnet
             {
                 string kerdarab = String.Empty;
                 kerdarab += "select * from szamlatuk where iid = @p0";
-                idoszakwidthparams idoszak = prgvar.idoszakok.Find(x => x.idoszakid == iid);
+                idoszakwidthparams idoszak = prgvar.idoszakok.Find(x => x.idoszak_azonosito == iid);
                 // The two configured values are joined with '|' before being turned into the
                 // filter.
                 string fokszampenztarbank = penztar ?
@@ -229,7 +229,7 @@ namespace penztardotnet
             {
                 string kerdarab = String.Empty;
                 kerdarab += "select * from szamlatuk where iid = @p0";
-                idoszakwidthparams idoszak = prgvar.idoszakok.Find(x => x.idoszakid == iid);
+                idoszakwidthparams idoszak = prgvar.idoszakok.Find(x => x.idoszak_azonosito == iid);
                 string fokszampenztarbank =
                     penztar ? strproc.FindStringParam(idoszak.hpparam, "BPENZTARFOKSZAM", "") : strproc.FindStringParam(idoszak.hpparam, "DBANKFOKSZAM", "");
                 kerdarab += Fokonyviszamok2like(fokszampenztarbank);
@@ -261,7 +261,7 @@ namespace penztardotnet
         {
             string kerdarab = String.Empty;
             kerdarab += "select * from szamlatukor where idoszak_azonosito = @p0";
-            idoszakwidthparams idoszak = prgvar.idoszakok.Find(x => x.idoszakid == iid);
+            idoszakwidthparams idoszak = prgvar.idoszakok.Find(x => x.idoszak_azonosito == iid);
             string fokszam = strproc.FindStringParam(idoszak.hpparam, "GAFAELA", "") + "," +
                 strproc.FindStringParam(idoszak.hpparam, "HAFAELA", "") + "," +
                 strproc.FindStringParam(idoszak.hpparam, "IAFAEVI", "") + "," +

@@ -64,10 +64,7 @@ namespace penztardotnet
         public static Visibility BooleanToVisibility(bool lathato) => lathato ? Visibility.Visible : Visibility.Collapsed;
     }
 
-    /// <summary>
-    /// One period. Some callers name the start, end and id kezddat, zardat, idoszakid and
-    /// idoszak_id; those names give the same values.
-    /// </summary>
+    /// <summary>One period.</summary>
     public class idoszakwidthparams
     {
         public short idoszak_azonosito;
@@ -76,10 +73,6 @@ namespace penztardotnet
         public DateTime? idoszak_vege;
         public string hpparam;
         public int hasznalt;
-        public DateTime kezddat => idoszak_kezdete;
-        public DateTime? zardat => idoszak_vege;
-        public short idoszakid => idoszak_azonosito;
-        public short idoszak_id => idoszak_azonosito;
     }
 
     public static class ConstList

@@ -10,7 +10,6 @@ namespace penztardotnet
         public static void PdfView(string path, bool nyomtat) =>
             Process.Start(new ProcessStartInfo(path) { UseShellExecute = true, Verb = nyomtat ? "print" : "open" });
 
-        public static void PdfViewW(string path, bool nyomtat) => PdfView(path, nyomtat);
 
         /// <summary>A list's result: output 0 is PDF, otherwise CSV.</summary>
         public static void ListaView(string pdffilename, short output)

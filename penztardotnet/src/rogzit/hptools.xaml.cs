@@ -1122,7 +1122,7 @@ namespace penztardotnet.rogzit
                 string error = string.Empty;
                 if (pdfprnt.Allnyomtat(lst, ref error))
                 {
-                    prgvar.PdfViewW(error, false);
+                    prgvar.PdfView(error, false);
                 }
                 else
                 {

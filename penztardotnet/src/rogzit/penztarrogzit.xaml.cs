@@ -1456,7 +1456,7 @@ namespace penztardotnet.rogzit
                             string nev = string.Empty;
                             if (pdffile.Allnyomtat(fejadatok, ref nev))
                             {
-                                prgvar.PdfViewW(nev, true);
+                                prgvar.PdfView(nev, true);
                                 // Marked printed only after the PDF was produced.
                                 dbclient.Penztarfejnyomtatva(rogzfej.penztarfejid, 1);
                             }
@@ -1495,7 +1495,7 @@ namespace penztardotnet.rogzit
                 string nev = string.Empty;
                 if (pdffile.Allnyomtat(fejadatok, ref nev))
                 {
-                    prgvar.PdfViewW(nev, false);
+                    prgvar.PdfView(nev, false);
                 }
                 else
                 {
