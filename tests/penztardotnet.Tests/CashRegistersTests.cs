@@ -3,9 +3,9 @@ using Xunit;
 
 namespace penztardotnet.Tests
 {
-    // Registers of part 1 (denominations, breakdown types, cash desks, exchange rates) through the
+    // The registers of denominations, breakdown types, cash desks and exchange rates through the
     // provider calls their windows make.
-    public class RegistersPart1Tests
+    public class CashRegistersTests
     {
         [DbFact]
         public void CimletMuv_adds_modifies_and_deletes_denominations_of_a_currency()

@@ -6,7 +6,7 @@ namespace penztardotnet.Tests
     // they make. Not run here: SzamlatukorTorolheto (T-SQL on tables outside the model), and the
     // lists Szamlatukorlista and Akkpblista, which run under the WPF progress window; the statements
     // of the account and breakdown-type lists run with the values those lists pass.
-    public class RegistersPart2Tests
+    public class LedgerRegistersTests
     {
         static penztardataprovider Uj()
         {

@@ -3,7 +3,7 @@ using Xunit;
 namespace penztardotnet.Tests
 {
     // The provider's queries (penztardataprovider.Lekerdezesek.cs), over the SQLite model.
-    public class ProviderMembersTests
+    public class QueryTests
     {
         static kontir_elsoEntities Uj()
         {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace penztardotnet.Tests
 {
-    public class ProviderMethodsTests
+    public class VoucherTests
     {
         static readonly DateTime Nap = new DateTime(2024, 3, 4);
 
