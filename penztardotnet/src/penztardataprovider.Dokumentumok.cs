@@ -158,9 +158,9 @@ namespace penztardotnet
                         dadat.dokid = dokid;
                         dokkat.dokid = dokid;
                         dokkat.kategoriaid = dadat.kategoriaid;
-                        // Mode 0 is passed on purpose: after the old link is removed, the new
+                        // MuvFajta.New is passed on purpose: after the old link is removed, the new
                         // category is added as a fresh link rather than updated.
-                        retval = DokKatMuv(_wkdc, dokkat, 0);
+                        retval = DokKatMuv(_wkdc, dokkat, (short)MuvFajta.New);
                     }
                 }
                 if (newormodi == (short)MuvFajta.Torol)

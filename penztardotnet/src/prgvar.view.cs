@@ -14,7 +14,7 @@ namespace penztardotnet
         /// <summary>A list's result: output 0 is PDF, otherwise CSV.</summary>
         public static void ListaView(string pdffilename, short output)
         {
-            if (output == 0) PdfView(pdffilename, false);
+            if (output == Printout.PDF) PdfView(pdffilename, false);
             else CsvView(pdffilename);
         }
 
